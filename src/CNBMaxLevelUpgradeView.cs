@@ -1,0 +1,72 @@
+using UnityEngine;
+using UnityEngine.UI;
+using CNBData;
+using CNBView;
+
+/// <summary>
+/// Dialog for raising an upgrade's maximum level; mUpgradeModel must be set before Start runs.
+/// </summary>
+public class CNBMaxLevelUpgradeView : MonoBehaviour
+{
+    [SerializeField]
+    private Transform mContainer;
+
+    [SerializeField]
+    private Text mTitleText;
+
+    [SerializeField]
+    private Button mCloseButton;
+
+    [SerializeField]
+    private Text mOldMaxLevel;
+
+    [SerializeField]
+    private Text mNewMaxLevel;
+
+    [SerializeField]
+    private Button mUpgradeButton;
+
+    [SerializeField]
+    private Text mUpgradeCostDiamondText;
+
+    public CNBMaxLevelUpgradeModel mUpgradeModel;
+
+    // Use this for initialization
+    void Start()
+    {
+        mOldMaxLevel.text = "LV." + mUpgradeModel.oldMaxLevel.ToString();
+        mNewMaxLevel.text = "LV." + mUpgradeModel.newMaxLevel.ToString();
+        mUpgradeCostDiamondText.text = mUpgradeModel.diamondCost.ToString();
+
+        mCloseButton.onClick.AddListener(OnClickClose);
+        mUpgradeButton.onClick.AddListener(OnClickPrestige);
+        
+        CNBAlertDisplayEffect.PlayAppearAnimation(GetComponent<Image>(), mContainer, null);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+
+    private void OnClickClose()
+    {
+        CNBAlertDisplayEffect.PlayDisappearAnimation(GetComponent<Image>(), mContainer,()=>
+        {
+            WindowManagerV2.CloseView(10);
+        });
+    }
+
+    /// <summary>
+    /// The upgrade is applied only after the close animation finishes and the layer-10 window is
+    /// closed.
+    /// </summary>
+    private void OnClickPrestige()
+    {
+        CNBAlertDisplayEffect.PlayDisappearAnimation(GetComponent<Image>(), mContainer, () =>
+        {
+            WindowManagerV2.CloseView(10);
+            CNBUpgradeManager.Instance.AdvanceStat(mUpgradeModel.upgradeType);
+        });
+    }
+}

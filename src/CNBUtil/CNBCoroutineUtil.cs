@@ -1,0 +1,25 @@
+using DG.Tweening;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CNBUtil
+{
+    public class CNBCoroutineUtil
+    {
+        /// <summary>
+        /// Waits in real time, so a zero timeScale does not hold the callback back. It must be run
+        /// with StartCoroutine.
+        /// </summary>
+        public static IEnumerator DelayAction(float time, Action callback2)
+        {
+            yield return new WaitForSecondsRealtime(time);
+
+            if (callback2 != null)
+            {
+                callback2();
+            }
+        }
+    }
+}

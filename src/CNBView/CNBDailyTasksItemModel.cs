@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using CNBData;
+
+namespace CNBView
+{
+    /// <summary>
+    /// One row of the daily task table. Order sets the list position and labels the claim event.
+    /// </summary>
+    public class CNBDailyTasksItemModel
+    {
+        public int Order;
+        public DailyTasksType Type;
+        public string Description;
+        public float Condition;
+        public float Reward;
+        
+        /// <summary>
+        /// Reads the task table and returns the rows sorted by Order. Headers must match exactly,
+        /// and unknown columns are skipped.
+        /// </summary>
+        public static List<CNBDailyTasksItemModel> GetDailyTasksItemConfig()
+        {
+            string configPath = "CNBDailyTasksItemConfig";
+            List<CNBDailyTasksItemModel> config = new List<CNBDailyTasksItemModel>();
+            CSVLoader loader = new CSVLoader();
+            CSVTable sessionConfig = loader.LoadCSV("CSVTable/" + configPath);
+            foreach (var record in sessionConfig.Records)
+            {
+                CNBDailyTasksItemModel cnbCoinRewardsItemModel = new CNBDailyTasksItemModel();
+                foreach (var header in sessionConfig.Headers)
+                {
+                    if (string.Equals(header, "Order"))
+                    {
+                        cnbCoinRewardsItemModel.Order = Convert.ToInt32(record.GetField(header));
+                    }
+                    else if (string.Equals(header, "Type"))
+                    {
+                        // Enum.Parse throws on a Type value not named in DailyTasksType, which
+                        // stops the whole table from loading.
+                        cnbCoinRewardsItemModel.Type = (DailyTasksType)Enum.Parse(typeof(DailyTasksType), record.GetField(header));
+                    }
+                    else if (string.Equals(header, "Description"))
+                    {
+                        cnbCoinRewardsItemModel.Description = record.GetField(header);
+                    }
+                    else if (string.Equals(header, "Condition"))
+                    {
+                        // float.Parse uses the current culture, so decimal separators in the file
+                        // must suit the device locale.
+                        cnbCoinRewardsItemModel.Condition = float.Parse(record.GetField(header));
+                    }
+                    else if (string.Equals(header, "Reward"))
+                    {
+                        cnbCoinRewardsItemModel.Reward = float.Parse(record.GetField(header));
+                    }
+                }
+                config.Add(cnbCoinRewardsItemModel);
+            }
+            config.Sort((a, b) => a.Order - b.Order);
+
+            return config;
+        }
+    }
+}

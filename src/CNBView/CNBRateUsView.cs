@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+using CNBSecret;
+using CNBUtil;
+using CNBData;
+
+
+namespace CNBView
+{
+	/// <summary>
+	/// Has no members; it only marks a GameObject.
+	/// </summary>
+	public class CNBRateUsView : MonoBehaviour
+	{
+
+	}
+}
