@@ -1,0 +1,122 @@
+// The host side of the engine stand-in: what the Unity player and the touch screen do. It runs
+// frames of the player loop, taps objects by name, moves a finger, prints the screen and quits.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+namespace StandIn
+{
+    public class Player
+    {
+        /// <summary>Starts a fresh scene at time 0, with PlayerPrefs kept in the file at prefsPath.</summary>
+        public Player(string prefsPath)
+        {
+            SceneRuntime.Reset();
+            Resources.Reset();
+            Debug.Errors.Clear();
+            PlayerPrefs.Open(prefsPath);
+        }
+
+        /// <summary>Every error and exception logged since this player started.</summary>
+        public IList<string> Errors
+        {
+            get { return Debug.Errors; }
+        }
+
+        /// <summary>The finger on the screen: its x in screen pixels, or null when no finger is down.</summary>
+        public float? FingerX { get; private set; }
+
+        public void Frame()
+        {
+            SceneRuntime.Frame();
+        }
+
+        /// <summary>Runs frames for this many simulated seconds.</summary>
+        public void Run(float seconds)
+        {
+            int frames = (int)Math.Ceiling(seconds * 60f - 0.001f);
+            for (int i = 0; i < frames; i++)
+            {
+                Frame();
+            }
+        }
+
+        /// <summary>The active object of that name that is drawn last (the topmost window's first), or null.</summary>
+        public GameObject Find(string name)
+        {
+            List<GameObject> all = SceneRuntime.AllInScene();
+            for (int i = all.Count - 1; i >= 0; i--)
+            {
+                if (all[i].name == name && all[i].activeInHierarchy)
+                {
+                    return all[i];
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Presses the active object of that name for 0.2 s and lets go.</summary>
+        public void Tap(string name)
+        {
+            GameObject target = Find(name);
+            if (target == null)
+            {
+                throw new InvalidOperationException("Nothing named " + name + " is on the screen");
+            }
+            Run(0.2f);
+        }
+
+        /// <summary>Puts a finger down at screen x.</summary>
+        public void Press(float x)
+        {
+            FingerX = x;
+            Frame();
+        }
+
+        /// <summary>Moves the finger that is down to screen x.</summary>
+        public void Drag(float x)
+        {
+            FingerX = x;
+            Frame();
+        }
+
+        /// <summary>Lifts the finger.</summary>
+        public void Release()
+        {
+            FingerX = null;
+            Frame();
+        }
+
+        /// <summary>The active objects, one a line, indented by depth.</summary>
+        public string Screen()
+        {
+            StringBuilder text = new StringBuilder();
+            foreach (GameObject root in SceneRuntime.Roots.ToArray())
+            {
+                Print(root.transform, 0, text);
+            }
+            return text.ToString();
+        }
+
+        private static void Print(Transform t, int depth, StringBuilder text)
+        {
+            if (!t.gameObject.activeSelf)
+            {
+                return;
+            }
+            text.Append(' ', depth * 2).Append(t.name).Append('\n');
+            foreach (Transform child in t.m_Children)
+            {
+                Print(child, depth + 1, text);
+            }
+        }
+
+        /// <summary>Quits as the player does: OnApplicationQuit, every object destroyed, PlayerPrefs saved.</summary>
+        public void Quit()
+        {
+            SceneRuntime.Quit();
+            PlayerPrefs.Save();
+        }
+    }
+}
