@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace StandIn
 {
@@ -56,7 +58,10 @@ namespace StandIn
             return null;
         }
 
-        /// <summary>Presses the active object of that name for 0.2 s and lets go.</summary>
+        /// <summary>
+        /// Presses the active object of that name for 0.2 s and lets go: pointer down, 0.2 s of
+        /// frames, pointer up, then click.
+        /// </summary>
         public void Tap(string name)
         {
             GameObject target = Find(name);
@@ -64,7 +69,52 @@ namespace StandIn
             {
                 throw new InvalidOperationException("Nothing named " + name + " is on the screen");
             }
+            PointerEventData data = new PointerEventData();
+            Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
             Run(0.2f);
+            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+        }
+
+        /// <summary>
+        /// Sends a pointer event as Unity's ExecuteEvents.ExecuteHierarchy does: to the nearest
+        /// object, from the target up its parents, that has an active and enabled component
+        /// handling it, and there to each such component. A handler that throws is logged.
+        /// </summary>
+        private static void Send<T>(GameObject target, Action<T> send) where T : class
+        {
+            if (target == null)
+            {
+                return;
+            }
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                List<T> handlers = new List<T>();
+                foreach (Component c in t.gameObject.m_Components)
+                {
+                    Behaviour b = c as Behaviour;
+                    if (c is T && !c.m_Destroyed && c.gameObject.activeInHierarchy && (b == null || b.enabled))
+                    {
+                        handlers.Add(c as T);
+                    }
+                }
+                if (handlers.Count == 0)
+                {
+                    continue;
+                }
+                foreach (T handler in handlers)
+                {
+                    try
+                    {
+                        send(handler);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
+                return;
+            }
         }
 
         /// <summary>Puts a finger down at screen x.</summary>
@@ -88,7 +138,7 @@ namespace StandIn
             Frame();
         }
 
-        /// <summary>The active objects, one a line, indented by depth.</summary>
+        /// <summary>The active objects, one a line, indented by depth, each followed by the text of its enabled Text components.</summary>
         public string Screen()
         {
             StringBuilder text = new StringBuilder();
@@ -105,7 +155,15 @@ namespace StandIn
             {
                 return;
             }
-            text.Append(' ', depth * 2).Append(t.name).Append('\n');
+            text.Append(' ', depth * 2).Append(t.name);
+            foreach (Text label in t.gameObject.GetComponents<Text>())
+            {
+                if (label.isActiveAndEnabled)
+                {
+                    text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+                }
+            }
+            text.Append('\n');
             foreach (Transform child in t.m_Children)
             {
                 Print(child, depth + 1, text);

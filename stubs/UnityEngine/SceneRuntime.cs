@@ -18,6 +18,7 @@ namespace UnityEngine
         /// <summary>Work of the other stand-ins run once a fixed step (physics) and once a frame (tweens).</summary>
         internal static readonly List<Action> FixedStepHooks = new List<Action>();
         internal static readonly List<Action> FrameHooks = new List<Action>();
+        internal static readonly List<Action> ResetHooks = new List<Action>();
 
         internal sealed class Invocation
         {
@@ -42,6 +43,10 @@ namespace UnityEngine
             s_Destroys.Clear();
             s_FixedAccumulator = 0f;
             Time.Reset();
+            foreach (Action hook in ResetHooks)
+            {
+                hook();
+            }
         }
 
         /// <summary>Every object of the scene in drawing order: each root, then its children depth first.</summary>
