@@ -4,7 +4,6 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using System;
-using BaseAssets;
 
 public class CNBSceneChangeEffect : MonoBehaviour
 {

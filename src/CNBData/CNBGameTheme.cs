@@ -1,6 +1,5 @@
 using CNBGame;
 using UnityEngine;
-using RDLib;
 
 namespace CNBData
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CNBData;
-using GameModle.Guidance;
 using UnityEngine;
 using Random = System.Random;
 

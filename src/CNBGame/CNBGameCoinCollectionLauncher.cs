@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CNBData;
-using CNBUtil.Sound;
 using UnityEngine;
 
 namespace CNBGame

@@ -4,7 +4,6 @@ using Com.LuisPedroFonseca.ProCamera2D;
 using CNBData;
 using CNBEventLgger;
 using CNBUtil;
-using CNBUtil.Sound;
 using CNBWindow;
 using DG.Tweening;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using BaseAssets;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,10 +1,7 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UEPool;
 using DG.Tweening;
 using System.Collections;
-using fenridex;
 namespace CNBView
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CNBData;
-using CNBUI;
 using CNBUtil;
 using CNBWindow;
 using CNBRoot;

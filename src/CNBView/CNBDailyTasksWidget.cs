@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CNBUI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CNBData;
-using CNBUI;
 using CNBUtil;
 using DG.Tweening;
 using GiftClient;

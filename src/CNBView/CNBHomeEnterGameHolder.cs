@@ -5,7 +5,6 @@ using CNBGame;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 
 namespace CNBView
 {

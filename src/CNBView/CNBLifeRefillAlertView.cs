@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Deploy;
 using CNBData;
 
 namespace CNBView

@@ -2,11 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using GiftClient;
-using GiftCore.Iap;
 using UnityEngine.Purchasing;
 using CNBData;
 using CNBGame;
-using UnityStandardAssets.ImageEffects;
 using CNBRoot;
 using CNBWindow;
 

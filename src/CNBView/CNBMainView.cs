@@ -1,13 +1,10 @@
 using UnityEngine;
-using Game;
 using CNBGame;
 using DG.Tweening;
 using CNBUtil;
 using UnityEngine.Events;
-using Facebook.Unity.Example;
 using System.Collections;
 using GiftClient;
-using GiftFacebook;
 
 namespace CNBView {
     /// <summary>

@@ -6,7 +6,6 @@ using CNBData;
 using CNBWindow;
 using CNBUtil;
 using CNBRoot;
-using Deploy;
 using GiftVideoAds;
 
 namespace CNBView

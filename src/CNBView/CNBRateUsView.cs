@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
-using CNBSecret;
 using CNBUtil;
 using CNBData;
 

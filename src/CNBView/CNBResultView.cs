@@ -2,7 +2,6 @@ using DG.Tweening;
 using System;
 using System.Collections;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using CNBData;
 using CNBUtil;
@@ -10,8 +9,6 @@ using CNBGame;
 using CNBWindow;
 using CNBRoot;
 using CNBEventLgger;
-using Deploy;
-using Database;
 using GiftVideoAds;
 using CNBViewSpin;
 

@@ -34,8 +34,17 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Drops the scene: its objects count as destroyed, with no messages sent.</summary>
         internal static void Reset()
         {
+            foreach (GameObject go in AllInScene())
+            {
+                go.m_Destroyed = true;
+                foreach (Component c in go.m_Components)
+                {
+                    c.m_Destroyed = true;
+                }
+            }
             Roots.Clear();
             Behaviours.Clear();
             Coroutines.Clear();

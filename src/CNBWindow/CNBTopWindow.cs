@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace CNBWindow
+{
+    /// <summary>
+    /// The overlay above the window layers: the store, the loading view, the guides and the daily
+    /// pop-ups open here, in the list of open views that the window managers share.
+    /// </summary>
+    public class CNBTopWindow : Singleton<CNBTopWindow>
+    {
+        public GameObject ShowView(string path)
+        {
+            return WindowManagerV2.ShowView(path, WindowManagerV2.TopLayer);
+        }
+
+        public void CloseView(string path)
+        {
+            WindowManagerV2.CloseView(path);
+        }
+    }
+}
