@@ -82,7 +82,7 @@ public class CNBChestOpenView : MonoBehaviour
         UpdateLifeUI();
         RefreshDiamondUI();
 
-        if (mChestModel.chestType == CNBChestModel.ChestType.LevelChest)
+        if (mChestModel.chestType == CNBChestOpenModel.CNBChestOpenType.Level)
             UpdateLevelChest();
         else
             UpdateStarChest();
@@ -114,7 +114,7 @@ public class CNBChestOpenView : MonoBehaviour
         // Unhooked first so repeated taps cannot open the chest or start the close sequence twice.
         mClaimButton.GetComponent<CNBButtonClickEffect>().OnClick = null;
 
-        if (mChestModel.chestType == CNBChestModel.ChestType.LevelChest)
+        if (mChestModel.chestType == CNBChestOpenModel.CNBChestOpenType.Level)
         {
             // Whatever the manager does to the balances happens here, before the add effects; the
             // coin count-up computes its start value as the current balance minus the reward.
@@ -224,7 +224,7 @@ public class CNBChestOpenView : MonoBehaviour
             mChestIndex++;
             // Sprite names are the prefix plus the frame number, for example "cnb_star_chest_3";
             // the atlas must hold frames 1 to ChestImageCount for each chest type.
-            string chestType = mChestModel.chestType == CNBChestModel.ChestType.LevelChest ? "cnb_level_chest_" : "cnb_star_chest_";
+            string chestType = mChestModel.chestType == CNBChestOpenModel.CNBChestOpenType.Level ? "cnb_level_chest_" : "cnb_star_chest_";
             mChestImage.sprite = UGUIAtlasSpriteLoader.Instance.Load(chestType + mChestIndex.ToString(), "TankChest");
             if (mChestIndex == 2)
             {

@@ -83,7 +83,7 @@ public class CNBTankContinueView : MonoBehaviour
     void OnClickClose()
     {
         Singleton<EventLogger>.Instance.LogEvent("click_save_me_page", "action", "close");
-        ContinueEnd(() => { CNBGameController.Instance.GameOver(); });
+        ContinueEnd(() => { CNBGameController.Instance.GameOver(false); });
     }
     void OnClickExtraLife()
     {
@@ -113,7 +113,7 @@ public class CNBTankContinueView : MonoBehaviour
     }
     void CountDownEnd()
     {
-        ContinueEnd(() => { CNBGameController.Instance.GameOver(); });
+        ContinueEnd(() => { CNBGameController.Instance.GameOver(false); });
     }
 
     /// <summary>

@@ -70,14 +70,12 @@ namespace  CNBData
 
             set 
             {
-                // Listeners are notified before the new level is saved, so a handler that reads
-                // CurSpeedLevel or CurFireSpeed during the event still sees the old value.
+                SaveValue<int>(UNITY_CNB_SPEED_LEVEL, value); 
+
                 if(OnFireSpeedChange != null)
                 {
                     OnFireSpeedChange();
                 }
-
-                SaveValue<int>(UNITY_CNB_SPEED_LEVEL, value); 
             }
         }
 

@@ -353,12 +353,15 @@ namespace CNBData
         {
             get
             {
-                // The setter is empty, so this always reads the stored value, or 0 when nothing is
-                // stored, and assigning to it has no effect.
                 return GetValue(UNITY_CNB_BLAST_BALLS, 0);
             }
             set
             {
+                SaveValue(UNITY_CNB_BLAST_BALLS, value);
+                if (OnBlastBallsChange != null)
+                {
+                    OnBlastBallsChange();
+                }
             }
         }
         #endregion
@@ -517,7 +520,7 @@ namespace CNBData
                     }
                 }
 
-                GiftSwitchersConfig switcherConfig = giftConfig.switchers_config;
+                GiftSwitcherConfig switcherConfig = giftConfig.switchers_config;
                 // A missing switcher keeps the current value of its field. Present switchers
                 // overwrite it even when enable is false.
                 GiftSingleSwitcher showVideoIconSwitcher = switcherConfig.show_video_icon_switcher;

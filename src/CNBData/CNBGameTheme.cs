@@ -43,7 +43,7 @@ namespace CNBData
         {
             // The scene object is found by the skin name, so the instantiated object must keep
             // that exact name.
-            var objMainField = GameObject.Find(GameSceneSkin.Name);
+            var objMainField = GameObject.Find(GameSceneSkin.SkinImageName);
             if (objMainField == null)
             {
                 return null;
@@ -74,13 +74,13 @@ namespace CNBData
         public static GameObject GetGameScenePrefab()
         {
             // Resources.Load returns null when no prefab exists at this path for the skin name.
-            var path = string.Format("Prefabs/View/GameScenes/{0}", GameSceneSkin.Name);
+            var path = string.Format("Prefabs/View/GameScenes/{0}", GameSceneSkin.SkinImageName);
             return Resources.Load<GameObject>(path);
         }
 
         public static GameObject GetTankPrefab()
         {
-            var path = string.Format("Prefabs/Game/GunCarriageModel/{0}", TankSkin.Name);
+            var path = string.Format("Prefabs/Game/GunCarriageModel/{0}", TankSkin.SkinImageName);
             return Resources.Load<GameObject>(path);
         }
     }

@@ -167,7 +167,7 @@ namespace CNBGame
             var cbrick = brick.GetComponent<CNBBrick>();
             var info = new CNBBrick.CNBBrickInfo
             {
-                BrickType = new System.Random().Next(2) == 0 ? CNBBrick.CNBBrickType.Circle : CNBBrick.CNBBrickType.Square,
+                BrickType = new System.Random().Next(2) == 0 ? CNBBrick.CNBBrickType.Ball : CNBBrick.CNBBrickType.Diamond,
                 InitialNumber = initialNumber,
                 SplitCount = splitCount
             };

@@ -102,7 +102,7 @@ namespace CNBGame
         {
             if (_curGunCarriageModel != null)
             {
-                _curGunCarriageModel.DisplayTankFire(MonoSingleton<CNBBulletLauncher>.instance.CurFireSpeed);
+                _curGunCarriageModel.DisplayTankFire(MonoSingleton<CNBBulletLauncher>.Instance.CurFireSpeed);
             }
         }
 

@@ -68,7 +68,7 @@ namespace CNBView {
                 if (!HasOpenView) {
                     Singleton<EventLogger>.Instance.LogEvent("dialog_extra_life", "action", "cancel");
                     HasOpenView = true;
-                    MonoSingleton<CNBGameController>.Instance.GameOver();
+                    MonoSingleton<CNBGameController>.Instance.GameOver(false);
                     
                     WindowManager.CloseView("CNBContinueView");
                 }
@@ -189,7 +189,7 @@ namespace CNBView {
                 CountDown = false;
                 HasOpenView = true;
                 Singleton<EventLogger>.Instance.LogEvent("dialog_extra_life", "action", "cancel");
-                MonoSingleton<CNBGameController>.Instance.GameOver();
+                MonoSingleton<CNBGameController>.Instance.GameOver(false);
                 WindowManager.CloseView("CNBContinueView");
             }
         }

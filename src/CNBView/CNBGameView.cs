@@ -56,11 +56,11 @@ namespace CNBView {
             // Drags are ignored while the home view is on top.
             if(WindowManagerV2.GetTopView(10).Name == "HomeView/CNBHomeView")
                 return;
-            // Only the first drag in Ready state with the tutorial showing counts. It moves the
-            // launcher to the finger's X and starts the game, and OnGameStart then clears isGuide.
-            if (CNBGame.CNBGameController.Instance.CurGameStatus == CNBGame.CNBGameController.GameStatus.Ready && isGuide) {
+            // Only the first drag in Idle state, before a round, with the tutorial showing counts. It
+            // moves the launcher to the finger's X and starts the game, and OnGameStart then clears isGuide.
+            if (CNBGame.CNBGameController.Instance.CurGameStatus == CNBGame.CNBGameStatus.Idle && isGuide) {
                 Vector2 pos = gesture.Position;
-                CNBGame.CNBGunCarriage.Instance.MoveGunCarriage (pos.x);
+                CNBGame.CNBGunCarriage.Instance.MoveGunCarriage (pos.x, true, false, false);
                 CNBGame.CNBGameController.Instance.GameStart ();
             }
         }

@@ -198,11 +198,11 @@ namespace CNBView
 			this.transform.position,
 			coinTarget.position,
 
-			onMove: () =>
+			eachAddCoin: () =>
 			{
 				MonoSingleton<CNBUserPackage>.Instance.CoinScaleAnimation();
 			},
-			onComplete: () =>
+			afterFinishAni: () =>
 			{
 				AfterCloseAnim = () =>
 				{

@@ -311,11 +311,11 @@ namespace CNBView
 			this.transform.position,
 			coinTarget.position,
 
-			onMove: () =>
+			eachAddCoin: () =>
 			{
 				MonoSingleton<CNBUserPackage>.Instance.CoinScaleAnimation();
 			},
-			onComplete: () =>
+			afterFinishAni: () =>
 			{
 				// Slides the bonus panel slightly left, then off to x 1080, ignoring time scale so
 				// it also runs while paused.

@@ -1,3 +1,5 @@
+using CNBData;
+using CNBGame;
 using UnityEngine;
 
 namespace CNBWindow
@@ -16,6 +18,12 @@ namespace CNBWindow
         public void CloseView(string path)
         {
             WindowManagerV2.CloseView(path);
+        }
+
+        /// <summary>Opens the swipe guide over the game, set up before its Start; it closes itself as UIViewID.CNBGameGuide.</summary>
+        public void ShowPlayGameGuide(Vector2 gunPosition, GameObject brick, bool isLeft)
+        {
+            ShowView("CNBGameGuideView").GetComponent<CNBGameGuideView>().RefreshUI(gunPosition, brick, isLeft, MonoSingleton<CNBGameData>.Instance.GameGuideTimes);
         }
     }
 }

@@ -117,25 +117,34 @@ namespace StandIn
             }
         }
 
-        /// <summary>Puts a finger down at screen x.</summary>
+        /// <summary>Puts a finger down at screen x, low on the screen where the cannon is, and runs a frame.</summary>
         public void Press(float x)
         {
             FingerX = x;
+            FingerInput.Down(FingerPosition);
             Frame();
         }
 
-        /// <summary>Moves the finger that is down to screen x.</summary>
+        /// <summary>Moves the finger that is down to screen x and runs a frame.</summary>
         public void Drag(float x)
         {
             FingerX = x;
+            FingerInput.Move(FingerPosition);
             Frame();
         }
 
-        /// <summary>Lifts the finger.</summary>
+        /// <summary>Lifts the finger and runs a frame.</summary>
         public void Release()
         {
+            Vector2 position = FingerPosition;
             FingerX = null;
+            FingerInput.Up(position);
             Frame();
+        }
+
+        private Vector2 FingerPosition
+        {
+            get { return new Vector2(FingerX ?? UnityEngine.Screen.width / 2f, UnityEngine.Screen.height * 0.2f); }
         }
 
         /// <summary>The active objects, one a line, indented by depth, each followed by the text of its enabled Text components.</summary>

@@ -15,8 +15,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
         private static float s_FixedAccumulator;
 
-        /// <summary>Work of the other stand-ins run once a fixed step (physics) and once a frame (tweens).</summary>
-        internal static readonly List<Action> FixedStepHooks = new List<Action>();
+        /// <summary>Work of the other stand-ins run once a frame (tweens), and what they drop with the scene.</summary>
         internal static readonly List<Action> FrameHooks = new List<Action>();
         internal static readonly List<Action> ResetHooks = new List<Action>();
 
@@ -52,6 +51,7 @@ namespace UnityEngine
             s_Destroys.Clear();
             s_FixedAccumulator = 0f;
             Time.Reset();
+            Physics2D.Reset();
             foreach (Action hook in ResetHooks)
             {
                 hook();
@@ -298,7 +298,7 @@ namespace UnityEngine
             return !b.m_Destroyed && b.m_Enabled && b.gameObject.activeInHierarchy;
         }
 
-        /// <summary>One frame: Start, the fixed steps, Update, Invoke, coroutines, the other stand-ins' work, LateUpdate, the end of the frame.</summary>
+        /// <summary>One frame: Start, the fixed steps (FixedUpdate, physics), Update, Invoke, coroutines, the other stand-ins' work, LateUpdate, the end of the frame.</summary>
         internal static void Frame()
         {
             Time.s_FrameCount++;
@@ -335,10 +335,7 @@ namespace UnityEngine
                         Messages.Invoke(b, "FixedUpdate");
                     }
                 }
-                foreach (Action hook in FixedStepHooks.ToArray())
-                {
-                    hook();
-                }
+                Physics2D.Step(Time.fixedDeltaTime);
             }
 
             foreach (Behaviour b in Behaviours.ToArray())

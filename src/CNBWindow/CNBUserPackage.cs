@@ -1,0 +1,54 @@
+using CNBGame;
+using CNBView;
+using UnityEngine;
+
+namespace CNBWindow
+{
+    /// <summary>
+    /// The coin and gem bar above the windows. Coins and gems that fly to the player's purse fly to
+    /// its icons; a view that posts OnUserPackageShowStateChange shows or hides it.
+    /// </summary>
+    public class CNBUserPackage : MonoSingleton<CNBUserPackage>
+    {
+        public enum PackageType
+        {
+            Coin,
+            Diamond
+        }
+
+        [SerializeField] private GameObject m_Content;
+        [SerializeField] private CNBCoinView m_CoinView;
+        [SerializeField] private CNBDiamondView m_DiamondView;
+
+        private void Awake()
+        {
+            NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.OnUserPackageShowStateChange);
+        }
+
+        private void OnDestroy()
+        {
+            NotificationCenter.DefaultCenter.RemoveObserver(this, CNBGameNotificationConst.OnUserPackageShowStateChange);
+        }
+
+        /// <summary>The notification's data holds "isShow": whether the bar shows.</summary>
+        private void OnUserPackageShowStateChange(Notification notification)
+        {
+            m_Content.SetActive((bool)notification.data["isShow"]);
+        }
+
+        public Component GetIcon(PackageType type)
+        {
+            return type == PackageType.Coin ? m_CoinView.Icon : m_DiamondView.Icon;
+        }
+
+        public void CoinScaleAnimation()
+        {
+            m_CoinView.CoinScaleAnimation();
+        }
+
+        public void DiamondScaleAnimation()
+        {
+            m_DiamondView.DiamondScaleAnimation();
+        }
+    }
+}
