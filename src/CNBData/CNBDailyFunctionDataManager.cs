@@ -404,6 +404,12 @@ namespace CNBData
             if (currentTime.Year > DailyTasksTime.Year || (currentTime.Year == DailyTasksTime.Year && currentTime.DayOfYear > DailyTasksTime.DayOfYear))
             {
                 //清除数据
+                if (LastTasksDateDay != "0")
+                {
+                    // A later day of play: one more game day, with no games played on it yet.
+                    Singleton<CNBDataMananger>.Instance.GameDay++;
+                }
+                Singleton<CNBDataMananger>.Instance.GamePlayCountsCurDay = 0;
                 LastTasksDateDay = TimeUtils.ConvertDateTimeToUTC(currentTime).ToString();
                 DailyTasksSpeed = CNBDataHolder.StatData.CurSpeedProperty();
                 DailyTasksPower = CNBDataHolder.StatData.CurPowerProperty();

@@ -1,11 +1,12 @@
+using System;
 using CNBData;
 using UnityEngine;
 
 namespace CNBData
 {
     /// <summary>
-    /// Saves the moment the app goes away so offline time can be measured later; the coin total is
-    /// held in memory only and never written to PlayerPrefs.
+    /// Saves the moment the app goes away, and on start and on return turns the time away into
+    /// coins; the coin total is held in memory only and never written to PlayerPrefs.
     /// </summary>
     public class CNBOfflineDataManager : MonoSingleton<CNBOfflineDataManager>
     {
@@ -22,6 +23,7 @@ namespace CNBData
         
         public void Init()
         {
+            CalculateOfflineCoins();
         }
         
         public bool HasOfflineCoins()
@@ -54,6 +56,14 @@ namespace CNBData
 
         private void OnApplicationPause(bool pauseStatus)
         {
+            if (pauseStatus)
+            {
+                Offline();
+            }
+            else
+            {
+                CalculateOfflineCoins();
+            }
         }
 
         /// <summary>
@@ -64,8 +74,33 @@ namespace CNBData
             Offline();
         }
 
+        /// <summary>
+        /// At least secondForOffline seconds away earn coins, for at most offlineEarningMaxTime
+        /// seconds: the first quarter of that time at coinEachMinute1 a minute, the next at
+        /// coinEachMinute2, and so on, times the offline-earnings upgrade. The time counted is
+        /// then used up, so it earns only once.
+        /// </summary>
         private void CalculateOfflineCoins()
         {
+            if (!PlayerPrefs.HasKey(UNITY_CNB_OFFLINE_TIME))
+            {
+                return;
+            }
+            long secondsAway = TimeUtils.GetCurrentUTSeconds() - long.Parse(PlayerPrefs.GetString(UNITY_CNB_OFFLINE_TIME));
+            if (secondsAway < secondForOffline)
+            {
+                return;
+            }
+            int[] coinsEachMinute = { coinEachMinute1, coinEachMinute2, coinEachMinute3, coinEachMinute4 };
+            float minutesAway = Math.Min(secondsAway, offlineEarningMaxTime) / 60f;
+            float minutesEachRate = offlineEarningMaxTime / 60f / coinsEachMinute.Length;
+            float coins = 0f;
+            for (int i = 0; i < coinsEachMinute.Length; i++)
+            {
+                coins += coinsEachMinute[i] * Mathf.Max(0f, Mathf.Min(minutesEachRate, minutesAway - i * minutesEachRate));
+            }
+            _curOfflineCoins = (int)(coins * CNBDataHolder.StatData.CurOfflineProperty());
+            Offline();
         }
     }
 }
