@@ -415,11 +415,11 @@ namespace UnityEngine
     /// <summary>Finds a component's message methods by name, private ones included, as Unity does.</summary>
     internal static class Messages
     {
-        private static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> s_Cache = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
+        private static readonly Dictionary<(Type, string), MethodInfo[]> s_Cache = new Dictionary<(Type, string), MethodInfo[]>();
 
         private static MethodInfo[] Find(Type type, string name)
         {
-            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
+            (Type, string) key = (type, name);
             MethodInfo[] found;
             if (!s_Cache.TryGetValue(key, out found))
             {
