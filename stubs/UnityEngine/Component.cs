@@ -230,8 +230,8 @@ namespace UnityEngine
         internal bool Done;
         private readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         private int m_ResumeFrame;
-        private float m_ResumeTime = -1f;
-        private float m_ResumeRealtime = -1f;
+        private double m_ResumeTime = -1.0;
+        private double m_ResumeRealtime = -1.0;
         private bool m_EndOfFrame;
         private Coroutine m_Awaited;
 
@@ -267,13 +267,13 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (m_ResumeTime >= 0f)
+            if (m_ResumeTime >= 0.0)
             {
-                return Time.time >= m_ResumeTime;
+                return Time.s_Time >= m_ResumeTime - 1E-06;
             }
-            if (m_ResumeRealtime >= 0f)
+            if (m_ResumeRealtime >= 0.0)
             {
-                return Time.realtimeSinceStartup >= m_ResumeRealtime;
+                return Time.s_UnscaledTime >= m_ResumeRealtime - 1E-06;
             }
             return true;
         }
@@ -281,8 +281,8 @@ namespace UnityEngine
         /// <summary>Moves the routine to its next yield and records what that yield waits for.</summary>
         internal void Step()
         {
-            m_ResumeTime = -1f;
-            m_ResumeRealtime = -1f;
+            m_ResumeTime = -1.0;
+            m_ResumeRealtime = -1.0;
             m_EndOfFrame = false;
             m_Awaited = null;
             while (!Done)
@@ -318,11 +318,11 @@ namespace UnityEngine
                 m_ResumeFrame = Time.frameCount + 1;
                 if (current is WaitForSeconds)
                 {
-                    m_ResumeTime = Time.time + ((WaitForSeconds)current).m_Seconds;
+                    m_ResumeTime = Time.s_Time + ((WaitForSeconds)current).m_Seconds;
                 }
                 else if (current is WaitForSecondsRealtime)
                 {
-                    m_ResumeRealtime = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)current).m_Seconds;
+                    m_ResumeRealtime = Time.s_UnscaledTime + ((WaitForSecondsRealtime)current).m_Seconds;
                 }
                 else if (current is WaitForEndOfFrame)
                 {

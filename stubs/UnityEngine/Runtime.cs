@@ -11,8 +11,9 @@ namespace UnityEngine
         /// <summary>The length of one frame of the player loop, in unscaled seconds.</summary>
         internal const float FrameStep = 1f / 60f;
 
-        internal static float s_Time;
-        internal static float s_UnscaledTime;
+        // Kept in double: added up over thousands of frames, a float would drift off whole seconds.
+        internal static double s_Time;
+        internal static double s_UnscaledTime;
         internal static float s_DeltaTime;
         internal static int s_FrameCount;
         private static float s_TimeScale = 1f;
@@ -40,17 +41,12 @@ namespace UnityEngine
 
         public static float time
         {
-            get { return s_Time; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return s_UnscaledTime; }
+            get { return (float)s_Time; }
         }
 
         public static float realtimeSinceStartup
         {
-            get { return s_UnscaledTime; }
+            get { return (float)s_UnscaledTime; }
         }
 
         public static int frameCount
