@@ -27,7 +27,7 @@ namespace StandIn
         }
 
         /// <summary>The finger on the screen: its x in screen pixels, or null when no finger is down.</summary>
-        public float? FingerX { get; private set; }
+        private float? m_FingerX;
 
         public void Frame()
         {
@@ -120,7 +120,7 @@ namespace StandIn
         /// <summary>Puts a finger down at screen x, low on the screen where the cannon is, and runs a frame.</summary>
         public void Press(float x)
         {
-            FingerX = x;
+            m_FingerX = x;
             FingerInput.Down(FingerPosition);
             Frame();
         }
@@ -128,7 +128,7 @@ namespace StandIn
         /// <summary>Moves the finger that is down to screen x and runs a frame.</summary>
         public void Drag(float x)
         {
-            FingerX = x;
+            m_FingerX = x;
             FingerInput.Move(FingerPosition);
             Frame();
         }
@@ -137,14 +137,14 @@ namespace StandIn
         public void Release()
         {
             Vector2 position = FingerPosition;
-            FingerX = null;
+            m_FingerX = null;
             FingerInput.Up(position);
             Frame();
         }
 
         private Vector2 FingerPosition
         {
-            get { return new Vector2(FingerX ?? UnityEngine.Screen.width / 2f, UnityEngine.Screen.height * 0.2f); }
+            get { return new Vector2(m_FingerX ?? UnityEngine.Screen.width / 2f, UnityEngine.Screen.height * 0.2f); }
         }
 
         /// <summary>The active objects, one a line, indented by depth, each followed by the text of its enabled Text components.</summary>

@@ -21,12 +21,6 @@ namespace UnityEngine
             get { return m_GameObject.transform; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         internal override string NameOf()
         {
             return m_GameObject == null ? "" : m_GameObject.name;
@@ -57,30 +51,11 @@ namespace UnityEngine
             return m_GameObject.GetComponentInChildren<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
         public T GetComponentInParent<T>()
         {
             return m_GameObject.GetComponentInParent<T>();
         }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            m_GameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            m_GameObject.SendMessage(methodName);
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.CompareTag(tag);
-        }
     }
 
     public class Behaviour : Component
@@ -145,17 +120,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in SceneRuntime.Coroutines.ToArray())
-            {
-                if (c.Owner == this && c.Root == routine)
-                {
-                    c.Stop();
-                }
-            }
-        }
-
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in SceneRuntime.Coroutines.ToArray())
@@ -178,15 +142,6 @@ namespace UnityEngine
             SceneRuntime.Invokes.Add(new SceneRuntime.Invocation(this, methodName, Time.time + time));
         }
 
-        public void CancelInvoke(string methodName)
-        {
-            SceneRuntime.Invokes.RemoveAll(i => i.Target == this && i.Method == methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     /// <summary>The base of what a coroutine can yield to wait.</summary>
@@ -225,7 +180,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Root;
         internal readonly string MethodName;
         internal bool Done;
         private readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
@@ -238,7 +192,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Root = routine;
             MethodName = Messages.IteratorMethodName(routine);
             m_Stack.Push(routine);
         }

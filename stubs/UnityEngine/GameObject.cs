@@ -13,7 +13,6 @@ namespace UnityEngine
         [NonSerialized] private Transform m_Transform;
 
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object")
         {
@@ -195,21 +194,6 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         /// <summary>
         /// The first active object with that name. A name with '/' is a path: the object's parents
         /// must carry the names before the last '/' (a leading '/' starts at a root).
@@ -239,11 +223,6 @@ namespace UnityEngine
                 t = t.parent;
             }
             return !rooted || t == null;
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
         }
     }
 }

@@ -116,11 +116,6 @@ namespace UnityEngine
             Destroy(obj, 0f);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            SceneRuntime.DestroyNow(obj);
-        }
-
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (Object found in SceneRuntime.FindObjectsOfType(typeof(T)))

@@ -2,12 +2,11 @@
 // sibling order, and local position, rotation and scale composed through the parents into world
 // values. Every GameObject here carries a RectTransform; its anchoredPosition is the local x and y.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform m_Parent;
         [NonSerialized] internal readonly List<Transform> m_Children = new List<Transform>();
@@ -117,15 +116,6 @@ namespace UnityEngine
             return t.gameObject.m_InScene;
         }
 
-        public void SetAsLastSibling()
-        {
-            if (m_Parent != null)
-            {
-                m_Parent.m_Children.Remove(this);
-                m_Parent.m_Children.Add(this);
-            }
-        }
-
         public void SetAsFirstSibling()
         {
             SetSiblingIndex(0);
@@ -138,11 +128,6 @@ namespace UnityEngine
                 m_Parent.m_Children.Remove(this);
                 m_Parent.m_Children.Insert(Math.Max(0, Math.Min(index, m_Parent.m_Children.Count)), this);
             }
-        }
-
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
         }
 
         public Vector3 localPosition
@@ -193,17 +178,17 @@ namespace UnityEngine
             set { m_LocalRotation = m_Parent == null ? Valid(value) : Quaternion.Inverse(m_Parent.rotation) * Valid(value); }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
 
-        public Vector3 TransformPoint(Vector3 local)
+        internal Vector3 TransformPoint(Vector3 local)
         {
             return position + rotation * Vector3.Scale(lossyScale, local);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 world)
+        internal Vector3 InverseTransformPoint(Vector3 world)
         {
             Vector3 scale = lossyScale;
             Vector3 unrotated = Quaternion.Inverse(rotation) * (world - position);
@@ -215,20 +200,10 @@ namespace UnityEngine
             m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle));
-        }
-
         /// <summary>Moves by translation along the object's own axes, as Space.Self does.</summary>
         public void Translate(Vector3 translation)
         {
             position = position + rotation * translation;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_Children.ToArray().GetEnumerator();
         }
 
         private static float Divide(float a, float b)
