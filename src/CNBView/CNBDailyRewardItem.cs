@@ -68,7 +68,7 @@ namespace CNBView
                 case DailyRewardType.Diamond:
                     rewardIconPath = "DailyReward/cnb_dr_reward_diamonds";
                     rewardCount.text = " " + Singleton<CNBDataMananger>.Instance
-                    .NumberFormat(MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardCoinCount(model.RewardCount),false) + " ";
+                    .NumberFormat((int)model.RewardCount,false) + " ";
                     break;
                 case DailyRewardType.Box:
                     rewardIconPath = "DailyReward/cnb_dr_reward_chest";

@@ -1,0 +1,120 @@
+using CNBData;
+using CNBGame;
+using CNBView;
+using CNBViewSpin;
+using GiftVideoAds;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static CNBData.CNBTimeLimitAdditionFunctionManager;
+
+namespace CNBGame.Tests
+{
+    /// <summary>
+    /// The daily gift, the daily tasks, the boosts' icons, and the result screens that no line of
+    /// the game opens, opened by path as their callers would.
+    /// </summary>
+    public class DailyAndResultTests : GameTest
+    {
+        private static CNBDataMananger Data
+        {
+            get { return Singleton<CNBDataMananger>.Instance; }
+        }
+
+        private static CNBDailyFunctionDataManager Daily
+        {
+            get { return MonoSingleton<CNBDailyFunctionDataManager>.Instance; }
+        }
+
+        private static CNBGameController Game
+        {
+            get { return MonoSingleton<CNBGameController>.Instance; }
+        }
+
+        private static string TextOf(GameObject view, string child)
+        {
+            return GameUIUtils.CollectAllGameObjects(view)[child].GetComponent<Text>().text;
+        }
+
+        /// <summary>Opens the daily tasks as their widget does, once the home screen has found them enabled.</summary>
+        private GameObject OpenDailyTasks()
+        {
+            GameObject view = WindowManager.ShowView("DailyTasks/CNBDailyTasksView", 10);
+            Player.Run(0.5f);
+            return view;
+        }
+
+        [Fact]
+        public void TheDailyGiftShowsTheDaysAndGrantsTodaysCoinsOnce()
+        {
+            Boot();
+            Assert.True(Daily.IsNewDay());
+            GameObject view = WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+            Player.Run(0.5f);
+            string screen = Player.Screen();
+            Assert.Contains("DayNum \"Today\"", screen);
+            Assert.Contains("DayNum \"Day 15\"", screen);
+            // Day 1 pays the four upgrade costs of level 1 once: 25 + 30 + 15 + 20.
+            Assert.Contains("RewardCount \" 90 \"", screen);
+
+            Player.Tap("ClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(90, Data.Coin);
+            Assert.Equal(2, Daily.DailyRewardDay);
+            Assert.Contains("DayNum \"Claimed\"", Player.Screen());
+            Player.Tap("ClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(90, Data.Coin);
+
+            Restart();
+            Assert.Equal(90, Data.Coin);
+            Assert.False(Daily.IsNewDay());
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheDailyGiftOfTheThirdDayGrantsGems()
+        {
+            Boot();
+            Daily.DailyRewardDay = 3;
+            int gems = Data.Diamond;
+            WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+            Player.Run(0.5f);
+            Assert.Contains("RewardCount \" 5 \"", Player.Screen());
+
+            Player.Tap("ClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(gems + 5, Data.Diamond);
+            Assert.Equal(0, Data.Coin);
+            Assert.Equal(4, Daily.DailyRewardDay);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheDailyGiftBoxPaysItsCoinsThenStartsItsBoost()
+        {
+            Boot();
+            Daily.DailyRewardDay = 5;
+            WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+            Player.Run(0.5f);
+            Player.Tap("ClickBtn");
+            GameObject box = WindowManager.GetView("DailyReward/CNBDailyRewardBoxReward");
+            Assert.NotNull(box);
+            Player.Run(2f);
+
+            Player.Tap("ContinueBtn");
+            Assert.Equal(200, Data.Coin);
+            Assert.Equal("Double fire speed", TextOf(box, "RewardDes"));
+            Assert.Equal("x300s", TextOf(box, "RewardCount"));
+            Player.Run(0.5f);
+
+            Player.Tap("ContinueBtn");
+            Player.Run(0.1f);
+            Assert.Null(WindowManager.GetView("DailyReward/CNBDailyRewardBoxReward"));
+            Assert.Equal(6, Daily.DailyRewardDay);
+            Assert.Equal(2, MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionValue(DoubleFunctionType.FireSpeed));
+            Assert.Contains("timeText \"05:00\"", Player.Screen());
+            Assert.Empty(Player.Errors);
+        }
+    }
+}
