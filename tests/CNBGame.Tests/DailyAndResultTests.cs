@@ -116,5 +116,24 @@ namespace CNBGame.Tests
             Assert.Contains("timeText \"05:00\"", Player.Screen());
             Assert.Empty(Player.Errors);
         }
+
+        [Fact]
+        public void ABoostShowsItsCountdownIconUntilItEnds()
+        {
+            Boot();
+            // Three seconds of double coins, as a reward grants them.
+            MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AddAdditionFunctionTime(DoubleFunctionType.Coins, 0.05f);
+            Player.Frame();
+            GameObject icon = GameObject.Find("CNBDoubleStatuView/statusContent/StatusWidget(Clone)");
+            Assert.NotNull(icon);
+            Assert.Equal("00:03", TextOf(icon, "timeText"));
+            Player.Run(1.05f);
+            Assert.Equal("00:02", TextOf(icon, "timeText"));
+
+            Player.Run(2.5f);
+            Assert.False(icon);
+            Assert.Equal(1, MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionValue(DoubleFunctionType.Coins));
+            Assert.Empty(Player.Errors);
+        }
     }
 }
