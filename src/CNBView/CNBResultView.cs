@@ -93,11 +93,11 @@ namespace CNBView
 			CheckSpinShow();
 
 			bonusBG.SetActive(false);
-			// When these conditions hold, only the doubled coin label is filled; bonusBG stays
-			// hidden on both paths.
+			// When these conditions hold, bonusBG shows the doubled coin offer; otherwise it stays
+			// hidden.
 			if (MonoSingleton<CNBGameController>.Instance.CanShowGameResultBonus() && GiftVideoAdsHelper.Instance.IsVideoReady("global"))
 			{
-				bonusBG.SetActive(false);
+				bonusBG.SetActive(true);
 				coinNum.text = (MonoSingleton<CNBGameController>.Instance.CurCoin * 2).ToString();
 			}
 

@@ -135,5 +135,27 @@ namespace CNBGame.Tests
             Assert.Equal(1, MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionValue(DoubleFunctionType.Coins));
             Assert.Empty(Player.Errors);
         }
+
+        [Fact]
+        public void TheResultScreenDoublesTheRoundsCoins()
+        {
+            Boot();
+            GiftVideoAdsHelper.VideosReady = true;
+            // A round half done that picked up 20 coins.
+            Game.AddCoin(20);
+            Game.CurUpgradeProcess = 0.5f;
+            MonoSingleton<CNBGameData>.Instance.HasShowSpinGuide = true;
+            WindowManager.ShowView("CNBResultView", 10);
+            Player.Run(0.5f);
+            Assert.Contains("coinNum \"40\"", Player.Screen());
+            Assert.Contains("processText \"50% completed\"", Player.Screen());
+            Assert.Equal("result", GameObject.Find("CNBResultView/container/Content/CNBFunctionEntrance/CNBLuckySpinContainer")
+                .GetComponent<CNBSpinEnterContainer>().ShowPlace);
+
+            Player.Tap("getBonus");
+            Player.Run(1.5f);
+            Assert.Equal(60, Data.Coin);
+            Assert.Empty(Player.Errors);
+        }
     }
 }
