@@ -137,6 +137,96 @@ namespace CNBGame.Tests
         }
 
         [Fact]
+        public void TheDailyTasksCountPlaysBlastsAndTheResultsScore()
+        {
+            Boot();
+            Assert.True(Daily.CanShowDailyTasks());
+            // A round counts its start and each ball it blasts, and leaves its score.
+            Daily.DailyPlayTimes++;
+            Daily.DailyBlastBalls += 3;
+            Game.AddScore(120);
+            WindowManager.ShowView("CNBResultView", 10);
+            Player.Run(0.5f);
+            Assert.Equal(120, Daily.DailyScore);
+
+            OpenDailyTasks();
+            string screen = Player.Screen();
+            Assert.Contains("TaskDescribe \"Score 300 points in one game\"", screen);
+            Assert.Contains("ItemProgressDes \"120/300\"", screen);
+            Assert.Contains("ItemProgressDes \"3/20\"", screen);
+            Assert.Contains("ItemProgressDes \"1/5\"", screen);
+
+            Restart();
+            Assert.Equal(1, Daily.DailyPlayTimes);
+            Assert.Equal(3, Daily.DailyBlastBalls);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ACompletedTaskShowsTheTip()
+        {
+            Boot();
+            Daily.CanShowDailyTasks();
+            Daily.DailyPlayTimes += 5;
+            GameObject tip = WindowManager.GetView("DailyTasks/CNBDailyTasksTip");
+            Assert.NotNull(tip);
+            Assert.Equal("Play 5 games", TextOf(tip, "Description"));
+            Assert.Equal(DailyTasksStatus.Complete, Daily.GetDailyTasksStatus(DailyTasksType.PlayTimes));
+
+            Player.Run(2.1f);
+            Assert.Null(WindowManager.GetView("DailyTasks/CNBDailyTasksTip"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ACompleteTasksClaimPaysCoins()
+        {
+            Boot();
+            Daily.CanShowDailyTasks();
+            Daily.DailySpinTimes++;
+            OpenDailyTasks();
+            Assert.Contains("ItemProgressDes \"Claim\"", Player.Screen());
+
+            // The spin task is the last row.
+            Player.Tap("ItemProgressBg");
+            Player.Run(1.5f);
+            // Reward 2 of the tasks: the mean upgrade cost, 22.5, rounded up to 100, twice.
+            Assert.Equal(200, Data.Coin);
+            Assert.Equal(DailyTasksStatus.Received, Daily.GetDailyTasksStatus(DailyTasksType.SpinTimes));
+            Assert.Equal(1, Daily.DailyTaskCompleteTimes);
+            Assert.Contains("ChestClickDes \"1/5\"", Player.Screen());
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheFifthClaimCompletesTheBoxWhoseClaimPays()
+        {
+            Boot();
+            Daily.CanShowDailyTasks();
+            foreach (DailyTasksType type in new[] { DailyTasksType.Score, DailyTasksType.BlastBalls, DailyTasksType.UpgradeTimes, DailyTasksType.PlayTimes })
+            {
+                Daily.SetDailyTasksStatu(type, DailyTasksStatus.Received);
+            }
+            Daily.DailyTaskCompleteTimes = 4;
+            Daily.DailySpinTimes++;
+            OpenDailyTasks();
+            Assert.Contains("ChestClickDes \"4/5\"", Player.Screen());
+
+            Player.Tap("ItemProgressBg");
+            Player.Run(1.5f);
+            Assert.Equal(200, Data.Coin);
+            Assert.Equal(DailyTasksStatus.Complete, Daily.GetDailyTasksStatus(DailyTasksType.Box));
+            Assert.Contains("ChestClickDes \"Claim\"", Player.Screen());
+
+            Player.Tap("ChestClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(700, Data.Coin);
+            Assert.Equal(DailyTasksStatus.Received, Daily.GetDailyTasksStatus(DailyTasksType.Box));
+            Assert.Contains("ChestClickDes \"Next in ", Player.Screen());
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
         public void TheResultScreenDoublesTheRoundsCoins()
         {
             Boot();
