@@ -247,5 +247,26 @@ namespace CNBGame.Tests
             Assert.Equal(60, Data.Coin);
             Assert.Empty(Player.Errors);
         }
+
+        [Fact]
+        public void TheBonusViewTradesGemsForCoins()
+        {
+            Boot();
+            Data.Diamond = 100;
+            Game.AddCoin(20);
+            WindowManager.ShowView("CNBGameResultBonusView", 10).GetComponent<CNBGameResultBonusView>()
+                .SetBonusFrom(CNBGameResultBonusView.BonusFromType.GameOver);
+            Player.Run(0.5f);
+            Assert.Contains("diamondNum \"10\"", Player.Screen());
+
+            Player.Tap("diamondBtn");
+            Player.Run(2f);
+            Assert.Equal(90, Data.Diamond);
+            Assert.Null(WindowManager.GetView("CNBGameResultBonusView"));
+            // The gem multiple of the round's coins is 4, 5 or 6 by the result table's weights.
+            int gained = Data.Coin - 20;
+            Assert.Contains(gained, new[] { 80, 100, 120 });
+            Assert.Empty(Player.Errors);
+        }
     }
 }
