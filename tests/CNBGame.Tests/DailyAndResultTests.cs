@@ -268,5 +268,28 @@ namespace CNBGame.Tests
             Assert.Contains(gained, new[] { 80, 100, 120 });
             Assert.Empty(Player.Errors);
         }
+
+        [Fact]
+        public void TheCompleteLevelViewContinuesIntoTheNextLevel()
+        {
+            Boot();
+            // What a passed level leaves: the next level and the upgrade state.
+            MonoSingleton<CNBGameData>.Instance.GameLevel = 2;
+            Game.CurGameStatus = CNBGameStatus.Upgrade;
+            WindowManager.ShowView("CNBCompleteLevelView", 10);
+            Player.Run(1.5f);
+            Assert.Contains("des \"Level 1 Cleared!\"", Player.Screen());
+
+            Player.Tap("continueBtn");
+            Player.Run(1f);
+            Assert.Equal(CNBGameStatus.Upgrade, Game.CurGameStatus);
+            Player.Press(700);
+            Player.Release();
+            Player.Run(0.5f);
+            Assert.Equal(CNBGameStatus.Gaming, Game.CurGameStatus);
+            Assert.Null(WindowManager.GetView("CNBCompleteLevelView"));
+            Assert.Equal(2, MonoSingleton<CNBGameData>.Instance.GameLevel);
+            Assert.Empty(Player.Errors);
+        }
     }
 }
