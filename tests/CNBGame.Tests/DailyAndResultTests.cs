@@ -291,5 +291,24 @@ namespace CNBGame.Tests
             Assert.Equal(2, MonoSingleton<CNBGameData>.Instance.GameLevel);
             Assert.Empty(Player.Errors);
         }
+
+        [Fact]
+        public void TheMaxLevelViewAdvancesTheCannonForGems()
+        {
+            Boot();
+            CNBDataHolder.StatData.CurSpeedLevel = 25;
+            Data.Diamond = 100;
+            WindowManager.ShowView("CNBMaxLevelUpgradeView", 10).GetComponent<CNBMaxLevelUpgradeView>().mUpgradeModel =
+                new CNBMaxLevelUpgradeModel { oldMaxLevel = 25, newMaxLevel = 50, diamondCost = 50, upgradeType = CNBUpgradeManager.GameUpgradeType.fire_speed };
+            Player.Run(0.5f);
+            Assert.Contains("mNewMaxLevel \"LV.50\"", Player.Screen());
+
+            Player.Tap("mUpgradeButton");
+            Player.Run(0.5f);
+            Assert.Null(WindowManager.GetView("CNBMaxLevelUpgradeView"));
+            Assert.Equal(2, CNBDataHolder.StatData.CurrentStatAdvanceStage);
+            Assert.Equal(50, Data.Diamond);
+            Assert.Empty(Player.Errors);
+        }
     }
 }
