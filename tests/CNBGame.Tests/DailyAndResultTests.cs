@@ -310,5 +310,23 @@ namespace CNBGame.Tests
             Assert.Equal(50, Data.Diamond);
             Assert.Empty(Player.Errors);
         }
+
+        [Fact]
+        public void TheContinueViewRevivesForGems()
+        {
+            Boot();
+            Data.Diamond = 100;
+            Game.CurGameStatus = CNBGameStatus.Wait;
+            WindowManager.ShowView("CNBContinueView", 10);
+            Player.Run(1.1f);
+            Assert.Contains("countDownText \"4\"", Player.Screen());
+
+            Player.Tap("diamondBtn");
+            Player.Run(0.1f);
+            Assert.Equal(80, Data.Diamond);
+            Assert.Equal(CNBGameStatus.Gaming, Game.CurGameStatus);
+            Assert.Null(WindowManager.GetView("CNBContinueView"));
+            Assert.Empty(Player.Errors);
+        }
     }
 }
