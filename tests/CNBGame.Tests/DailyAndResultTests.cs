@@ -1,0 +1,332 @@
+using CNBData;
+using CNBGame;
+using CNBView;
+using CNBViewSpin;
+using GiftVideoAds;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static CNBData.CNBTimeLimitAdditionFunctionManager;
+
+namespace CNBGame.Tests
+{
+    /// <summary>
+    /// The daily gift, the daily tasks, the boosts' icons, and the result screens that no line of
+    /// the game opens, opened by path as their callers would.
+    /// </summary>
+    public class DailyAndResultTests : GameTest
+    {
+        private static CNBDataMananger Data
+        {
+            get { return Singleton<CNBDataMananger>.Instance; }
+        }
+
+        private static CNBDailyFunctionDataManager Daily
+        {
+            get { return MonoSingleton<CNBDailyFunctionDataManager>.Instance; }
+        }
+
+        private static CNBGameController Game
+        {
+            get { return MonoSingleton<CNBGameController>.Instance; }
+        }
+
+        private static string TextOf(GameObject view, string child)
+        {
+            return GameUIUtils.CollectAllGameObjects(view)[child].GetComponent<Text>().text;
+        }
+
+        /// <summary>Opens the daily tasks as their widget does, once the home screen has found them enabled.</summary>
+        private GameObject OpenDailyTasks()
+        {
+            GameObject view = WindowManager.ShowView("DailyTasks/CNBDailyTasksView", 10);
+            Player.Run(0.5f);
+            return view;
+        }
+
+        [Fact]
+        public void TheDailyGiftShowsTheDaysAndGrantsTodaysCoinsOnce()
+        {
+            Boot();
+            Assert.True(Daily.IsNewDay());
+            GameObject view = WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+            Player.Run(0.5f);
+            string screen = Player.Screen();
+            Assert.Contains("DayNum \"Today\"", screen);
+            Assert.Contains("DayNum \"Day 15\"", screen);
+            // Day 1 pays the four upgrade costs of level 1 once: 25 + 30 + 15 + 20.
+            Assert.Contains("RewardCount \" 90 \"", screen);
+
+            Player.Tap("ClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(90, Data.Coin);
+            Assert.Equal(2, Daily.DailyRewardDay);
+            Assert.Contains("DayNum \"Claimed\"", Player.Screen());
+            Player.Tap("ClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(90, Data.Coin);
+
+            Restart();
+            Assert.Equal(90, Data.Coin);
+            Assert.False(Daily.IsNewDay());
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheDailyGiftOfTheThirdDayGrantsGems()
+        {
+            Boot();
+            Daily.DailyRewardDay = 3;
+            int gems = Data.Diamond;
+            WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+            Player.Run(0.5f);
+            Assert.Contains("RewardCount \" 5 \"", Player.Screen());
+
+            Player.Tap("ClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(gems + 5, Data.Diamond);
+            Assert.Equal(0, Data.Coin);
+            Assert.Equal(4, Daily.DailyRewardDay);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheDailyGiftBoxPaysItsCoinsThenStartsItsBoost()
+        {
+            Boot();
+            Daily.DailyRewardDay = 5;
+            WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+            Player.Run(0.5f);
+            Player.Tap("ClickBtn");
+            GameObject box = WindowManager.GetView("DailyReward/CNBDailyRewardBoxReward");
+            Assert.NotNull(box);
+            Player.Run(2f);
+
+            Player.Tap("ContinueBtn");
+            Assert.Equal(200, Data.Coin);
+            Assert.Equal("Double fire speed", TextOf(box, "RewardDes"));
+            Assert.Equal("x300s", TextOf(box, "RewardCount"));
+            Player.Run(0.5f);
+
+            Player.Tap("ContinueBtn");
+            Player.Run(0.1f);
+            Assert.Null(WindowManager.GetView("DailyReward/CNBDailyRewardBoxReward"));
+            Assert.Equal(6, Daily.DailyRewardDay);
+            Assert.Equal(2, MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionValue(DoubleFunctionType.FireSpeed));
+            Assert.Contains("timeText \"05:00\"", Player.Screen());
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ABoostShowsItsCountdownIconUntilItEnds()
+        {
+            Boot();
+            // Three seconds of double coins, as a reward grants them.
+            MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AddAdditionFunctionTime(DoubleFunctionType.Coins, 0.05f);
+            Player.Frame();
+            GameObject icon = GameObject.Find("CNBDoubleStatuView/statusContent/StatusWidget(Clone)");
+            Assert.NotNull(icon);
+            Assert.Equal("00:03", TextOf(icon, "timeText"));
+            Player.Run(1.05f);
+            Assert.Equal("00:02", TextOf(icon, "timeText"));
+
+            Player.Run(2.5f);
+            Assert.False(icon);
+            Assert.Equal(1, MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionValue(DoubleFunctionType.Coins));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheDailyTasksCountPlaysBlastsAndTheResultsScore()
+        {
+            Boot();
+            Assert.True(Daily.CanShowDailyTasks());
+            // A round counts its start and each ball it blasts, and leaves its score.
+            Daily.DailyPlayTimes++;
+            Daily.DailyBlastBalls += 3;
+            Game.AddScore(120);
+            WindowManager.ShowView("CNBResultView", 10);
+            Player.Run(0.5f);
+            Assert.Equal(120, Daily.DailyScore);
+
+            OpenDailyTasks();
+            string screen = Player.Screen();
+            Assert.Contains("TaskDescribe \"Score 300 points in one game\"", screen);
+            Assert.Contains("ItemProgressDes \"120/300\"", screen);
+            Assert.Contains("ItemProgressDes \"3/20\"", screen);
+            Assert.Contains("ItemProgressDes \"1/5\"", screen);
+
+            Restart();
+            Assert.Equal(1, Daily.DailyPlayTimes);
+            Assert.Equal(3, Daily.DailyBlastBalls);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ACompletedTaskShowsTheTip()
+        {
+            Boot();
+            Daily.CanShowDailyTasks();
+            Daily.DailyPlayTimes += 5;
+            GameObject tip = WindowManager.GetView("DailyTasks/CNBDailyTasksTip");
+            Assert.NotNull(tip);
+            Assert.Equal("Play 5 games", TextOf(tip, "Description"));
+            Assert.Equal(DailyTasksStatus.Complete, Daily.GetDailyTasksStatus(DailyTasksType.PlayTimes));
+
+            Player.Run(2.1f);
+            Assert.Null(WindowManager.GetView("DailyTasks/CNBDailyTasksTip"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ACompleteTasksClaimPaysCoins()
+        {
+            Boot();
+            Daily.CanShowDailyTasks();
+            Daily.DailySpinTimes++;
+            OpenDailyTasks();
+            Assert.Contains("ItemProgressDes \"Claim\"", Player.Screen());
+
+            // The spin task is the last row.
+            Player.Tap("ItemProgressBg");
+            Player.Run(1.5f);
+            // Reward 2 of the tasks: the mean upgrade cost, 22.5, rounded up to 100, twice.
+            Assert.Equal(200, Data.Coin);
+            Assert.Equal(DailyTasksStatus.Received, Daily.GetDailyTasksStatus(DailyTasksType.SpinTimes));
+            Assert.Equal(1, Daily.DailyTaskCompleteTimes);
+            Assert.Contains("ChestClickDes \"1/5\"", Player.Screen());
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheFifthClaimCompletesTheBoxWhoseClaimPays()
+        {
+            Boot();
+            Daily.CanShowDailyTasks();
+            foreach (DailyTasksType type in new[] { DailyTasksType.Score, DailyTasksType.BlastBalls, DailyTasksType.UpgradeTimes, DailyTasksType.PlayTimes })
+            {
+                Daily.SetDailyTasksStatu(type, DailyTasksStatus.Received);
+            }
+            Daily.DailyTaskCompleteTimes = 4;
+            Daily.DailySpinTimes++;
+            OpenDailyTasks();
+            Assert.Contains("ChestClickDes \"4/5\"", Player.Screen());
+
+            Player.Tap("ItemProgressBg");
+            Player.Run(1.5f);
+            Assert.Equal(200, Data.Coin);
+            Assert.Equal(DailyTasksStatus.Complete, Daily.GetDailyTasksStatus(DailyTasksType.Box));
+            Assert.Contains("ChestClickDes \"Claim\"", Player.Screen());
+
+            Player.Tap("ChestClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(700, Data.Coin);
+            Assert.Equal(DailyTasksStatus.Received, Daily.GetDailyTasksStatus(DailyTasksType.Box));
+            Assert.Contains("ChestClickDes \"Next in ", Player.Screen());
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheResultScreenDoublesTheRoundsCoins()
+        {
+            Boot();
+            GiftVideoAdsHelper.VideosReady = true;
+            // A round half done that picked up 20 coins.
+            Game.AddCoin(20);
+            Game.CurUpgradeProcess = 0.5f;
+            MonoSingleton<CNBGameData>.Instance.HasShowSpinGuide = true;
+            WindowManager.ShowView("CNBResultView", 10);
+            Player.Run(0.5f);
+            Assert.Contains("coinNum \"40\"", Player.Screen());
+            Assert.Contains("processText \"50% completed\"", Player.Screen());
+            Assert.Equal("result", GameObject.Find("CNBResultView/container/Content/CNBFunctionEntrance/CNBLuckySpinContainer")
+                .GetComponent<CNBSpinEnterContainer>().ShowPlace);
+
+            Player.Tap("getBonus");
+            Player.Run(1.5f);
+            Assert.Equal(60, Data.Coin);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheBonusViewTradesGemsForCoins()
+        {
+            Boot();
+            Data.Diamond = 100;
+            Game.AddCoin(20);
+            WindowManager.ShowView("CNBGameResultBonusView", 10).GetComponent<CNBGameResultBonusView>()
+                .SetBonusFrom(CNBGameResultBonusView.BonusFromType.GameOver);
+            Player.Run(0.5f);
+            Assert.Contains("diamondNum \"10\"", Player.Screen());
+
+            Player.Tap("diamondBtn");
+            Player.Run(2f);
+            Assert.Equal(90, Data.Diamond);
+            Assert.Null(WindowManager.GetView("CNBGameResultBonusView"));
+            // The gem multiple of the round's coins is 4, 5 or 6 by the result table's weights.
+            int gained = Data.Coin - 20;
+            Assert.Contains(gained, new[] { 80, 100, 120 });
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheCompleteLevelViewContinuesIntoTheNextLevel()
+        {
+            Boot();
+            // What a passed level leaves: the next level and the upgrade state.
+            MonoSingleton<CNBGameData>.Instance.GameLevel = 2;
+            Game.CurGameStatus = CNBGameStatus.Upgrade;
+            WindowManager.ShowView("CNBCompleteLevelView", 10);
+            Player.Run(1.5f);
+            Assert.Contains("des \"Level 1 Cleared!\"", Player.Screen());
+
+            Player.Tap("continueBtn");
+            Player.Run(1f);
+            Assert.Equal(CNBGameStatus.Upgrade, Game.CurGameStatus);
+            Player.Press(700);
+            Player.Release();
+            Player.Run(0.5f);
+            Assert.Equal(CNBGameStatus.Gaming, Game.CurGameStatus);
+            Assert.Null(WindowManager.GetView("CNBCompleteLevelView"));
+            Assert.Equal(2, MonoSingleton<CNBGameData>.Instance.GameLevel);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheMaxLevelViewAdvancesTheCannonForGems()
+        {
+            Boot();
+            CNBDataHolder.StatData.CurSpeedLevel = 25;
+            Data.Diamond = 100;
+            WindowManager.ShowView("CNBMaxLevelUpgradeView", 10).GetComponent<CNBMaxLevelUpgradeView>().mUpgradeModel =
+                new CNBMaxLevelUpgradeModel { oldMaxLevel = 25, newMaxLevel = 50, diamondCost = 50, upgradeType = CNBUpgradeManager.GameUpgradeType.fire_speed };
+            Player.Run(0.5f);
+            Assert.Contains("mNewMaxLevel \"LV.50\"", Player.Screen());
+
+            Player.Tap("mUpgradeButton");
+            Player.Run(0.5f);
+            Assert.Null(WindowManager.GetView("CNBMaxLevelUpgradeView"));
+            Assert.Equal(2, CNBDataHolder.StatData.CurrentStatAdvanceStage);
+            Assert.Equal(50, Data.Diamond);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheContinueViewRevivesForGems()
+        {
+            Boot();
+            Data.Diamond = 100;
+            Game.CurGameStatus = CNBGameStatus.Wait;
+            WindowManager.ShowView("CNBContinueView", 10);
+            Player.Run(1.1f);
+            Assert.Contains("countDownText \"4\"", Player.Screen());
+
+            Player.Tap("diamondBtn");
+            Player.Run(0.1f);
+            Assert.Equal(80, Data.Diamond);
+            Assert.Equal(CNBGameStatus.Gaming, Game.CurGameStatus);
+            Assert.Null(WindowManager.GetView("CNBContinueView"));
+            Assert.Empty(Player.Errors);
+        }
+    }
+}
