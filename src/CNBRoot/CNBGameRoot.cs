@@ -33,8 +33,8 @@ namespace CNBRoot
         {
             CreateScene();
 
-            Singleton<GiftConfigCache>.Instance.RegisterAsAnObserverToReceiveNativeConfig();
             Singleton<GiftConfigCache>.Instance.AddConfigReLoadedObserver(OnConfigReloaded);
+            Singleton<GiftConfigCache>.Instance.RegisterAsAnObserverToReceiveNativeConfig();
 
             CNBGameTheme.Init();
             CNBDataHolder.Init();

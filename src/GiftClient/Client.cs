@@ -7,7 +7,7 @@ namespace GiftClient
     /// <summary>
     /// The game's calls to its server. Each builds its API operation (whose route names the
     /// current user), sends the input as JSON through the network SDK, reads the answer into the
-    /// output class and calls back on the main thread, in a later frame, never inside the call.
+    /// output class and calls back on the main thread.
     /// </summary>
     public static class Client
     {

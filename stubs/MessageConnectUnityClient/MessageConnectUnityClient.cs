@@ -1,10 +1,9 @@
 // Stand-in for the native bridge (MessageConnectUnityClient): the channel through which the app's
 // native side sends named messages with text to receivers in the game, and gets their replies.
 // The only message this native side sends is "set_config", with the remote config of the game's
-// server (GiftServer/remote_config.json beside the program): it sends it once to each receiver
-// that registers for it, in the next frame, so that whatever the registering code sets up right
-// after registering is in place when the config arrives. A fresh scene (a new StandIn.Player)
-// drops the receivers.
+// server (GiftServer/remote_config.json beside the program), which it holds from the app's start:
+// it sends it to each receiver as soon as that registers for it. A fresh scene (a new
+// StandIn.Player) drops the receivers.
 using System;
 using System.Collections.Generic;
 using GiftServer;
@@ -30,14 +29,14 @@ public class MessageConnectUnityClient
 
     /// <summary>
     /// Makes receiver the one that gets the message of that name; what it returns is the reply to
-    /// the native side. A receiver of "set_config" gets the remote config in the next frame.
+    /// the native side. A receiver of "set_config" gets the remote config at once.
     /// </summary>
     public void AddMessageReceiver(string message, Func<string, string> receiver)
     {
         m_Receivers[message] = receiver;
         if (message == SetConfigMessage)
         {
-            LaterFrame.Post(() => Send(SetConfigMessage, GameServer.RemoteConfig()));
+            Send(SetConfigMessage, GameServer.RemoteConfig());
         }
     }
 

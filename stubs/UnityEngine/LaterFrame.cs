@@ -1,7 +1,6 @@
 // Part of the engine stand-in's player loop, with no Unity API of its own: the answers of the
-// outside services' stand-ins (the game server, the native bridge, the store, the ads) come back
-// through it on the main thread in a later frame, as they would on a device, never inside the
-// call that asked for them.
+// store's and the ads' stand-ins come back through it on the main thread in a later frame, as
+// they would on a device, never inside the call that asked for them.
 using System;
 using System.Collections.Generic;
 

@@ -48,15 +48,21 @@ namespace CNBGame.Tests
         }
 
         [Fact]
-        public void TheRefillTimerRestoresOneLifePerInterval()
+        public void TheRefillTimerRestoresOneLifePerIntervalAwayOrNot()
         {
             Boot();
             CNBDataHolder.LifeData.LostOneLife();
             CNBDataHolder.LifeData.LostOneLife();
+            Player.Run(3f);
+            Assert.InRange(CNBDataHolder.LifeData.LeftSecondsForRestoreCurrentLife, 20 * 60 - 3, 20 * 60 - 2);
 
-            Player.Run(20 * 60 + 1);
+            // Away for one interval: the next start finds one life restored and counts on.
+            Player.Quit();
+            PlayerPrefs.SetString("s_CNBLatestLifeRestoreDateKey", System.DateTime.UtcNow.AddMinutes(-20).ToString("yyyy-MM-dd HH:mm:ss"));
+            PlayerPrefs.Save();
+            Player = new StandIn.Player(PrefsPath);
+            Restart();
             Assert.Equal(4, CNBDataHolder.LifeData.LeftLife);
-            Assert.InRange(CNBDataHolder.LifeData.LeftSecondsForRestoreCurrentLife, 20 * 60 - 2, 20 * 60);
         }
 
         [Fact]

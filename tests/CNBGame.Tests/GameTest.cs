@@ -55,7 +55,9 @@ namespace CNBGame.Tests
                     }
                 }
             }
-            // As the data holder's static fields are set when the game first uses it.
+            // As the data holder's static fields are set when the game first uses them, once the
+            // remote config has come.
+            Singleton<GiftClient.GiftConfigCache>.Instance.RegisterAsAnObserverToReceiveNativeConfig();
             CNBDataHolder.StatData = new CNBCannonStatData();
             CNBDataHolder.DiamondData = new CNBDiamondData();
             CNBDataHolder.LifeData = MonoSingleton<CNBLifeData>.Instance;
