@@ -55,7 +55,12 @@ namespace CNBGame.Tests
                     }
                 }
             }
-            typeof(CNBDataHolder).TypeInitializer.Invoke(null, null);
+            // Invoking the holder's type initializer through reflection does nothing once the
+            // runtime has run it, so its fields are made anew here as its initializers make them.
+            CNBDataHolder.StatData = new CNBCannonStatData();
+            CNBDataHolder.DiamondData = new CNBDiamondData();
+            CNBDataHolder.LifeData = MonoSingleton<CNBLifeData>.Instance;
+            CNBDataHolder.LevelData = new CNBGameLevelData();
         }
 
         public void Dispose()
