@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using CNBData;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CNBGame.Tests
+{
+    public class HomeTests : GameTest
+    {
+        private static CNBDataMananger Data
+        {
+            get { return Singleton<CNBDataMananger>.Instance; }
+        }
+
+        private static CNBGameData GameData
+        {
+            get { return MonoSingleton<CNBGameData>.Instance; }
+        }
+
+        private string TextOf(string name)
+        {
+            return Player.Find(name).GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void TheHomeScreenShowsTheLevelBestScoreLivesWithTheRefillTimeAndGems()
+        {
+            Boot();
+            GameData.GameLevel = 3;
+            GameData.BestScore = 1234;
+            CNBDataHolder.LifeData.LostOneLife();
+            Player.Run(1.5f);
+
+            Assert.Equal("Lv. 3", TextOf("m_PlayButtonText"));
+            Assert.Equal("1234", TextOf("score"));
+            Assert.Equal("4", TextOf("m_LifeValueText"));
+            Assert.Equal("19:59", TextOf("m_LifeRestoreTimeText"));
+            Assert.Equal("50", TextOf("m_DiamondValueText"));
+            Assert.Equal("50", TextOf("diamondNum"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void SettingsOpenAndCloseTheVibrationSwitchIsSavedAndFeedbackOpensAMailLink()
+        {
+            Boot();
+            Player.Tap("settingBtn");
+            Player.Run(0.5f);
+            Assert.NotNull(WindowManager.GetView("CNBSettingView"));
+
+            Assert.True(Data.VibrateStatu);
+            Player.Tap("m_VibrateButton");
+            Assert.False(Data.VibrateStatu);
+
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                Player.Tap("m_FeedbackButton");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("OpenURL: mailto:feedback@studio.example?subject=Feedback for ", log.ToString());
+
+            Player.Tap("m_CloseButton");
+            Player.Run(0.5f);
+            Assert.Null(WindowManager.GetView("CNBSettingView"));
+
+            Restart();
+            Assert.False(Data.VibrateStatu);
+            Assert.Empty(Player.Errors);
+        }
+
+        private void LoseAllLivesAndTapPlay()
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                CNBDataHolder.LifeData.LostOneLife();
+            }
+            Player.Tap("m_PlayButton");
+            Player.Run(0.5f);
+            Assert.NotNull(WindowManager.GetView("CNBLifeRefillAlertView"));
+        }
+
+        [Fact]
+        public void WithNoLivesPlayOpensTheLifeRefillWhichRefillsForGems()
+        {
+            Boot();
+            LoseAllLivesAndTapPlay();
+            Assert.Equal("0", TextOf("m_LifeText"));
+            Assert.Equal("50", TextOf("m_DiamondText"));
+
+            Player.Tap("m_RefillButton");
+            Player.Run(0.5f);
+
+            Assert.Equal(5, CNBDataHolder.LifeData.LeftLife);
+            Assert.Equal(0, Data.Diamond);
+            Assert.Null(WindowManager.GetView("CNBLifeRefillAlertView"));
+            Assert.Equal("FULL", TextOf("m_LifeRestoreTimeText"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheLifeRefillIsRefusedWithoutEnoughGems()
+        {
+            Boot();
+            Data.Diamond = 30;
+            LoseAllLivesAndTapPlay();
+            Assert.False(Player.Find("m_RefillButton").GetComponent<Button>().interactable);
+
+            Player.Tap("m_RefillButton");
+            Player.Run(0.5f);
+
+            Assert.Equal(0, CNBDataHolder.LifeData.LeftLife);
+            Assert.Equal(30, Data.Diamond);
+            Assert.Empty(Player.Errors);
+        }
+    }
+}
