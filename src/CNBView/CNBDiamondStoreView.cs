@@ -103,7 +103,7 @@ namespace CNBView
         }
 
         /// <summary>
-        /// Builds the option table, but the table is never passed anywhere.
+        /// Posts the table as OnUserPackageShowStateChange; the coin and gem bar shows or hides by "isShow".
         /// </summary>
         private void UpdateUserPackageAddState(bool show)
         {
@@ -112,6 +112,7 @@ namespace CNBView
             parm.Add("HideDiamondAdd",show);
             parm.Add("isShowCoin",show);
             parm.Add("isShow",show);
+            NotificationCenter.DefaultCenter.PostNotification(this, CNBGame.CNBGameNotificationConst.OnUserPackageShowStateChange, parm);
         }
 
         void OnDestroy()

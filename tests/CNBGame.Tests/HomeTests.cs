@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using CNBData;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,6 +23,17 @@ namespace CNBGame.Tests
         private string TextOf(string name)
         {
             return Player.Find(name).GetComponent<Text>().text;
+        }
+
+        /// <summary>The active children of the object at that path in the open view: the items of a list.</summary>
+        private static Transform[] Items(string view, string list)
+        {
+            return WindowManager.GetView(view).transform.Find(list).Cast<Transform>().Where(item => item.gameObject.activeSelf).ToArray();
+        }
+
+        private static string TextOf(Transform item, string name)
+        {
+            return item.Find(name).GetComponent<Text>().text;
         }
 
         [Fact]
@@ -118,6 +130,46 @@ namespace CNBGame.Tests
 
             Assert.Equal(0, CNBDataHolder.LifeData.LeftLife);
             Assert.Equal(30, Data.Diamond);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheGemStoreListsThePacksAndTheStoreRefusesAPurchase()
+        {
+            Boot();
+            Player.Tap("addDiamond");
+            Player.Run(0.5f);
+
+            Assert.Equal("DIAMONDS SHOP", TextOf("TitleDesc"));
+            Assert.Equal(new[] { "$ 0.99", "$ 4.99", "$ 9.99", "$ 19.99", "$ 49.99", "$ 99.99" },
+                Items("StoreView/CNBDiamondStoreView", "Content").Select(item => TextOf(item, "BuyBtn/price")));
+            Assert.Null(Player.Find("diamondNum"));
+
+            Player.Tap("BuyBtn");
+            Player.Run(0.5f);
+            Assert.Equal(50, Data.Diamond);
+
+            Player.Tap("BackBtn");
+            Player.Run(0.1f);
+            Assert.Null(WindowManager.GetView("StoreView/CNBDiamondStoreView"));
+            Assert.Equal("50", TextOf("diamondNum"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void RemoveAdsIsRefusedByTheStoreAndAnApprovedPurchaseHidesTheButton()
+        {
+            Boot();
+            Player.Tap("noAdBtn");
+            Player.Run(0.5f);
+            Assert.False(Data.isNoAds);
+            Assert.NotNull(Player.Find("noAdBtn"));
+
+            UnityEngine.Purchasing.Store.Approve = true;
+            Player.Tap("noAdBtn");
+            Player.Run(0.5f);
+            Assert.True(Data.isNoAds);
+            Assert.Null(Player.Find("noAdBtn"));
             Assert.Empty(Player.Errors);
         }
     }
