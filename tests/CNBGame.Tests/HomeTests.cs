@@ -172,5 +172,56 @@ namespace CNBGame.Tests
             Assert.Null(Player.Find("noAdBtn"));
             Assert.Empty(Player.Errors);
         }
+
+        [Fact]
+        public void TheLevelChestOpensAtLevelTenAndGrantsItsRewardThroughTheChestView()
+        {
+            Boot();
+            Player.Tap("LevelChest");
+            Assert.Null(WindowManager.GetView("Chest/CNBChestOpenView"));
+
+            GameData.GameLevel = 10;
+            Player.Tap("LevelChest");
+            Player.Run(2f);
+            Assert.NotNull(WindowManager.GetView("Chest/CNBChestOpenView"));
+            int gems = int.Parse(TextOf("mRewardText_1").TrimStart('+'));
+            int coins = int.Parse(TextOf("mRewardText_2").TrimStart('+'));
+
+            Player.Tap("mClaimButton");
+            Player.Run(0.5f);
+            Assert.Equal(50 + gems, Data.Diamond);
+            Assert.Equal(coins, Data.Coin);
+            Assert.Equal("Lv. 20", TextOf("m_TargetText"));
+
+            Player.Run(2f);
+            Assert.Null(WindowManager.GetView("Chest/CNBChestOpenView"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheStarChestOpensAtTwentyStarsAndGrantsGemsAndLives()
+        {
+            Boot();
+            for (int level = 1; level <= 7; level++)
+            {
+                CNBDataHolder.LevelData.PassLevel(level, 3);
+            }
+            GameData.GameLevel = 8;
+            CNBDataHolder.LifeData.LostOneLife();
+            CNBDataHolder.LifeData.LostOneLife();
+            Assert.Equal("20/20", TextOf("m_ProgressText"));
+
+            Player.Tap("StarChest");
+            Player.Run(2f);
+            int gems = int.Parse(TextOf("mRewardText_1").TrimStart('+'));
+            Assert.Equal("+5", TextOf("mRewardText_2"));
+
+            Player.Tap("mClaimButton");
+            Player.Run(0.5f);
+            Assert.Equal(50 + gems, Data.Diamond);
+            Assert.Equal(5, CNBDataHolder.LifeData.LeftLife);
+            Assert.Equal("0/20", TextOf("m_ProgressText"));
+            Assert.Empty(Player.Errors);
+        }
     }
 }
