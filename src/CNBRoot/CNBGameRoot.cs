@@ -123,9 +123,10 @@ namespace CNBRoot
             }
         }
 
-        /// <summary>Once the home view has started and queued the spin guide, the other home pop-ups whose time has come join the queue.</summary>
+        /// <summary>Once the home view has started and, with the remote config a frame later, queued the spin guide, the other home pop-ups whose time has come join the queue.</summary>
         private IEnumerator OpenHomePopUps()
         {
+            yield return null;
             yield return null;
             if (Singleton<CNBSkinManager>.Instance.ReadyUnlockSkinDic.Count > 0)
             {

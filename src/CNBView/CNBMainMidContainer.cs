@@ -81,12 +81,16 @@ namespace CNBView {
 
             UpdatePlayButtonUI();
 
+            NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.ShowSpinGuide);
+            NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.OnGetRemoteConfig);
         }
 
        
         private void OnDestroy() {
             CNBData.CNBGameData.Instance.OnHighScoreChange -= OnHighScoreChange;
             CNBData.CNBGameData.Instance.OnGameLevelChange -= OnGameLevelChanged;
+            NotificationCenter.DefaultCenter.RemoveObserver(this, CNBGameNotificationConst.ShowSpinGuide);
+            NotificationCenter.DefaultCenter.RemoveObserver(this, CNBGameNotificationConst.OnGetRemoteConfig);
 
             // Both sequences loop forever (-1), so they must be killed here or they keep running
             // on destroyed transforms.
@@ -125,6 +129,14 @@ namespace CNBView {
                 CNBData.CNBGameData.Instance.HasShowSpinGuide = true;
             }
             ));
+        }
+
+        /// <summary>
+        /// The spin's level comes with the remote config, which can arrive after Start; the spin
+        /// is checked again then.
+        /// </summary>
+        void OnGetRemoteConfig() {
+            CheckSpinShow(false);
         }
 
         void Update() {

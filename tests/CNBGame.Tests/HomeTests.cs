@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using CNBData;
+using CNBView;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -34,6 +35,13 @@ namespace CNBGame.Tests
         private static string TextOf(Transform item, string name)
         {
             return item.Find(name).GetComponent<Text>().text;
+        }
+
+        /// <summary>Boots a player who has seen the spin guide, so the home pop-up queue shows what the test is about.</summary>
+        private void BootPastTheSpinGuide()
+        {
+            Boot();
+            GameData.HasShowSpinGuide = true;
         }
 
         [Fact]
@@ -221,6 +229,101 @@ namespace CNBGame.Tests
             Assert.Equal(50 + gems, Data.Diamond);
             Assert.Equal(5, CNBDataHolder.LifeData.LeftLife);
             Assert.Equal("0/20", TextOf("m_ProgressText"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void AnAchievementSkinShowsTheUnlockPopUp()
+        {
+            BootPastTheSpinGuide();
+            Data.GamePlayCounts = 20;
+            Restart();
+            Assert.NotNull(WindowManager.GetView("CNBUnlockMapView"));
+            Assert.Equal("Play 20 games", TextOf("tip"));
+            Assert.Equal("20/20", TextOf("num"));
+
+            Player.Run(0.5f);
+            Player.Tap("ok");
+            Player.Run(1f);
+            Assert.Null(WindowManager.GetView("CNBUnlockMapView"));
+            Assert.Contains(103, Singleton<CNBSkinManager>.Instance.UnlockedSkinIdList);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheSpinGuideShowsOnceWhenTheSpinIsReady()
+        {
+            Boot();
+            Player.Run(1f);
+            Assert.NotNull(Player.Find("spin"));
+            Assert.NotNull(WindowManager.GetView("CNBSpinGuideView"));
+
+            Player.Tap("LuckySpin");
+            Assert.Null(WindowManager.GetView("CNBSpinGuideView"));
+            Assert.NotNull(WindowManager.GetView("Spin/CNBSpinView"));
+
+            Restart();
+            Player.Run(1f);
+            Assert.Null(WindowManager.GetView("CNBSpinGuideView"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheUpgradeGuidePopsUpWhenItHasNotBeenShown()
+        {
+            BootPastTheSpinGuide();
+            GameData.HasShowUpGradeGuide = false;
+            Restart();
+            Assert.NotNull(WindowManager.GetView("CNBUpgradeGuideView"));
+            Assert.True(GameData.HasShowUpGradeGuide);
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>Starts a player who saw the spin guide and left an hour ago; the offline coins pop up.</summary>
+        private int BootAfterAnHourAway()
+        {
+            GameData.HasShowSpinGuide = true;
+            PlayerPrefs.SetString(CNBOfflineDataManager.UNITY_CNB_OFFLINE_TIME, (TimeUtils.GetCurrentUTSeconds() - 3600).ToString());
+            Boot();
+            Assert.NotNull(WindowManager.GetView("CNBOfflineCoinView"));
+            int coins = MonoSingleton<CNBOfflineDataManager>.Instance.OfflineCoins();
+            Assert.True(coins > 0);
+            Assert.Equal(coins.ToString("N0"), TextOf("offlineCoins"));
+            Player.Run(0.5f);
+            return coins;
+        }
+
+        [Fact]
+        public void OfflineCoinsPopUpAfterTimeAwayAndAreCollected()
+        {
+            int coins = BootAfterAnHourAway();
+            Player.Tap("continueButton");
+            Player.Run(2.5f);
+            Assert.Equal(coins, Data.Coin);
+            Assert.Null(WindowManager.GetView("CNBOfflineCoinView"));
+            Assert.False(MonoSingleton<CNBOfflineDataManager>.Instance.HasOfflineCoins());
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void OfflineCoinsAreTripledForGems()
+        {
+            int coins = BootAfterAnHourAway();
+            Player.Tap("diamondBtn");
+            Player.Run(2.5f);
+            Assert.Equal(40, Data.Diamond);
+            Assert.Equal(coins * 3, Data.Coin);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void WithNoVideoReadyTheVideoButtonStillMultipliesTheOfflineCoins()
+        {
+            int coins = BootAfterAnHourAway();
+            Assert.Equal("x2", TextOf("multiple"));
+            Player.Tap("getDouble");
+            Player.Run(2.5f);
+            Assert.Equal(coins * 2, Data.Coin);
             Assert.Empty(Player.Errors);
         }
     }
