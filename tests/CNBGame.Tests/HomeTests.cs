@@ -233,6 +233,41 @@ namespace CNBGame.Tests
         }
 
         [Fact]
+        public void TheChapterMapListsTheChaptersWithTheUnlockedOnesOpen()
+        {
+            Boot();
+            CNBChapterDataSource.Instance.LatestUnlockChapter = 2;
+            Player.Tap("m_MapButton");
+            Player.Run(1f);
+
+            Transform[] items = Items("Chapter/CNBChapterMapView", "m_ChapterListView");
+            Assert.Equal(CNBChapterDataSource.Instance.ChapterSkinList.Count, items.Length);
+            Assert.Equal(new[] { false, false, true, true, true }, items.Select(item => item.Find("m_LockImage").gameObject.activeSelf));
+            Assert.Equal("EPISODE 2", TextOf(items[1], "m_TitleText"));
+
+            Player.Tap("m_CloseButton");
+            Player.Run(1f);
+            Assert.Null(WindowManager.GetView("Chapter/CNBChapterMapView"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void APassedChapterShowsTheUnlockViewWhichUnlocksTheNext()
+        {
+            Boot();
+            GameData.GameLevel = 51;
+            Restart();
+            Assert.NotNull(WindowManager.GetView("Chapter/CNBChapterUnlockView"));
+            Assert.Equal("EPISODE 2", TextOf("m_SkinTitleText"));
+
+            Player.Tap("m_ContinueButton");
+            Player.Run(0.5f);
+            Assert.Equal(2, CNBChapterDataSource.Instance.LatestUnlockChapter);
+            Assert.Null(WindowManager.GetView("Chapter/CNBChapterUnlockView"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
         public void AnAchievementSkinShowsTheUnlockPopUp()
         {
             BootPastTheSpinGuide();
