@@ -35,6 +35,7 @@ namespace CNBView
 
         private void DestoryWidget()
         {
+            Destroy(gameObject);
         }
     }
 }

@@ -83,6 +83,12 @@ namespace CNBView {
 
             NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.ShowSpinGuide);
             NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.OnGetRemoteConfig);
+            if (CNBData.CNBDailyFunctionDataManager.Instance.IsNewDay()) {
+                ShowDailyReward();
+            }
+            if (CNBData.CNBDailyFunctionDataManager.Instance.CanShowDailyTasks()) {
+                ShowDailyTasks();
+            }
         }
 
        
@@ -217,8 +223,12 @@ namespace CNBView {
         }
         void ShowDailyReward()
         {
+            DRwidget = Instantiate(AssetUtils.GetView(CNBData.CNBDailyFunctionDataManager.DailyRewardPrefabPath), entranceContainer);
+            DRwidget.GetComponent<CNBDailyRewardWidget>().Init();
         }
         void ShowDailyTasks()
         {
+            DTwidget = Instantiate(AssetUtils.GetView(CNBData.CNBDailyFunctionDataManager.DailyTasksPrefabPath), entranceContainer);
+            DTwidget.GetComponent<CNBDailyTasksWidget>().Init();
         }
     }}

@@ -361,5 +361,24 @@ namespace CNBGame.Tests
             Assert.Equal(coins * 2, Data.Coin);
             Assert.Empty(Player.Errors);
         }
+
+        [Fact]
+        public void BackHomeAfterARoundTheDailyWidgetsShowAndTheGiftWidgetGoesOnceTodaysGiftIsClaimed()
+        {
+            Boot();
+            Player.Run(0.5f);
+            // What the result screens do at a round's end.
+            WindowManagerV2.CloseToView("CNBDoubleStatuView", 10);
+            WindowManagerV2.ShowView("HomeView/CNBHomeView");
+            Player.Run(0.1f);
+            Assert.NotNull(Player.Find("DailyRewardWidget(Clone)"));
+            Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
+
+            MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardDay++;
+            Player.Run(0.1f);
+            Assert.Null(Player.Find("DailyRewardWidget(Clone)"));
+            Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
+            Assert.Empty(Player.Errors);
+        }
     }
 }
