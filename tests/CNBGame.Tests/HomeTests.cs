@@ -380,5 +380,39 @@ namespace CNBGame.Tests
             Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
             Assert.Empty(Player.Errors);
         }
+
+        [Fact]
+        public void InADebugBuildTappingTheCoinIconElevenTimesInPlayOpensTheDebugView()
+        {
+            Boot();
+            GameData.GameLevel = 2;
+            // What the level-target view's Play does once the scene change has covered the screen.
+            GameObject.Find("HomeView/CNBHomeView").GetComponent<CNBMainView>().EnterGame();
+            Player.Run(0.5f);
+            Player.Press(540);
+            Player.Drag(600);
+            Player.Release();
+            Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
+
+            for (int i = 0; i < 10; i++)
+            {
+                Player.Tap("Icon");
+            }
+            Assert.Null(Player.Find("AddCoins"));
+            Player.Tap("Icon");
+            Assert.NotNull(Player.Find("AddCoins"));
+
+            Player.Tap("AddCoins");
+            Player.Tap("AddDiamonds");
+            Player.Find("InputField").GetComponent<InputField>().text = "7";
+            Player.Tap("SetLevel");
+            Assert.Equal(100, Data.Coin);
+            Assert.Equal(60, Data.Diamond);
+            Assert.Equal(7, GameData.GameLevel);
+
+            Player.Tap("Close");
+            Player.Run(0.1f);
+            Assert.Null(Player.Find("AddCoins"));
+        }
     }
 }
