@@ -81,12 +81,20 @@ namespace CNBView {
 
             UpdatePlayButtonUI();
 
+            NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.ShowSpinGuide);
+            if (CNBData.CNBDailyFunctionDataManager.Instance.IsNewDay()) {
+                ShowDailyReward();
+            }
+            if (CNBData.CNBDailyFunctionDataManager.Instance.CanShowDailyTasks()) {
+                ShowDailyTasks();
+            }
         }
 
        
         private void OnDestroy() {
             CNBData.CNBGameData.Instance.OnHighScoreChange -= OnHighScoreChange;
             CNBData.CNBGameData.Instance.OnGameLevelChange -= OnGameLevelChanged;
+            NotificationCenter.DefaultCenter.RemoveObserver(this, CNBGameNotificationConst.ShowSpinGuide);
 
             // Both sequences loop forever (-1), so they must be killed here or they keep running
             // on destroyed transforms.
@@ -205,8 +213,12 @@ namespace CNBView {
         }
         void ShowDailyReward()
         {
+            DRwidget = Instantiate(AssetUtils.GetView(CNBData.CNBDailyFunctionDataManager.DailyRewardPrefabPath), entranceContainer);
+            DRwidget.GetComponent<CNBDailyRewardWidget>().Init();
         }
         void ShowDailyTasks()
         {
+            DTwidget = Instantiate(AssetUtils.GetView(CNBData.CNBDailyFunctionDataManager.DailyTasksPrefabPath), entranceContainer);
+            DTwidget.GetComponent<CNBDailyTasksWidget>().Init();
         }
     }}

@@ -1,0 +1,419 @@
+using System;
+using System.IO;
+using System.Linq;
+using CNBData;
+using CNBView;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CNBGame.Tests
+{
+    public class HomeTests : GameTest
+    {
+        private static CNBDataMananger Data
+        {
+            get { return Singleton<CNBDataMananger>.Instance; }
+        }
+
+        private static CNBGameData GameData
+        {
+            get { return MonoSingleton<CNBGameData>.Instance; }
+        }
+
+        private string TextOf(string name)
+        {
+            return Player.Find(name).GetComponent<Text>().text;
+        }
+
+        /// <summary>The active children of the object at that path in the open view: the items of a list.</summary>
+        private static Transform[] Items(string view, string list)
+        {
+            Transform parent = WindowManager.GetView(view).transform.Find(list);
+            return Enumerable.Range(0, parent.childCount).Select(parent.GetChild).Where(item => item.gameObject.activeSelf).ToArray();
+        }
+
+        private static string TextOf(Transform item, string name)
+        {
+            return item.Find(name).GetComponent<Text>().text;
+        }
+
+        /// <summary>Boots a player who has seen the spin guide, so the home pop-up queue shows what the test is about.</summary>
+        private void BootPastTheSpinGuide()
+        {
+            Boot();
+            GameData.HasShowSpinGuide = true;
+        }
+
+        [Fact]
+        public void TheHomeScreenShowsTheLevelBestScoreLivesWithTheRefillTimeAndGems()
+        {
+            Boot();
+            GameData.GameLevel = 3;
+            GameData.BestScore = 1234;
+            CNBDataHolder.LifeData.LostOneLife();
+            Player.Run(1.5f);
+
+            Assert.Equal("Lv. 3", TextOf("m_PlayButtonText"));
+            Assert.Equal("1234", TextOf("score"));
+            Assert.Equal("4", TextOf("m_LifeValueText"));
+            Assert.Equal("19:59", TextOf("m_LifeRestoreTimeText"));
+            Assert.Equal("50", TextOf("m_DiamondValueText"));
+            Assert.Equal("50", TextOf("diamondNum"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void SettingsOpenAndCloseTheVibrationSwitchIsSavedAndFeedbackOpensAMailLink()
+        {
+            Boot();
+            Player.Tap("settingBtn");
+            Player.Run(0.5f);
+            Assert.NotNull(WindowManager.GetView("CNBSettingView"));
+
+            Assert.True(Data.VibrateStatu);
+            Player.Tap("m_VibrateButton");
+            Assert.False(Data.VibrateStatu);
+
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                Player.Tap("m_FeedbackButton");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("OpenURL: mailto:feedback@studio.example?subject=Feedback for ", log.ToString());
+
+            Player.Tap("m_CloseButton");
+            Player.Run(0.5f);
+            Assert.Null(WindowManager.GetView("CNBSettingView"));
+
+            Restart();
+            Assert.False(Data.VibrateStatu);
+            Assert.Empty(Player.Errors);
+        }
+
+        private void LoseAllLivesAndTapPlay()
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                CNBDataHolder.LifeData.LostOneLife();
+            }
+            Player.Tap("m_PlayButton");
+            Player.Run(0.5f);
+            Assert.NotNull(WindowManager.GetView("CNBLifeRefillAlertView"));
+        }
+
+        [Fact]
+        public void WithNoLivesPlayOpensTheLifeRefillWhichRefillsForGems()
+        {
+            Boot();
+            LoseAllLivesAndTapPlay();
+            Assert.Equal("0", TextOf("m_LifeText"));
+            Assert.Equal("50", TextOf("m_DiamondText"));
+
+            Player.Tap("m_RefillButton");
+            Player.Run(0.5f);
+
+            Assert.Equal(5, CNBDataHolder.LifeData.LeftLife);
+            Assert.Equal(0, Data.Diamond);
+            Assert.Null(WindowManager.GetView("CNBLifeRefillAlertView"));
+            Assert.Equal("FULL", TextOf("m_LifeRestoreTimeText"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheLifeRefillIsRefusedWithoutEnoughGems()
+        {
+            Boot();
+            Data.Diamond = 30;
+            LoseAllLivesAndTapPlay();
+            Assert.False(Player.Find("m_RefillButton").GetComponent<Button>().interactable);
+
+            Player.Tap("m_RefillButton");
+            Player.Run(0.5f);
+
+            Assert.Equal(0, CNBDataHolder.LifeData.LeftLife);
+            Assert.Equal(30, Data.Diamond);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheGemStoreListsThePacksAndTheStoreRefusesAPurchase()
+        {
+            Boot();
+            Player.Tap("addDiamond");
+            Player.Run(0.5f);
+
+            Assert.Equal("DIAMONDS SHOP", TextOf("TitleDesc"));
+            Assert.Equal(new[] { "$ 0.99", "$ 4.99", "$ 9.99", "$ 19.99", "$ 49.99", "$ 99.99" },
+                Items("StoreView/CNBDiamondStoreView", "Content").Select(item => TextOf(item, "BuyBtn/price")));
+            Assert.Null(Player.Find("diamondNum"));
+
+            Player.Tap("BuyBtn");
+            Player.Run(0.5f);
+            Assert.Equal(50, Data.Diamond);
+
+            Player.Tap("BackBtn");
+            Player.Run(0.1f);
+            Assert.Null(WindowManager.GetView("StoreView/CNBDiamondStoreView"));
+            Assert.Equal("50", TextOf("diamondNum"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void RemoveAdsIsRefusedByTheStoreAndAnApprovedPurchaseHidesTheButton()
+        {
+            Boot();
+            Player.Tap("noAdBtn");
+            Player.Run(0.5f);
+            Assert.False(Data.isNoAds);
+            Assert.NotNull(Player.Find("noAdBtn"));
+
+            UnityEngine.Purchasing.Store.Approve = true;
+            Player.Tap("noAdBtn");
+            Player.Run(0.5f);
+            Assert.True(Data.isNoAds);
+            Assert.Null(Player.Find("noAdBtn"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheLevelChestOpensAtLevelTenAndGrantsItsRewardThroughTheChestView()
+        {
+            Boot();
+            Player.Tap("LevelChest");
+            Assert.Null(WindowManager.GetView("Chest/CNBChestOpenView"));
+
+            GameData.GameLevel = 10;
+            Player.Tap("LevelChest");
+            Player.Run(2f);
+            Assert.NotNull(WindowManager.GetView("Chest/CNBChestOpenView"));
+            int gems = int.Parse(TextOf("mRewardText_1").TrimStart('+'));
+            int coins = int.Parse(TextOf("mRewardText_2").TrimStart('+'));
+
+            Player.Tap("mClaimButton");
+            Player.Run(0.5f);
+            Assert.Equal(50 + gems, Data.Diamond);
+            Assert.Equal(coins, Data.Coin);
+            Assert.Equal("Lv. 20", TextOf("m_TargetText"));
+
+            Player.Run(2f);
+            Assert.Null(WindowManager.GetView("Chest/CNBChestOpenView"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheStarChestOpensAtTwentyStarsAndGrantsGemsAndLives()
+        {
+            Boot();
+            for (int level = 1; level <= 7; level++)
+            {
+                CNBDataHolder.LevelData.PassLevel(level, 3);
+            }
+            GameData.GameLevel = 8;
+            CNBDataHolder.LifeData.LostOneLife();
+            CNBDataHolder.LifeData.LostOneLife();
+            Assert.Equal("20/20", TextOf("m_ProgressText"));
+
+            Player.Tap("StarChest");
+            Player.Run(2f);
+            int gems = int.Parse(TextOf("mRewardText_1").TrimStart('+'));
+            Assert.Equal("+5", TextOf("mRewardText_2"));
+
+            Player.Tap("mClaimButton");
+            Player.Run(0.5f);
+            Assert.Equal(50 + gems, Data.Diamond);
+            Assert.Equal(5, CNBDataHolder.LifeData.LeftLife);
+            Assert.Equal("0/20", TextOf("m_ProgressText"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheChapterMapListsTheChaptersWithTheUnlockedOnesOpen()
+        {
+            Boot();
+            CNBChapterDataSource.Instance.LatestUnlockChapter = 2;
+            Player.Tap("m_MapButton");
+            Player.Run(1f);
+
+            Transform[] items = Items("Chapter/CNBChapterMapView", "m_ChapterListView");
+            Assert.Equal(CNBChapterDataSource.Instance.ChapterSkinList.Count, items.Length);
+            Assert.Equal(new[] { false, false, true, true, true }, items.Select(item => item.Find("m_LockImage").gameObject.activeSelf));
+            Assert.Equal("EPISODE 2", TextOf(items[1], "m_TitleText"));
+
+            Player.Tap("m_CloseButton");
+            Player.Run(1f);
+            Assert.Null(WindowManager.GetView("Chapter/CNBChapterMapView"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void APassedChapterShowsTheUnlockViewWhichUnlocksTheNext()
+        {
+            Boot();
+            GameData.GameLevel = 51;
+            Restart();
+            Assert.NotNull(WindowManager.GetView("Chapter/CNBChapterUnlockView"));
+            Assert.Equal("EPISODE 2", TextOf("m_SkinTitleText"));
+
+            Player.Tap("m_ContinueButton");
+            Player.Run(0.5f);
+            Assert.Equal(2, CNBChapterDataSource.Instance.LatestUnlockChapter);
+            Assert.Null(WindowManager.GetView("Chapter/CNBChapterUnlockView"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void AnAchievementSkinShowsTheUnlockPopUp()
+        {
+            BootPastTheSpinGuide();
+            Data.GamePlayCounts = 20;
+            Restart();
+            Assert.NotNull(WindowManager.GetView("CNBUnlockMapView"));
+            Assert.Equal("Play 20 games", TextOf("tip"));
+            Assert.Equal("20/20", TextOf("num"));
+
+            Player.Run(0.5f);
+            Player.Tap("ok");
+            Player.Run(1f);
+            Assert.Null(WindowManager.GetView("CNBUnlockMapView"));
+            Assert.Contains(103, Singleton<CNBSkinManager>.Instance.UnlockedSkinIdList);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheSpinGuideShowsOnceWhenTheSpinIsReady()
+        {
+            Boot();
+            Player.Run(1f);
+            Assert.NotNull(Player.Find("spin"));
+            Assert.NotNull(WindowManager.GetView("CNBSpinGuideView"));
+
+            Player.Tap("LuckySpin");
+            Assert.Null(WindowManager.GetView("CNBSpinGuideView"));
+            Assert.NotNull(WindowManager.GetView("Spin/CNBSpinView"));
+
+            Restart();
+            Player.Run(1f);
+            Assert.Null(WindowManager.GetView("CNBSpinGuideView"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void TheUpgradeGuidePopsUpWhenItHasNotBeenShown()
+        {
+            BootPastTheSpinGuide();
+            GameData.HasShowUpGradeGuide = false;
+            Restart();
+            Assert.NotNull(WindowManager.GetView("CNBUpgradeGuideView"));
+            Assert.True(GameData.HasShowUpGradeGuide);
+            Assert.Empty(Player.Errors);
+        }
+
+        /// <summary>Starts a player who saw the spin guide and left an hour ago; the offline coins pop up.</summary>
+        private int BootAfterAnHourAway()
+        {
+            GameData.HasShowSpinGuide = true;
+            PlayerPrefs.SetString(CNBOfflineDataManager.UNITY_CNB_OFFLINE_TIME, (TimeUtils.GetCurrentUTSeconds() - 3600).ToString());
+            Boot();
+            Assert.NotNull(WindowManager.GetView("CNBOfflineCoinView"));
+            int coins = MonoSingleton<CNBOfflineDataManager>.Instance.OfflineCoins();
+            Assert.True(coins > 0);
+            Assert.Equal(coins.ToString("N0"), TextOf("offlineCoins"));
+            Player.Run(0.5f);
+            return coins;
+        }
+
+        [Fact]
+        public void OfflineCoinsPopUpAfterTimeAwayAndAreCollected()
+        {
+            int coins = BootAfterAnHourAway();
+            Player.Tap("continueButton");
+            Player.Run(2.5f);
+            Assert.Equal(coins, Data.Coin);
+            Assert.Null(WindowManager.GetView("CNBOfflineCoinView"));
+            Assert.False(MonoSingleton<CNBOfflineDataManager>.Instance.HasOfflineCoins());
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void OfflineCoinsAreTripledForGems()
+        {
+            int coins = BootAfterAnHourAway();
+            Player.Tap("diamondBtn");
+            Player.Run(2.5f);
+            Assert.Equal(40, Data.Diamond);
+            Assert.Equal(coins * 3, Data.Coin);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void WithNoVideoReadyTheVideoButtonStillMultipliesTheOfflineCoins()
+        {
+            int coins = BootAfterAnHourAway();
+            Assert.Equal("x2", TextOf("multiple"));
+            Player.Tap("getDouble");
+            Player.Run(2.5f);
+            Assert.Equal(coins * 2, Data.Coin);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void BackHomeAfterARoundTheDailyWidgetsShowAndTheGiftWidgetGoesOnceTodaysGiftIsClaimed()
+        {
+            Boot();
+            Player.Run(0.5f);
+            // What the result screens do at a round's end.
+            WindowManagerV2.CloseToView("CNBDoubleStatuView", 10);
+            WindowManagerV2.ShowView("HomeView/CNBHomeView");
+            Player.Run(0.1f);
+            Assert.NotNull(Player.Find("DailyRewardWidget(Clone)"));
+            Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
+
+            MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardDay++;
+            Player.Run(0.1f);
+            Assert.Null(Player.Find("DailyRewardWidget(Clone)"));
+            Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void InADebugBuildTappingTheCoinIconElevenTimesInPlayOpensTheDebugView()
+        {
+            Boot();
+            GameData.GameLevel = 2;
+            // What the level-target view's Play does once the scene change has covered the screen.
+            GameObject.Find("HomeView/CNBHomeView").GetComponent<CNBMainView>().EnterGame();
+            Player.Run(0.5f);
+            Player.Press(540);
+            Player.Drag(600);
+            Player.Release();
+            Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
+
+            for (int i = 0; i < 10; i++)
+            {
+                Player.Tap("Icon");
+            }
+            Assert.Null(Player.Find("AddCoins"));
+            Player.Tap("Icon");
+            Assert.NotNull(Player.Find("AddCoins"));
+
+            Player.Tap("AddCoins");
+            Player.Tap("AddDiamonds");
+            Player.Find("InputField").GetComponent<InputField>().text = "7";
+            Player.Tap("SetLevel");
+            Assert.Equal(100, Data.Coin);
+            Assert.Equal(60, Data.Diamond);
+            Assert.Equal(7, GameData.GameLevel);
+
+            Player.Tap("Close");
+            Player.Run(0.1f);
+            Assert.Null(Player.Find("AddCoins"));
+        }
+    }
+}
