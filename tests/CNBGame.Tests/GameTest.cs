@@ -55,7 +55,11 @@ namespace CNBGame.Tests
                     }
                 }
             }
-            typeof(CNBDataHolder).TypeInitializer.Invoke(null, null);
+            // As the data holder's static fields are set when the game first uses it.
+            CNBDataHolder.StatData = new CNBCannonStatData();
+            CNBDataHolder.DiamondData = new CNBDiamondData();
+            CNBDataHolder.LifeData = MonoSingleton<CNBLifeData>.Instance;
+            CNBDataHolder.LevelData = new CNBGameLevelData();
         }
 
         public void Dispose()
