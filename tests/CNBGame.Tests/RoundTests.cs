@@ -1,0 +1,348 @@
+using System;
+using System.Linq;
+using CNBData;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CNBGame.Tests
+{
+    /// <summary>
+    /// A round played from the home screen: Play, the level target's Play, a drag, then holding
+    /// the finger under the balls, or letting one reach the cart.
+    /// </summary>
+    public class RoundTests : GameTest
+    {
+        /// <summary>The screen x of the middle, where the cart stands at the start.</summary>
+        private const float Middle = 540f;
+
+        /// <summary>A player who has seen the swipe guide twice already; the guide does not stop the round.</summary>
+        private void BootPastTheGuide()
+        {
+            Boot();
+            MonoSingleton<CNBGameData>.Instance.GameGuideTimes = 2;
+        }
+
+        /// <summary>Home's Play, the target's Play, the wipe, and a drag at the middle: the round is on, the finger down.</summary>
+        private void StartRound()
+        {
+            Player.Tap("m_PlayButton");
+            Player.Run(0.5f);
+            Player.Tap("m_PlayButton");
+            Player.Run(1f);
+            Player.Press(Middle);
+            Player.Drag(Middle);
+        }
+
+        /// <summary>
+        /// Keeps the finger, and so the bullets, under the lowest ball; while no ball has come below
+        /// the middle of the screen, under the lowest coin; until done or the time is up. The
+        /// launchers sit 357 above the middle, and bullets leave 16 left of the cart's middle.
+        /// </summary>
+        private void Chase(Func<bool> done, float seconds)
+        {
+            float x = Middle;
+            for (int frame = 0; frame < seconds * 60 && !done(); frame++)
+            {
+                Transform ball = Lowest(CNBBrickLauncher.Instance.transform);
+                Transform coin = Lowest(CNBGameCoinCollectionLauncher.Instance.transform);
+                Transform target = coin == null || (ball != null && ball.localPosition.y < -600f) ? ball : coin;
+                x = target == null ? x : Middle + target.localPosition.x + 16f;
+                Player.Drag(x);
+            }
+        }
+
+        /// <summary>Lets go at the middle, where a ball coming in falls onto the cart, and waits while the round goes on.</summary>
+        private void StandStill()
+        {
+            Player.Drag(Middle);
+            Player.Release();
+            RunWhileGaming(10f);
+        }
+
+        /// <summary>Steps under the lowest ball as it comes down, too late to shoot it away, until the round stops.</summary>
+        private void WalkIntoABall()
+        {
+            bool down = false;
+            for (int frame = 0; frame < 600 && CNBGameController.Instance.CurGameStatus == CNBGameStatus.Gaming; frame++)
+            {
+                Transform ball = Lowest(CNBBrickLauncher.Instance.transform);
+                if (ball != null && ball.localPosition.y < -700f)
+                {
+                    if (!down)
+                    {
+                        Player.Press(Middle + ball.localPosition.x);
+                    }
+                    Player.Drag(Middle + ball.localPosition.x);
+                    down = true;
+                }
+                else
+                {
+                    Player.Frame();
+                }
+            }
+            Player.Release();
+        }
+
+        private void RunWhileGaming(float seconds)
+        {
+            for (int frame = 0; frame < seconds * 60 && CNBGameController.Instance.CurGameStatus == CNBGameStatus.Gaming; frame++)
+            {
+                Player.Frame();
+            }
+        }
+
+        private static Transform Lowest(Transform parent)
+        {
+            Transform lowest = null;
+            for (int i = 0; i < parent.childCount; i++)
+            {
+                Transform t = parent.GetChild(i);
+                if (t.name != "icon" && (lowest == null || t.localPosition.y < lowest.localPosition.y))
+                {
+                    lowest = t;
+                }
+            }
+            return lowest;
+        }
+
+        private static CNBBrick[] Balls()
+        {
+            return CNBBrickLauncher.Instance.GetAllBrick().Select(b => b.GetComponent<CNBBrick>()).ToArray();
+        }
+
+        private static string TextOf(string view, string child)
+        {
+            return WindowManagerV2.GetView(view).transform.Find(child).GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void PlayOnTheHomeScreenThenOnTheTargetAndADragStartTheRound()
+        {
+            BootPastTheGuide();
+            Player.Tap("m_PlayButton");
+            Player.Run(0.5f);
+            Assert.Equal("Lv. 1", TextOf("CNBGameTargetView", "m_TitleText"));
+
+            Player.Tap("m_PlayButton");
+            Player.Run(1f);
+            Assert.Null(WindowManagerV2.GetView("CNBGameTargetView"));
+            Assert.Null(WindowManagerV2.GetView("HomeView/CNBHomeView"));
+            Assert.Equal("0", TextOf("CNBScoreView", "score"));
+            Assert.Equal(CNBGameStatus.Idle, CNBGameController.Instance.CurGameStatus);
+            Assert.Empty(Balls());
+
+            Player.Press(Middle);
+            Player.Drag(Middle);
+            Player.Run(0.2f);
+            Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
+            Assert.Equal(1, Balls().Single().LeftSplitCount);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void HoldingFiresAndEachBulletLowersTheBallsNumberAndRaisesTheScore()
+        {
+            BootPastTheGuide();
+            StartRound();
+            Player.Run(0.1f);
+            CNBBrick ball = Balls().Single();
+            float number = ball.CurBrickInfo.InitialNumber;
+
+            Chase(() => CNBGameController.Instance.CurScore >= 2, 3f);
+
+            Assert.Equal(2, CNBGameController.Instance.CurScore);
+            Assert.Equal(Mathf.Max((int)number - 2, 1).ToString(), ball.transform.Find("Number").GetComponent<Text>().text);
+            Assert.Equal("2", TextOf("CNBScoreView", "score"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ABallSplitsInTwoWithHalfItsNumberAndOneSplitFewerAndOnlyTheSmallestBreaksCount()
+        {
+            BootPastTheGuide();
+            StartRound();
+            Player.Run(0.1f);
+            float number = Balls().Single().CurBrickInfo.InitialNumber;
+
+            Chase(() => Balls().Length == 2, 4f);
+            Assert.All(Balls(), b => Assert.Equal(0, b.LeftSplitCount));
+            Assert.All(Balls(), b => Assert.Equal(Mathf.Max(number / 2, 1), b.CurBrickInfo.InitialNumber));
+            Assert.Equal(0, CNBGameController.Instance.CurUpgradeProcessBrickCount);
+
+            Chase(() => Balls().Length == 1, 4f);
+            Assert.Equal(1, CNBGameController.Instance.CurUpgradeProcessBrickCount);
+            Assert.Equal(0.25f, CNBGameController.Instance.CurUpgradeProcess);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void CoinsOfTheSmallBallsAreCollectedIntoTheSavedBalance()
+        {
+            BootPastTheGuide();
+            MonoSingleton<CNBGameData>.Instance.GameLevel = 4;
+            CNBDataHolder.StatData.CurPowerLevel = 59;
+            StartRound();
+            Chase(() => CNBDataMananger.Instance.Coin > 0, 10f);
+
+            int coin = CNBDataMananger.Instance.Coin;
+            Assert.True(coin > 0);
+            Assert.Equal(coin, CNBGameController.Instance.CurCoin);
+            Assert.Empty(Player.Errors);
+
+            Restart();
+            Assert.Equal(coin, CNBDataMananger.Instance.Coin);
+        }
+
+        [Fact]
+        public void BreakingAllTheLevelsSmallBallsPassesItWithThreeStarsSaved()
+        {
+            BootPastTheGuide();
+            CNBDataHolder.StatData.CurPowerLevel = 7;
+            StartRound();
+            Chase(() => WindowManagerV2.GetView("CNBGameResultSuccessView") != null, 12f);
+            Player.Run(1.5f);
+
+            Assert.Equal(4, CNBGameController.Instance.CurUpgradeProcessBrickCount);
+            Assert.Equal(2, MonoSingleton<CNBGameData>.Instance.GameLevel);
+            Assert.Equal("1", TextOf("CNBGameResultSuccessView", "m_LevelText"));
+            Assert.Equal(string.Format("Score: {0:0}", (int)CNBGameController.Instance.CurScore), TextOf("CNBGameResultSuccessView", "m_ScoreText"));
+            Assert.True(WindowManagerV2.GetView("CNBGameResultSuccessView").transform.Find("m_FilledStarRight").gameObject.activeSelf);
+            Assert.Empty(Player.Errors);
+
+            Restart();
+            Assert.Equal(2, MonoSingleton<CNBGameData>.Instance.GameLevel);
+            Assert.Equal(3, CNBDataHolder.LevelData.CurrentStarCount);
+        }
+
+        [Fact]
+        public void StarsFollowTheLevelsThresholdsAndABallOnTheCartAfterAStarPassesTheLevel()
+        {
+            BootPastTheGuide();
+            CNBDataHolder.StatData.CurPowerLevel = 7;
+            StartRound();
+            Chase(() => CNBGameController.Instance.CurUpgradeProcessBrickCount >= 2, 8f);
+            StandStill();
+            Player.Run(2f);
+
+            // Level 1 gives a star at 2, 3 and 4 small breaks; a bullet still on its way may have made it 3.
+            int breaks = CNBGameController.Instance.CurUpgradeProcessBrickCount;
+            Transform stars = WindowManagerV2.GetView("CNBScoreView").transform;
+            Assert.InRange(breaks, 2, 3);
+            Assert.True(stars.Find("m_Star1/Fill").gameObject.activeSelf);
+            Assert.Equal(breaks == 3, stars.Find("m_Star2/Fill").gameObject.activeSelf);
+            Assert.False(stars.Find("m_Star3/Fill").gameObject.activeSelf);
+            Assert.NotNull(WindowManagerV2.GetView("CNBGameResultSuccessView"));
+            Assert.Null(WindowManagerV2.GetView("CNBNoAdContinueView"));
+            Assert.Equal(2, MonoSingleton<CNBGameData>.Instance.GameLevel);
+            Assert.Equal(breaks - 1, CNBDataHolder.LevelData.CurrentStarCount);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ABallOnTheCartWithoutGemsForRevivalEndsTheRoundAndCostsALife()
+        {
+            BootPastTheGuide();
+            CNBDataMananger.Instance.Diamond = 0;
+            int lives = CNBDataHolder.LifeData.LeftLife;
+            StartRound();
+            StandStill();
+            Player.Run(0.5f);
+
+            Assert.Equal(CNBGameStatus.GameOver, CNBGameController.Instance.CurGameStatus);
+            Assert.Null(WindowManagerV2.GetView("CNBNoAdContinueView"));
+            Assert.Equal("1", TextOf("CNBGameResultFailView", "m_LevelText"));
+            Assert.Equal(lives - 1, CNBDataHolder.LifeData.LeftLife);
+            Assert.Equal(1, MonoSingleton<CNBGameData>.Instance.GameLevel);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void WithEnoughGemsTheOfferOpensAndPayingRevivesWithTheCartInvincibleForAMoment()
+        {
+            BootPastTheGuide();
+            CNBDataMananger.Instance.Diamond = 100;
+            StartRound();
+            StandStill();
+            Player.Run(0.5f);
+            Assert.NotNull(WindowManagerV2.GetView("CNBNoAdContinueView"));
+            Assert.Equal("20", TextOf("CNBNoAdContinueView", "mDiamondText"));
+
+            Player.Tap("mExtraLifeButton");
+            Player.Run(0.5f);
+            Assert.Null(WindowManagerV2.GetView("CNBNoAdContinueView"));
+            Assert.Equal(80, CNBDataMananger.Instance.Diamond);
+            Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
+
+            int invincible = 0;
+            while (CNBGunCarriage.Instance.gameObject.layer == CNBGameController.CNBGunCarriageInvincibleLayer && invincible < 300)
+            {
+                Player.Frame();
+                invincible++;
+            }
+            Assert.InRange(invincible / 60f, 3.5f, 4f);
+            Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
+            Assert.Equal(CNBGameController.CNBGunCarriageLayer, CNBGunCarriage.Instance.gameObject.layer);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void DecliningTheOfferEndsTheRoundOnce()
+        {
+            BootPastTheGuide();
+            CNBDataMananger.Instance.Diamond = 100;
+            int lives = CNBDataHolder.LifeData.LeftLife;
+            StartRound();
+            StandStill();
+            Player.Run(0.5f);
+
+            Player.Tap("mCloseButton");
+            Player.Run(1f);
+            Assert.Null(WindowManagerV2.GetView("CNBNoAdContinueView"));
+            Assert.NotNull(WindowManagerV2.GetView("CNBGameResultFailView"));
+            Assert.Equal(CNBGameStatus.GameOver, CNBGameController.Instance.CurGameStatus);
+            Assert.Equal(lives - 1, CNBDataHolder.LifeData.LeftLife);
+            Assert.Equal(100, CNBDataMananger.Instance.Diamond);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ASecondRevivalIsNotOffered()
+        {
+            BootPastTheGuide();
+            CNBDataMananger.Instance.Diamond = 100;
+            StartRound();
+            StandStill();
+            Player.Run(0.5f);
+            Player.Tap("mExtraLifeButton");
+            Player.Run(4.5f);
+
+            WalkIntoABall();
+            Player.Run(0.5f);
+            Assert.Null(WindowManagerV2.GetView("CNBNoAdContinueView"));
+            Assert.NotNull(WindowManagerV2.GetView("CNBGameResultFailView"));
+            Assert.Equal(80, CNBDataMananger.Instance.Diamond);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void OnLevelOneTheSwipeGuideHoldsABallNearTheCartUntilATouch()
+        {
+            Boot();
+            StartRound();
+            StandStill();
+            Player.Run(0.5f);
+            Assert.Equal(CNBGameStatus.Guide, CNBGameController.Instance.CurGameStatus);
+            Assert.Equal(0, Time.timeScale);
+            Assert.StartsWith("Swipe ", TextOf("CNBGameGuideView", "Content/GuideMessage"));
+            Assert.Equal(1, MonoSingleton<CNBGameData>.Instance.GameGuideTimes);
+
+            Player.Press(100f);
+            Player.Run(0.6f);
+            Assert.Null(WindowManagerV2.GetView("CNBGameGuideView"));
+            Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
+            Assert.Equal(1, Time.timeScale);
+            Assert.Empty(Player.Errors);
+        }
+    }
+}
