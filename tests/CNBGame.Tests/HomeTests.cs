@@ -382,6 +382,18 @@ namespace CNBGame.Tests
             Assert.Empty(Player.Errors);
         }
 
+        /// <summary>Keeps the cart on the other side of the field from the balls, so play goes on.</summary>
+        private void DodgeTheBalls()
+        {
+            Transform balls = CNBBrickLauncher.Instance.transform;
+            float left = 0f;
+            for (int i = 0; i < balls.childCount; i++)
+            {
+                left += balls.GetChild(i).localPosition.x < 0f ? 1f : -1f;
+            }
+            Player.Drag(left > 0f ? 1000f : 80f);
+        }
+
         [Fact]
         public void InADebugBuildTappingTheCoinIconElevenTimesInPlayOpensTheDebugView()
         {
@@ -391,14 +403,15 @@ namespace CNBGame.Tests
             GameObject.Find("HomeView/CNBHomeView").GetComponent<CNBMainView>().EnterGame();
             Player.Run(0.5f);
             Player.Press(540);
-            Player.Drag(600);
-            Player.Release();
+            Player.Drag(540);
             Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
 
             for (int i = 0; i < 10; i++)
             {
+                DodgeTheBalls();
                 Player.Tap("Icon");
             }
+            DodgeTheBalls();
             Assert.Null(Player.Find("AddCoins"));
             Player.Tap("Icon");
             Assert.NotNull(Player.Find("AddCoins"));
