@@ -166,23 +166,6 @@ namespace CNBGame.Tests
         }
 
         [Fact]
-        public void RemoveAdsIsRefusedByTheStoreAndAnApprovedPurchaseHidesTheButton()
-        {
-            Boot();
-            Player.Tap("noAdBtn");
-            Player.Run(0.5f);
-            Assert.False(Data.isNoAds);
-            Assert.NotNull(Player.Find("noAdBtn"));
-
-            UnityEngine.Purchasing.Store.Approve = true;
-            Player.Tap("noAdBtn");
-            Player.Run(0.5f);
-            Assert.True(Data.isNoAds);
-            Assert.Null(Player.Find("noAdBtn"));
-            Assert.Empty(Player.Errors);
-        }
-
-        [Fact]
         public void TheLevelChestOpensAtLevelTenAndGrantsItsRewardThroughTheChestView()
         {
             Boot();

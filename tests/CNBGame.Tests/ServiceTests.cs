@@ -1,3 +1,4 @@
+using System.Linq;
 using CNBData;
 using CNBRoot;
 using GiftServer;
@@ -56,6 +57,37 @@ namespace CNBGame.Tests
             Assert.True(Singleton<CNBDataMananger>.Instance.isNoAds);
             Assert.Null(Player.Find("noAdBtn"));
             Assert.Contains("\"is_Purchase_NoAds\":true", GameServer.UserData("no_user_id"));
+        }
+
+        [Fact]
+        public void AnApprovedGemPackCreditsItsGems()
+        {
+            Boot();
+            // The pack tapped is the last in the list, drawn on top.
+            GiftClient.GiftIAPInfo pack = Singleton<CNBIapStoreManager>.Instance.GetStoreData(CNBIapStoreManager.StoreType.Diamond).Last();
+            Store.Approve = true;
+            Player.Tap("addDiamond");
+            Player.Run(0.5f);
+            Player.Tap("BuyBtn");
+            Player.Run(3f);
+
+            Assert.Equal(50 + pack.reward_count + pack.free_reward, Singleton<CNBDataMananger>.Instance.Diamond);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void WithNoVideoReadyTheReviveVideoRevivesAsTheNoAdsSwitchLetsIt()
+        {
+            Boot();
+            MonoSingleton<CNBGameController>.Instance.CurGameStatus = CNBGameStatus.Wait;
+            WindowManager.ShowView("CNBContinueView", 10);
+            Player.Run(0.5f);
+            Player.Tap("videoBtn");
+            Player.Run(0.1f);
+
+            Assert.Equal(CNBGameStatus.Gaming, MonoSingleton<CNBGameController>.Instance.CurGameStatus);
+            Assert.Equal(50, Singleton<CNBDataMananger>.Instance.Diamond);
+            Assert.Null(WindowManager.GetView("CNBContinueView"));
         }
     }
 }
