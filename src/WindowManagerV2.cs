@@ -87,10 +87,11 @@ public static class WindowManagerV2
         Close(GetTopView(layer));
     }
 
-    /// <summary>A chapter window is the top view of the default layer.</summary>
+    /// <summary>Closes the open view of that window type: a ChapterMap window is a view opened from Chapter/.</summary>
     public static void CloseView(EWindowType windowType)
     {
-        CloseView(WindowDepth.HiddenTips);
+        Prune();
+        Close(m_Views.FindLast(v => v.Name.StartsWith("Chapter/")));
     }
 
     /// <summary>Closes the view the id names: CNBGameGuide is the view CNBGameGuideView.</summary>

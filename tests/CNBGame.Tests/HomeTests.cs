@@ -236,18 +236,20 @@ namespace CNBGame.Tests
         }
 
         [Fact]
-        public void APassedChapterShowsTheUnlockViewWhichUnlocksTheNext()
+        public void APassedChapterShowsTheUnlockViewWhichUnlocksTheNextAndClosesItselfOnly()
         {
-            Boot();
             GameData.GameLevel = 51;
-            Restart();
+            GameData.HasShowSpinGuide = true;
+            Boot();
             Assert.NotNull(WindowManager.GetView("Chapter/CNBChapterUnlockView"));
+            Assert.NotNull(WindowManager.GetView("CNBUnlockMapView"));
             Assert.Equal("EPISODE 2", TextOf("m_SkinTitleText"));
 
             Player.Tap("m_ContinueButton");
             Player.Run(0.5f);
             Assert.Equal(2, CNBChapterDataSource.Instance.LatestUnlockChapter);
             Assert.Null(WindowManager.GetView("Chapter/CNBChapterUnlockView"));
+            Assert.NotNull(WindowManager.GetView("CNBUnlockMapView"));
             Assert.Empty(Player.Errors);
         }
 
