@@ -1,6 +1,6 @@
 // The example host: it does the Unity player's and the touch screen's part. It creates the
 // start object, runs frames, and turns each line of standard input into one host action:
-// tap NAME, press X, drag X, release, wait SECONDS, show, quit. At the end of input it quits.
+// tap NAME [K], press X, drag X, release, wait SECONDS, show, quit. At the end of input it quits.
 using System;
 using System.Globalization;
 using StandIn;
@@ -27,7 +27,17 @@ public static class Program
                 switch (words[0])
                 {
                     case "tap":
-                        player.Tap(argument);
+                        // tap NAME K presses the K-th object of that name as show prints them.
+                        int space = argument.LastIndexOf(' ');
+                        int k;
+                        if (space > 0 && int.TryParse(argument.Substring(space + 1), out k))
+                        {
+                            player.Tap(argument.Substring(0, space).TrimEnd(), k);
+                        }
+                        else
+                        {
+                            player.Tap(argument);
+                        }
                         break;
                     case "press":
                         player.Press(float.Parse(argument, CultureInfo.InvariantCulture));

@@ -58,13 +58,26 @@ namespace StandIn
             return null;
         }
 
-        /// <summary>
-        /// Presses the active object of that name for 0.2 s and lets go: pointer down, 0.2 s of
-        /// frames, pointer up, then click.
-        /// </summary>
-        public void Tap(string name)
+        /// <summary>The k-th active object of that name in the order Screen prints them, counting from 1, or null.</summary>
+        public GameObject Find(string name, int k)
         {
-            GameObject target = Find(name);
+            foreach (GameObject go in SceneRuntime.AllInScene())
+            {
+                if (go.name == name && go.activeInHierarchy && --k == 0)
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Presses the active object of that name (the k-th as Screen prints them, when k is given)
+        /// for 0.2 s and lets go: pointer down, 0.2 s of frames, pointer up, then click.
+        /// </summary>
+        public void Tap(string name, int k = 0)
+        {
+            GameObject target = k > 0 ? Find(name, k) : Find(name);
             if (target == null)
             {
                 throw new InvalidOperationException("Nothing named " + name + " is on the screen");
@@ -147,7 +160,10 @@ namespace StandIn
             get { return new Vector2(m_FingerX ?? UnityEngine.Screen.width / 2f, UnityEngine.Screen.height * 0.2f); }
         }
 
-        /// <summary>The active objects, one a line, indented by depth, each followed by the text of its enabled Text components.</summary>
+        /// <summary>
+        /// The active objects, one a line, indented by depth, each followed by its screen x and y in
+        /// pixels when it has a 2D collider and by the text of its enabled Text components.
+        /// </summary>
         public string Screen()
         {
             StringBuilder text = new StringBuilder();
@@ -165,6 +181,14 @@ namespace StandIn
                 return;
             }
             text.Append(' ', depth * 2).Append(t.name);
+            if (t.gameObject.GetComponent<Collider2D>() != null)
+            {
+                // The game view spans the screen with its 1080 x 1920 design at 48 design units a world
+                // unit, centred on the world's origin, and the cart takes a finger's x in that design;
+                // screen y counts from the bottom.
+                Vector3 p = t.position * 48f;
+                text.Append(" (").Append(Mathf.RoundToInt(p.x + UnityEngine.Screen.width / 2f)).Append(", ").Append(Mathf.RoundToInt(p.y + UnityEngine.Screen.height / 2f)).Append(')');
+            }
             foreach (Text label in t.gameObject.GetComponents<Text>())
             {
                 if (label.isActiveAndEnabled)
