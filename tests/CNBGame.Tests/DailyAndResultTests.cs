@@ -36,12 +36,11 @@ namespace CNBGame.Tests
             return GameUIUtils.CollectAllGameObjects(view)[child].GetComponent<Text>().text;
         }
 
-        /// <summary>Opens the daily tasks as their widget does, once the home screen has found them enabled.</summary>
-        private GameObject OpenDailyTasks()
+        /// <summary>Opens the daily tasks from their widget on the home screen, the topmost EnterBtn.</summary>
+        private void OpenDailyTasks()
         {
-            GameObject view = WindowManager.ShowView("DailyTasks/CNBDailyTasksView", 10);
+            Player.Tap("EnterBtn");
             Player.Run(0.5f);
-            return view;
         }
 
         [Fact]
@@ -49,7 +48,8 @@ namespace CNBGame.Tests
         {
             Boot();
             Assert.True(Daily.IsNewDay());
-            GameObject view = WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+            // The daily gift's widget is the first of the home screen's two EnterBtn.
+            Player.Tap("EnterBtn", 1);
             Player.Run(0.5f);
             string screen = Player.Screen();
             Assert.Contains("DayNum \"Today\"", screen);
