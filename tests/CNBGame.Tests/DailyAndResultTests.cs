@@ -293,6 +293,38 @@ namespace CNBGame.Tests
         }
 
         [Fact]
+        public void WithTooFewGemsForTheBonusASecondContinueClosesItAndGoesOn()
+        {
+            Boot();
+            Data.Diamond = 0;
+            Game.AddCoin(20);
+            Game.CurUpgradeProcess = 0.5f;
+            WindowManager.ShowView("CNBResultView", 10);
+            Player.Run(1.5f);
+            Player.Tap("continueBtn");
+            Player.Run(1f);
+            Assert.NotNull(WindowManager.GetView("CNBGameResultBonusView"));
+            Player.Tap("continueBtn");
+            Player.Run(1.5f);
+            Assert.Null(WindowManager.GetView("CNBGameResultBonusView"));
+            Assert.Null(WindowManager.GetView("CNBResultView"));
+
+            MonoSingleton<CNBGameData>.Instance.GameLevel = 2;
+            Game.AddCoin(20);
+            Game.CurUpgradeProcess = 1f;
+            Game.CurGameStatus = CNBGameStatus.Upgrade;
+            WindowManager.ShowView("CNBCompleteLevelView", 10);
+            Player.Run(1.5f);
+            Player.Tap("continueBtn");
+            Player.Run(1f);
+            Assert.NotNull(WindowManager.GetView("CNBGameResultBonusView"));
+            Player.Tap("continueBtn");
+            Player.Run(1.5f);
+            Assert.Null(WindowManager.GetView("CNBGameResultBonusView"));
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
         public void TheMaxLevelViewAdvancesTheCannonForGems()
         {
             Boot();

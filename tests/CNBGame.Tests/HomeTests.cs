@@ -272,7 +272,7 @@ namespace CNBGame.Tests
         }
 
         [Fact]
-        public void TheSpinGuideShowsOnceWhenTheSpinIsReady()
+        public void TheSpinGuideShowsOnceWhenTheSpinIsReadyAndTheEntranceOpensTheSpin()
         {
             Boot();
             Player.Run(1f);
@@ -286,6 +286,8 @@ namespace CNBGame.Tests
             Restart();
             Player.Run(1f);
             Assert.Null(WindowManager.GetView("CNBSpinGuideView"));
+            Player.Tap("spin");
+            Assert.NotNull(WindowManager.GetView("Spin/CNBSpinView"));
             Assert.Empty(Player.Errors);
         }
 
