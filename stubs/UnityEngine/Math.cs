@@ -304,32 +304,26 @@ namespace UnityEngine
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
         }
 
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-
-        /// <summary>A critically damped spring toward target, limited to maxSpeed.</summary>
+        /// <summary>
+        /// One step of a spring that settles on target in about smoothTime without swinging past it:
+        /// the gap to target and the speed are carried forward by deltaTime as the damped motion would,
+        /// the speed is kept within maxSpeed for the next call, and a step that would cross target stops on it.
+        /// </summary>
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
-            smoothTime = Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - target;
-            float originalTo = target;
-            float maxChange = maxSpeed * smoothTime;
-            change = Math.Max(-maxChange, Math.Min(maxChange, change));
-            target = current - change;
-            float temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            float output = target + (change + temp) * exp;
-            if (originalTo - current > 0f == output > originalTo)
+            float rate = 2f / Max(smoothTime, 0.0001f);
+            float gap = current - target;
+            float pull = (currentVelocity + rate * gap) * deltaTime;
+            float fade = (float)Math.Exp(-rate * deltaTime);
+            float newGap = (gap + pull) * fade;
+            float speed = (currentVelocity - rate * pull) * fade;
+            if (gap != 0f && (newGap > 0f) != (gap > 0f))
             {
-                output = originalTo;
-                currentVelocity = deltaTime > 0f ? (output - originalTo) / deltaTime : 0f;
+                currentVelocity = 0f;
+                return target;
             }
-            return output;
+            currentVelocity = Math.Max(-maxSpeed, Math.Min(maxSpeed, speed));
+            return target + newGap;
         }
     }
 
@@ -349,13 +343,6 @@ namespace UnityEngine
             return min + (float)s_Random.NextDouble() * (max - min);
         }
 
-        [Obsolete("Use Random.Range instead")]
-        public static float RandomRange(float min, float max)
-        {
-            return Range(min, max);
-        }
-
-        [Obsolete("Use Random.Range instead")]
         public static int RandomRange(int min, int max)
         {
             return Range(min, max);

@@ -22,14 +22,12 @@ namespace UnityEngine
         internal List<Vector2> m_LimitYKeys = new List<Vector2>();
         [NonSerialized] internal bool m_IsPlaying;
 
-        [Obsolete("Use main.startSpeed instead.")]
         public float startSpeed
         {
             get { return m_StartSpeed; }
             set { m_StartSpeed = value; }
         }
 
-        [Obsolete("Use main.startColor instead.")]
         public Color startColor
         {
             get { return m_StartColor; }
@@ -188,10 +186,10 @@ namespace UnityEngine
             internal float m_Time;
             internal short m_Count;
 
-            public Burst(float _time, short _count)
+            public Burst(float time, short count)
             {
-                m_Time = _time;
-                m_Count = _count;
+                m_Time = time;
+                m_Count = count;
             }
         }
     }

@@ -64,15 +64,15 @@ namespace UnityEngine
             return Load(path, typeof(Object));
         }
 
-        internal static Object Load(string path, Type systemTypeInstance)
+        internal static Object Load(string path, Type type)
         {
-            string key = systemTypeInstance.FullName + ":" + path;
+            string key = type.FullName + ":" + path;
             Object loaded;
             if (s_Loaded.TryGetValue(key, out loaded) && loaded)
             {
                 return loaded;
             }
-            loaded = LoadFile(path, systemTypeInstance);
+            loaded = LoadFile(path, type);
             if (loaded != null)
             {
                 s_Loaded[key] = loaded;
