@@ -74,29 +74,11 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            if (t != null)
-            {
-                t.m_Target = target;
-            }
-            return t;
-        }
-
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             if (t != null)
             {
                 t.m_OnComplete = action;
-            }
-            return t;
-        }
-
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null)
-            {
-                t.m_OnStart = action;
             }
             return t;
         }
@@ -218,16 +200,6 @@ namespace DG.Tweening
             }
             t.GoBack(includeDelay);
             t.m_Playing = true;
-        }
-
-        public static void Rewind(this Tween t, bool includeDelay = true)
-        {
-            if (t == null || t.m_Killed)
-            {
-                return;
-            }
-            t.GoBack(includeDelay);
-            t.m_Playing = false;
         }
     }
 

@@ -48,7 +48,6 @@ namespace DG.Tweening
         internal bool m_Independent;
         internal bool m_AutoKill = true;
         internal TweenCallback m_OnComplete;
-        internal TweenCallback m_OnStart;
         internal bool m_Playing = true;
         internal bool m_Killed;
         internal bool m_Nested;
@@ -85,7 +84,6 @@ namespace DG.Tweening
             {
                 m_Started = true;
                 Begin();
-                Invoke(m_OnStart);
             }
             float d = Duration;
             int loops = m_Loops < 0 ? int.MaxValue : Math.Max(1, m_Loops);

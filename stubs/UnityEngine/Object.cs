@@ -83,23 +83,6 @@ namespace UnityEngine
             return (T)Cloner.Instantiate(original, parent, instantiateInWorldSpace);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return Instantiate(original, position, rotation, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T clone = (T)Cloner.Instantiate(original, parent, false);
-            GameObject go = clone as GameObject ?? (clone is Component ? ((Component)(Object)clone).gameObject : null);
-            if (go != null)
-            {
-                go.transform.position = position;
-                go.transform.rotation = rotation;
-            }
-            return clone;
-        }
-
         /// <summary>Destroys the object at the end of the current frame, or t seconds later.</summary>
         public static void Destroy(Object obj, float t)
         {

@@ -46,7 +46,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
-        private static readonly string[] s_TextExtensions = { ".csv", ".json", ".txt", ".bytes" };
+        private static readonly string[] s_TextExtensions = { ".csv", ".json", ".txt" };
 
         /// <summary>The folder that holds Resources/; the program's own folder.</summary>
         internal static string Root

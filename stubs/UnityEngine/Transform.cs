@@ -58,11 +58,6 @@ namespace UnityEngine
             return t;
         }
 
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
-        }
-
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == m_Parent)
