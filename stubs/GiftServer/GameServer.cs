@@ -1,14 +1,12 @@
 // Stand-in for the game's server, run in process: it answers the routes that the game's API
 // operations reach, computing each answer here. GET /tbc/sync_time/{user} answers the current UTC
-// time in milliseconds; POST /tbc/user/upload_user_data/{user} keeps the posted data, which
-// GET /tbc/user/user_data/{user} returns; POST /user/{user} returns the posted user; every
+// time in milliseconds; POST /tbc/user/upload_user_data/{user} keeps the posted data; every
 // /shop/purchase/ request is refused. It also keeps the server's remote settings,
 // remote_config.json beside this file (copied next to the program), which the native bridge
 // delivers. A fresh scene (a new StandIn.Player) starts with a fresh server that holds no data.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using UnityEngine;
 
@@ -18,8 +16,6 @@ namespace GiftServer
     {
         private const string SyncTimeRoute = "/tbc/sync_time/";
         private const string UploadUserDataRoute = "/tbc/user/upload_user_data/";
-        private const string UserDataRoute = "/tbc/user/user_data/";
-        private const string UserRoute = "/user/";
         private const string PurchaseRoute = "/shop/purchase/";
 
         /// <summary>The uploaded data of each user id, as JSON text.</summary>
@@ -62,48 +58,14 @@ namespace GiftServer
             }
             if (TryRoute(route, SyncTimeRoute, out user))
             {
-                if (method != "GET")
-                {
-                    return NotAllowed(method, route);
-                }
                 JsonObject time = new JsonObject();
                 time["utc_time"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 return new Answer(200, time.ToJsonString());
             }
-            if (TryRoute(route, UserDataRoute, out user))
-            {
-                if (method != "GET")
-                {
-                    return NotAllowed(method, route);
-                }
-                return new Answer(200, UserData(user) ?? "{}");
-            }
             if (TryRoute(route, UploadUserDataRoute, out user))
             {
-                if (method != "POST")
-                {
-                    return NotAllowed(method, route);
-                }
-                JsonObject data = Field(body, "data");
-                if (data == null)
-                {
-                    return new Answer(400, "the body holds no data object");
-                }
-                s_UserData[user] = data.ToJsonString();
+                s_UserData[user] = JsonNode.Parse(body)["data"].ToJsonString();
                 return new Answer(200, "{}");
-            }
-            if (TryRoute(route, UserRoute, out user))
-            {
-                if (method != "POST")
-                {
-                    return NotAllowed(method, route);
-                }
-                JsonObject posted = Field(body, "user");
-                if (posted == null)
-                {
-                    return new Answer(400, "the body holds no user object");
-                }
-                return new Answer(200, "{\"user\":" + posted.ToJsonString() + "}");
             }
             return new Answer(404, "no route " + route);
         }
@@ -135,25 +97,6 @@ namespace GiftServer
             }
             user = rest;
             return true;
-        }
-
-        /// <summary>The object under that key of the JSON body, or null when there is none.</summary>
-        private static JsonObject Field(string body, string key)
-        {
-            try
-            {
-                JsonObject root = JsonNode.Parse(body ?? "") as JsonObject;
-                return root == null ? null : root[key] as JsonObject;
-            }
-            catch (JsonException)
-            {
-                return null;
-            }
-        }
-
-        private static Answer NotAllowed(string method, string route)
-        {
-            return new Answer(405, method + " is not allowed on " + route);
         }
     }
 }
