@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 
 /// <summary>Reads a CSV table from a TextAsset in Resources: the first line holds the headers, each other line one record.</summary>
@@ -18,72 +17,19 @@ public class CSVLoader
         return table;
     }
 
-    /// <summary>
-    /// Splits the text into lines of cells. A cell in double quotes may hold commas, line breaks and
-    /// doubled quotes; blank lines are skipped.
-    /// </summary>
+    /// <summary>Splits the text into lines of cells at the commas; blank lines are skipped.</summary>
     private static List<List<string>> Parse(string text)
     {
         List<List<string>> lines = new List<List<string>>();
-        List<string> cells = new List<string>();
-        StringBuilder cell = new StringBuilder();
-        bool quoted = false;
-        bool blank = true;
-        for (int i = 0; i < text.Length; i++)
+        foreach (string line in text.Split('\n'))
         {
-            char c = text[i];
-            if (quoted)
+            string cells = line.TrimEnd('\r');
+            if (cells.Length > 0)
             {
-                if (c == '"' && i + 1 < text.Length && text[i + 1] == '"')
-                {
-                    cell.Append('"');
-                    i++;
-                }
-                else if (c == '"')
-                {
-                    quoted = false;
-                }
-                else
-                {
-                    cell.Append(c);
-                }
-                continue;
-            }
-            if (c == '"')
-            {
-                quoted = true;
-                blank = false;
-            }
-            else if (c == ',')
-            {
-                cells.Add(cell.ToString());
-                cell.Length = 0;
-                blank = false;
-            }
-            else if (c == '\n')
-            {
-                EndLine(lines, ref cells, cell, blank);
-                blank = true;
-            }
-            else if (c != '\r')
-            {
-                cell.Append(c);
-                blank = false;
+                lines.Add(new List<string>(cells.Split(',')));
             }
         }
-        EndLine(lines, ref cells, cell, blank);
         return lines;
-    }
-
-    private static void EndLine(List<List<string>> lines, ref List<string> cells, StringBuilder cell, bool blank)
-    {
-        if (!blank)
-        {
-            cells.Add(cell.ToString());
-            lines.Add(cells);
-        }
-        cells = new List<string>();
-        cell.Length = 0;
     }
 }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using CNBRoot;
 using CNBWindow;
 using UnityEngine;
@@ -87,19 +86,6 @@ namespace CNBGame.Tests
             Assert.True(home);
             Assert.False(first || second);
             Assert.Equal("Tests/Home", WindowManagerV2.GetTopView(10).Name);
-        }
-
-        [Fact]
-        public void ACSVCellInQuotesKeepsItsCommasAndQuotes()
-        {
-            CSVTable table = new CSVLoader().LoadCSV("CSVTable/TestQuoted");
-
-            Assert.Equal(new[] { "id", "name", "reward" }, table.Headers);
-            List<CSVRecord> records = table.Records.ToList();
-            Assert.Equal(2, records.Count);
-            Assert.Equal("Gems, small", records[0].GetField("name"));
-            Assert.Equal("10", records[0].GetField("reward"));
-            Assert.Equal("Say \"hi\"", records[1].GetField("name"));
         }
 
         [Fact]
