@@ -6,12 +6,12 @@ namespace CNBGame
     /// <summary>A fin swimming to and fro along the water.</summary>
     public class CNBFins : MonoBehaviour
     {
-        private const float PosX = 400f;
+        private float posX = 400f;
 
         public void Launch()
         {
-            transform.localPosition = new Vector3(-PosX, transform.localPosition.y, 0f);
-            transform.DOLocalMoveX(PosX, 12f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo).SetUpdate(true);
+            transform.localPosition = new Vector3(-posX, transform.localPosition.y, 0f);
+            transform.DOLocalMoveX(posX, 12f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo).SetUpdate(true);
         }
     }
 }
