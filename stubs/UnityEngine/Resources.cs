@@ -46,7 +46,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
-        private static readonly string[] s_TextExtensions = { ".csv", ".json", ".txt", ".bytes" };
+        private static readonly string[] s_TextExtensions = { ".csv", ".json", ".txt" };
 
         /// <summary>The folder that holds Resources/; the program's own folder.</summary>
         internal static string Root
@@ -64,15 +64,15 @@ namespace UnityEngine
             return Load(path, typeof(Object));
         }
 
-        internal static Object Load(string path, Type systemTypeInstance)
+        internal static Object Load(string path, Type type)
         {
-            string key = systemTypeInstance.FullName + ":" + path;
+            string key = type.FullName + ":" + path;
             Object loaded;
             if (s_Loaded.TryGetValue(key, out loaded) && loaded)
             {
                 return loaded;
             }
-            loaded = LoadFile(path, systemTypeInstance);
+            loaded = LoadFile(path, type);
             if (loaded != null)
             {
                 s_Loaded[key] = loaded;
