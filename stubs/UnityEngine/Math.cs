@@ -305,25 +305,25 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One step of a spring that settles on target in about smoothTime without swinging past it:
-        /// the gap to target and the speed are carried forward by deltaTime as the damped motion would,
-        /// the speed is kept within maxSpeed for the next call, and a step that would cross target stops on it.
+        /// One step toward target of a spring that settles in about smoothTime: the new speed is
+        /// solved from the end of the step, so long steps stay steady; it is kept within maxSpeed,
+        /// and a step that would pass target stops on it.
         /// </summary>
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
-            float rate = 2f / Max(smoothTime, 0.0001f);
+            float stiffness = 2f / Max(smoothTime, 0.0001f);
             float gap = current - target;
-            float pull = (currentVelocity + rate * gap) * deltaTime;
-            float fade = (float)Math.Exp(-rate * deltaTime);
-            float newGap = (gap + pull) * fade;
-            float speed = (currentVelocity - rate * pull) * fade;
-            if (gap != 0f && (newGap > 0f) != (gap > 0f))
+            float h = stiffness * deltaTime;
+            float speed = (currentVelocity - stiffness * h * gap) / ((1f + h) * (1f + h));
+            speed = Math.Max(-maxSpeed, Math.Min(maxSpeed, speed));
+            float next = current + speed * deltaTime;
+            if ((next - target) * gap <= 0f)
             {
                 currentVelocity = 0f;
                 return target;
             }
-            currentVelocity = Math.Max(-maxSpeed, Math.Min(maxSpeed, speed));
-            return target + newGap;
+            currentVelocity = speed;
+            return next;
         }
     }
 
