@@ -141,24 +141,27 @@ namespace CNBGame.Tests
         {
             Boot();
             Assert.True(Daily.CanShowDailyTasks());
-            // A round counts its start and each ball it blasts, and leaves its score.
-            Daily.DailyPlayTimes++;
-            Daily.DailyBlastBalls += 3;
-            Game.AddScore(120);
-            WindowManager.ShowView("CNBResultView", 10);
+            // Level 1 played to its end: five balls blasted, its two small ones, its middle one and its halves.
+            MonoSingleton<CNBGameData>.Instance.GameGuideTimes = 2;
+            CNBDataHolder.StatData.CurPowerLevel = 7;
+            StartRound();
+            Chase(() => WindowManagerV2.GetView("CNBGameResultSuccessView") != null, 12f);
+            GameObject result = WindowManager.ShowView("CNBResultView", 10);
             Player.Run(0.5f);
-            Assert.Equal(120, Daily.DailyScore);
+            string score = TextOf(result, "curScore");
+            Assert.Equal(score, Daily.DailyScore.ToString());
 
             OpenDailyTasks();
             string screen = Player.Screen();
             Assert.Contains("TaskDescribe \"Score 300 points in one game\"", screen);
-            Assert.Contains("ItemProgressDes \"120/300\"", screen);
-            Assert.Contains("ItemProgressDes \"3/20\"", screen);
+            Assert.Contains("ItemProgressDes \"" + score + "/300\"", screen);
+            Assert.Contains("ItemProgressDes \"5/20\"", screen);
             Assert.Contains("ItemProgressDes \"1/5\"", screen);
 
             Restart();
             Assert.Equal(1, Daily.DailyPlayTimes);
-            Assert.Equal(3, Daily.DailyBlastBalls);
+            Assert.Equal(5, Daily.DailyBlastBalls);
+            Assert.Equal(5, Data.BlastBalls);
             Assert.Empty(Player.Errors);
         }
 

@@ -42,6 +42,68 @@ namespace CNBGame.Tests
             Boot();
         }
 
+        /// <summary>The screen x of the middle, where the cart stands at the start.</summary>
+        protected const float Middle = 540f;
+
+        /// <summary>Home's Play, the target's Play, the wipe, and a drag at the middle: the round is on, the finger down.</summary>
+        protected void StartRound()
+        {
+            Player.Tap("m_PlayButton");
+            Player.Run(0.5f);
+            Player.Tap("m_PlayButton");
+            Player.Run(1f);
+            Player.Press(Middle);
+            Player.Drag(Middle);
+        }
+
+        /// <summary>
+        /// Keeps the finger, and so the bullets, under the lowest ball; while no ball has come below
+        /// the middle of the screen, under the lowest coin; until done or the time is up. The
+        /// launchers sit 357 above the middle, and bullets leave 16 left of the cart's middle.
+        /// </summary>
+        protected void Chase(Func<bool> done, float seconds)
+        {
+            float x = Middle;
+            for (int frame = 0; frame < seconds * 60 && !done(); frame++)
+            {
+                Transform ball = Lowest(CNBBrickLauncher.Instance.transform);
+                Transform coin = Lowest(CNBGameCoinCollectionLauncher.Instance.transform);
+                Transform target = coin == null || (ball != null && ball.localPosition.y < -600f) ? ball : coin;
+                x = target == null ? x : Middle + target.localPosition.x + 16f;
+                Player.Drag(x);
+            }
+        }
+
+        /// <summary>Lets go at the middle, where a ball coming in falls onto the cart, and waits while the round goes on.</summary>
+        protected void StandStill()
+        {
+            Player.Drag(Middle);
+            Player.Release();
+            RunWhileGaming(10f);
+        }
+
+        protected void RunWhileGaming(float seconds)
+        {
+            for (int frame = 0; frame < seconds * 60 && CNBGameController.Instance.CurGameStatus == CNBGameStatus.Gaming; frame++)
+            {
+                Player.Frame();
+            }
+        }
+
+        protected static Transform Lowest(Transform parent)
+        {
+            Transform lowest = null;
+            for (int i = 0; i < parent.childCount; i++)
+            {
+                Transform t = parent.GetChild(i);
+                if (t.name != "icon" && (lowest == null || t.localPosition.y < lowest.localPosition.y))
+                {
+                    lowest = t;
+                }
+            }
+            return lowest;
+        }
+
         private static void ForgetSingletons()
         {
             foreach (Assembly assembly in new[] { typeof(CNBGameRoot).Assembly, typeof(Player).Assembly })

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using CNBData;
 using UnityEngine;
@@ -13,51 +12,11 @@ namespace CNBGame.Tests
     /// </summary>
     public class RoundTests : GameTest
     {
-        /// <summary>The screen x of the middle, where the cart stands at the start.</summary>
-        private const float Middle = 540f;
-
         /// <summary>A player who has seen the swipe guide twice already; the guide does not stop the round.</summary>
         private void BootPastTheGuide()
         {
             Boot();
             MonoSingleton<CNBGameData>.Instance.GameGuideTimes = 2;
-        }
-
-        /// <summary>Home's Play, the target's Play, the wipe, and a drag at the middle: the round is on, the finger down.</summary>
-        private void StartRound()
-        {
-            Player.Tap("m_PlayButton");
-            Player.Run(0.5f);
-            Player.Tap("m_PlayButton");
-            Player.Run(1f);
-            Player.Press(Middle);
-            Player.Drag(Middle);
-        }
-
-        /// <summary>
-        /// Keeps the finger, and so the bullets, under the lowest ball; while no ball has come below
-        /// the middle of the screen, under the lowest coin; until done or the time is up. The
-        /// launchers sit 357 above the middle, and bullets leave 16 left of the cart's middle.
-        /// </summary>
-        private void Chase(Func<bool> done, float seconds)
-        {
-            float x = Middle;
-            for (int frame = 0; frame < seconds * 60 && !done(); frame++)
-            {
-                Transform ball = Lowest(CNBBrickLauncher.Instance.transform);
-                Transform coin = Lowest(CNBGameCoinCollectionLauncher.Instance.transform);
-                Transform target = coin == null || (ball != null && ball.localPosition.y < -600f) ? ball : coin;
-                x = target == null ? x : Middle + target.localPosition.x + 16f;
-                Player.Drag(x);
-            }
-        }
-
-        /// <summary>Lets go at the middle, where a ball coming in falls onto the cart, and waits while the round goes on.</summary>
-        private void StandStill()
-        {
-            Player.Drag(Middle);
-            Player.Release();
-            RunWhileGaming(10f);
         }
 
         /// <summary>Steps under the lowest ball as it comes down, too late to shoot it away, until the round stops.</summary>
@@ -82,28 +41,6 @@ namespace CNBGame.Tests
                 }
             }
             Player.Release();
-        }
-
-        private void RunWhileGaming(float seconds)
-        {
-            for (int frame = 0; frame < seconds * 60 && CNBGameController.Instance.CurGameStatus == CNBGameStatus.Gaming; frame++)
-            {
-                Player.Frame();
-            }
-        }
-
-        private static Transform Lowest(Transform parent)
-        {
-            Transform lowest = null;
-            for (int i = 0; i < parent.childCount; i++)
-            {
-                Transform t = parent.GetChild(i);
-                if (t.name != "icon" && (lowest == null || t.localPosition.y < lowest.localPosition.y))
-                {
-                    lowest = t;
-                }
-            }
-            return lowest;
         }
 
         private static CNBBrick[] Balls()
