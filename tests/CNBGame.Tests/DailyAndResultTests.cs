@@ -299,18 +299,25 @@ namespace CNBGame.Tests
         public void TheMaxLevelViewAdvancesTheCannonForGems()
         {
             Boot();
-            CNBDataHolder.StatData.CurSpeedLevel = 25;
             Data.Diamond = 100;
-            WindowManager.ShowView("CNBMaxLevelUpgradeView", 10).GetComponent<CNBMaxLevelUpgradeView>().mUpgradeModel =
-                new CNBMaxLevelUpgradeModel { oldMaxLevel = 25, newMaxLevel = 50, diamondCost = 50, upgradeType = CNBUpgradeManager.GameUpgradeType.fire_speed };
-            Player.Run(0.5f);
-            Assert.Contains("mNewMaxLevel \"LV.50\"", Player.Screen());
+            // One level short of the limit the stage stays; at the limit it advances.
+            for (int level = 24; level <= 25; level++)
+            {
+                Assert.Equal(1, CNBDataHolder.StatData.CurrentStatAdvanceStage);
+                Assert.Equal(100, Data.Diamond);
+                CNBDataHolder.StatData.CurSpeedLevel = level;
+                WindowManager.ShowView("CNBMaxLevelUpgradeView", 10).GetComponent<CNBMaxLevelUpgradeView>().mUpgradeModel =
+                    new CNBMaxLevelUpgradeModel { oldMaxLevel = 25, newMaxLevel = 50, diamondCost = 50, upgradeType = CNBUpgradeManager.GameUpgradeType.fire_speed };
+                Player.Run(0.5f);
+                Assert.Contains("mNewMaxLevel \"LV.50\"", Player.Screen());
 
-            Player.Tap("mUpgradeButton");
-            Player.Run(0.5f);
-            Assert.Null(WindowManager.GetView("CNBMaxLevelUpgradeView"));
+                Player.Tap("mUpgradeButton");
+                Player.Run(0.5f);
+                Assert.Null(WindowManager.GetView("CNBMaxLevelUpgradeView"));
+            }
             Assert.Equal(2, CNBDataHolder.StatData.CurrentStatAdvanceStage);
             Assert.Equal(50, Data.Diamond);
+            Assert.Equal(50, CNBDataHolder.StatData.GetSpeedMaxLevel());
             Assert.Empty(Player.Errors);
         }
 

@@ -66,7 +66,7 @@ namespace CNBGame.Tests
         }
 
         [Fact]
-        public void AnUpgradeRaisesTheStatTheGameReadsAndAStageStopsAtItsLimit()
+        public void AnUpgradeRaisesTheStatTheGameReadsAndAFireSpeedOfFifteenReadiesItsSkin()
         {
             Boot();
             CNBCannonStatData stats = CNBDataHolder.StatData;
@@ -81,16 +81,12 @@ namespace CNBGame.Tests
             Assert.True(stats.CurFirePower > power);
             Assert.True(stats.CurCoinProperty() > coins);
 
-            Assert.Equal(25, stats.GetSpeedMaxLevel());
-            Data.Diamond = 500;
-            Singleton<CNBUpgradeManager>.Instance.AdvanceStat(GameUpgradeType.fire_speed);
-            Assert.Equal(1, stats.CurrentStatAdvanceStage);
-
-            stats.CurSpeedLevel = stats.GetSpeedMaxLevel();
-            Singleton<CNBUpgradeManager>.Instance.AdvanceStat(GameUpgradeType.fire_speed);
-            Assert.Equal(2, stats.CurrentStatAdvanceStage);
-            Assert.Equal(450, Data.Diamond);
-            Assert.Equal(50, stats.GetSpeedMaxLevel());
+            while (stats.CurFireSpeed < 15)
+            {
+                Assert.Empty(Singleton<CNBSkinManager>.Instance.ReadyUnlockSkinDic);
+                Singleton<CNBUpgradeManager>.Instance.UpgradeStat(GameUpgradeType.fire_speed);
+            }
+            Assert.Equal(new[] { 105 }, Singleton<CNBSkinManager>.Instance.ReadyUnlockSkinDic.Keys.ToArray());
         }
 
         [Fact]
