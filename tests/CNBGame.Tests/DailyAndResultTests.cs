@@ -127,6 +127,7 @@ namespace CNBGame.Tests
             GameObject icon = GameObject.Find("CNBDoubleStatuView/statusContent/StatusWidget(Clone)");
             Assert.NotNull(icon);
             Assert.Equal("00:03", TextOf(icon, "timeText"));
+            Assert.Equal(2, MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionValue(DoubleFunctionType.Coins));
             Player.Run(1.05f);
             Assert.Equal("00:02", TextOf(icon, "timeText"));
 

@@ -130,7 +130,7 @@ namespace CNBGame.Tests
         public void TheLifeRefillIsRefusedWithoutEnoughGems()
         {
             Boot();
-            Data.Diamond = 30;
+            Data.Diamond = 49;
             LoseAllLivesAndTapPlay();
             Assert.False(Player.Find("m_RefillButton").GetComponent<Button>().interactable);
 
@@ -138,7 +138,7 @@ namespace CNBGame.Tests
             Player.Run(0.5f);
 
             Assert.Equal(0, CNBDataHolder.LifeData.LeftLife);
-            Assert.Equal(30, Data.Diamond);
+            Assert.Equal(49, Data.Diamond);
             Assert.Empty(Player.Errors);
         }
 
@@ -178,6 +178,7 @@ namespace CNBGame.Tests
             Assert.NotNull(WindowManager.GetView("Chest/CNBChestOpenView"));
             int gems = int.Parse(TextOf("mRewardText_1").TrimStart('+'));
             int coins = int.Parse(TextOf("mRewardText_2").TrimStart('+'));
+            Assert.True(gems > 0 && coins > 0);
 
             Player.Tap("mClaimButton");
             Player.Run(0.5f);
@@ -247,6 +248,7 @@ namespace CNBGame.Tests
             Player.Tap("m_ContinueButton");
             Player.Run(0.5f);
             Assert.Equal(2, CNBChapterDataSource.Instance.LatestUnlockChapter);
+            Assert.Equal("GameScene102", CNBGameTheme.GameSceneSkin.SkinImageName);
             Assert.Null(WindowManager.GetView("Chapter/CNBChapterUnlockView"));
             Assert.Empty(Player.Errors);
         }
