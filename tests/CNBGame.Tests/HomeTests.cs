@@ -352,11 +352,15 @@ namespace CNBGame.Tests
         public void BackHomeAfterARoundTheDailyWidgetsShowAndTheGiftWidgetGoesOnceTodaysGiftIsClaimed()
         {
             Boot();
+            // A round lost with no gems for the revival, and the fail screen's way home.
+            GameData.GameGuideTimes = 2;
+            Data.Diamond = 0;
+            StartRound();
+            StandStill();
             Player.Run(0.5f);
-            // What the result screens do at a round's end.
-            WindowManagerV2.CloseToView("CNBDoubleStatuView", 10);
-            WindowManagerV2.ShowView("HomeView/CNBHomeView");
-            Player.Run(0.1f);
+            Player.Tap("m_ContinueButton");
+            Player.Run(1.5f);
+            Assert.Null(WindowManager.GetView("CNBGameResultFailView"));
             Assert.NotNull(Player.Find("DailyRewardWidget(Clone)"));
             Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
 
@@ -384,11 +388,7 @@ namespace CNBGame.Tests
         {
             Boot();
             GameData.GameLevel = 2;
-            // What the level-target view's Play does once the scene change has covered the screen.
-            GameObject.Find("HomeView/CNBHomeView").GetComponent<CNBMainView>().EnterGame();
-            Player.Run(0.5f);
-            Player.Press(540);
-            Player.Drag(540);
+            StartRound();
             Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
 
             for (int i = 0; i < 10; i++)
