@@ -318,6 +318,10 @@ namespace CNBGame.Tests
         public void OfflineCoinsPopUpAfterTimeAwayAndAreCollected()
         {
             int coins = BootAfterAnHourAway();
+            // Opened, the backdrop has faded in and the panel stands at full size.
+            GameObject view = WindowManager.GetView("CNBOfflineCoinView");
+            Assert.Equal(0.7f, view.GetComponent<Image>().color.a, 3);
+            Assert.Equal(Vector3.one, view.transform.Find("container").localScale);
             Player.Tap("continueButton");
             Player.Run(2.5f);
             Assert.Equal(coins, Data.Coin);
