@@ -127,6 +127,7 @@ namespace CNBGame.Tests
             GameObject icon = GameObject.Find("CNBDoubleStatuView/statusContent/StatusWidget(Clone)");
             Assert.NotNull(icon);
             Assert.Equal("00:03", TextOf(icon, "timeText"));
+            Assert.Equal(2, MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AdditionFunctionValue(DoubleFunctionType.Coins));
             Player.Run(1.05f);
             Assert.Equal("00:02", TextOf(icon, "timeText"));
 
@@ -141,24 +142,30 @@ namespace CNBGame.Tests
         {
             Boot();
             Assert.True(Daily.CanShowDailyTasks());
-            // A round counts its start and each ball it blasts, and leaves its score.
-            Daily.DailyPlayTimes++;
-            Daily.DailyBlastBalls += 3;
-            Game.AddScore(120);
-            WindowManager.ShowView("CNBResultView", 10);
+            // Level 1 played to its end: five balls blasted, its two small ones, its middle one and its halves.
+            MonoSingleton<CNBGameData>.Instance.GameGuideTimes = 2;
+            CNBDataHolder.StatData.CurPowerLevel = 7;
+            StartRound();
+            Chase(() => WindowManagerV2.GetView("CNBGameResultSuccessView") != null, 12f);
+            GameObject result = WindowManager.ShowView("CNBResultView", 10);
             Player.Run(0.5f);
-            Assert.Equal(120, Daily.DailyScore);
+            string score = TextOf(result, "curScore");
+            Assert.Equal(score, Daily.DailyScore.ToString());
 
+            // The success screen's way home, and the tasks from their widget there.
+            Player.Tap("m_ContinueButton");
+            Player.Run(1.5f);
             OpenDailyTasks();
             string screen = Player.Screen();
             Assert.Contains("TaskDescribe \"Score 300 points in one game\"", screen);
-            Assert.Contains("ItemProgressDes \"120/300\"", screen);
-            Assert.Contains("ItemProgressDes \"3/20\"", screen);
+            Assert.Contains("ItemProgressDes \"" + score + "/300\"", screen);
+            Assert.Contains("ItemProgressDes \"5/20\"", screen);
             Assert.Contains("ItemProgressDes \"1/5\"", screen);
 
             Restart();
             Assert.Equal(1, Daily.DailyPlayTimes);
-            Assert.Equal(3, Daily.DailyBlastBalls);
+            Assert.Equal(5, Daily.DailyBlastBalls);
+            Assert.Equal(5, Data.BlastBalls);
             Assert.Empty(Player.Errors);
         }
 
@@ -328,18 +335,25 @@ namespace CNBGame.Tests
         public void TheMaxLevelViewAdvancesTheCannonForGems()
         {
             Boot();
-            CNBDataHolder.StatData.CurSpeedLevel = 25;
             Data.Diamond = 100;
-            WindowManager.ShowView("CNBMaxLevelUpgradeView", 10).GetComponent<CNBMaxLevelUpgradeView>().mUpgradeModel =
-                new CNBMaxLevelUpgradeModel { oldMaxLevel = 25, newMaxLevel = 50, diamondCost = 50, upgradeType = CNBUpgradeManager.GameUpgradeType.fire_speed };
-            Player.Run(0.5f);
-            Assert.Contains("mNewMaxLevel \"LV.50\"", Player.Screen());
+            // One level short of the limit the stage stays; at the limit it advances.
+            for (int level = 24; level <= 25; level++)
+            {
+                Assert.Equal(1, CNBDataHolder.StatData.CurrentStatAdvanceStage);
+                Assert.Equal(100, Data.Diamond);
+                CNBDataHolder.StatData.CurSpeedLevel = level;
+                WindowManager.ShowView("CNBMaxLevelUpgradeView", 10).GetComponent<CNBMaxLevelUpgradeView>().mUpgradeModel =
+                    new CNBMaxLevelUpgradeModel { oldMaxLevel = 25, newMaxLevel = 50, diamondCost = 50, upgradeType = CNBUpgradeManager.GameUpgradeType.fire_speed };
+                Player.Run(0.5f);
+                Assert.Contains("mNewMaxLevel \"LV.50\"", Player.Screen());
 
-            Player.Tap("mUpgradeButton");
-            Player.Run(0.5f);
-            Assert.Null(WindowManager.GetView("CNBMaxLevelUpgradeView"));
+                Player.Tap("mUpgradeButton");
+                Player.Run(0.5f);
+                Assert.Null(WindowManager.GetView("CNBMaxLevelUpgradeView"));
+            }
             Assert.Equal(2, CNBDataHolder.StatData.CurrentStatAdvanceStage);
             Assert.Equal(50, Data.Diamond);
+            Assert.Equal(50, CNBDataHolder.StatData.GetSpeedMaxLevel());
             Assert.Empty(Player.Errors);
         }
 

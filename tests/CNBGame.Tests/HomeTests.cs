@@ -130,7 +130,7 @@ namespace CNBGame.Tests
         public void TheLifeRefillIsRefusedWithoutEnoughGems()
         {
             Boot();
-            Data.Diamond = 30;
+            Data.Diamond = 49;
             LoseAllLivesAndTapPlay();
             Assert.False(Player.Find("m_RefillButton").GetComponent<Button>().interactable);
 
@@ -138,7 +138,7 @@ namespace CNBGame.Tests
             Player.Run(0.5f);
 
             Assert.Equal(0, CNBDataHolder.LifeData.LeftLife);
-            Assert.Equal(30, Data.Diamond);
+            Assert.Equal(49, Data.Diamond);
             Assert.Empty(Player.Errors);
         }
 
@@ -178,6 +178,7 @@ namespace CNBGame.Tests
             Assert.NotNull(WindowManager.GetView("Chest/CNBChestOpenView"));
             int gems = int.Parse(TextOf("mRewardText_1").TrimStart('+'));
             int coins = int.Parse(TextOf("mRewardText_2").TrimStart('+'));
+            Assert.True(gems > 0 && coins > 0);
 
             Player.Tap("mClaimButton");
             Player.Run(0.5f);
@@ -248,6 +249,7 @@ namespace CNBGame.Tests
             Player.Tap("m_ContinueButton");
             Player.Run(0.5f);
             Assert.Equal(2, CNBChapterDataSource.Instance.LatestUnlockChapter);
+            Assert.Equal("GameScene102", CNBGameTheme.GameSceneSkin.SkinImageName);
             Assert.Null(WindowManager.GetView("Chapter/CNBChapterUnlockView"));
             Assert.NotNull(WindowManager.GetView("CNBUnlockMapView"));
             Assert.Empty(Player.Errors);
@@ -320,6 +322,10 @@ namespace CNBGame.Tests
         public void OfflineCoinsPopUpAfterTimeAwayAndAreCollected()
         {
             int coins = BootAfterAnHourAway();
+            // Opened, the backdrop has faded in and the panel stands at full size.
+            GameObject view = WindowManager.GetView("CNBOfflineCoinView");
+            Assert.Equal(0.7f, view.GetComponent<Image>().color.a, 3);
+            Assert.Equal(Vector3.one, view.transform.Find("container").localScale);
             Player.Tap("continueButton");
             Player.Run(2.5f);
             Assert.Equal(coins, Data.Coin);
@@ -354,11 +360,15 @@ namespace CNBGame.Tests
         public void BackHomeAfterARoundTheDailyWidgetsShowAndTheGiftWidgetGoesOnceTodaysGiftIsClaimed()
         {
             Boot();
+            // A round lost with no gems for the revival, and the fail screen's way home.
+            GameData.GameGuideTimes = 2;
+            Data.Diamond = 0;
+            StartRound();
+            StandStill();
             Player.Run(0.5f);
-            // What the result screens do at a round's end.
-            WindowManagerV2.CloseToView("CNBDoubleStatuView", 10);
-            WindowManagerV2.ShowView("HomeView/CNBHomeView");
-            Player.Run(0.1f);
+            Player.Tap("m_ContinueButton");
+            Player.Run(1.5f);
+            Assert.Null(WindowManager.GetView("CNBGameResultFailView"));
             Assert.NotNull(Player.Find("DailyRewardWidget(Clone)"));
             Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
 
@@ -386,11 +396,7 @@ namespace CNBGame.Tests
         {
             Boot();
             GameData.GameLevel = 2;
-            // What the level-target view's Play does once the scene change has covered the screen.
-            GameObject.Find("HomeView/CNBHomeView").GetComponent<CNBMainView>().EnterGame();
-            Player.Run(0.5f);
-            Player.Press(540);
-            Player.Drag(540);
+            StartRound();
             Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
 
             for (int i = 0; i < 10; i++)
