@@ -1,7 +1,8 @@
 // Stand-in for the network SDK's API operation (GiftUnityNetwork.GiftAPIOperation): one request to
 // the game's server, named by the method and route that the game's operation classes set in their
 // constructors. Send hands it to the in-process stand-in of the server (GiftServer.GameServer):
-// there is no address and no socket. The answer comes back on the main thread, at once.
+// there is no address and no socket. The answer comes back on the main thread in the next frame,
+// as it would over a network on a device.
 using System;
 using GiftServer;
 using UnityEngine;
@@ -22,24 +23,27 @@ namespace GiftUnityNetwork
 
         /// <summary>
         /// Sends the request with body, the input as JSON text (a GET sends no body). The server
-        /// handles it at once: onAnswer gets the JSON text of its answer, or onError gets the error
-        /// when the server refused the request or knows no such route.
+        /// handles it at once; in the next frame onAnswer gets the JSON text of its answer, or
+        /// onError gets the error when the server refused the request or knows no such route.
         /// </summary>
         public void Send(string body, Action<string> onAnswer, Action<NetworkError> onError)
         {
             GameServer.Answer answer = GameServer.Handle(method, route, body);
             Debug.Log("GiftUnityNetwork: " + method + " " + route + " -> " + answer.Status);
-            if (answer.Status == 200)
+            LaterFrame.Post(() =>
             {
-                if (onAnswer != null)
+                if (answer.Status == 200)
                 {
-                    onAnswer(answer.Body);
+                    if (onAnswer != null)
+                    {
+                        onAnswer(answer.Body);
+                    }
                 }
-            }
-            else if (onError != null)
-            {
-                onError(new NetworkError(answer.Status, answer.Body));
-            }
+                else if (onError != null)
+                {
+                    onError(new NetworkError(answer.Status, answer.Body));
+                }
+            });
         }
     }
 }

@@ -44,35 +44,6 @@ namespace CNBGame.Tests
         }
 
         [Fact]
-        public void TheDailyGiftShowsTheDaysAndGrantsTodaysCoinsOnce()
-        {
-            Boot();
-            Assert.True(Daily.IsNewDay());
-            // The daily gift's widget is the first of the home screen's two EnterBtn.
-            Player.Tap("EnterBtn", 1);
-            Player.Run(0.5f);
-            string screen = Player.Screen();
-            Assert.Contains("DayNum \"Today\"", screen);
-            Assert.Contains("DayNum \"Day 15\"", screen);
-            // Day 1 pays the four upgrade costs of level 1 once: 25 + 30 + 15 + 20.
-            Assert.Contains("RewardCount \" 90 \"", screen);
-
-            Player.Tap("ClickBtn");
-            Player.Run(1.5f);
-            Assert.Equal(90, Data.Coin);
-            Assert.Equal(2, Daily.DailyRewardDay);
-            Assert.Contains("DayNum \"Claimed\"", Player.Screen());
-            Player.Tap("ClickBtn");
-            Player.Run(1.5f);
-            Assert.Equal(90, Data.Coin);
-
-            Restart();
-            Assert.Equal(90, Data.Coin);
-            Assert.False(Daily.IsNewDay());
-            Assert.Empty(Player.Errors);
-        }
-
-        [Fact]
         public void TheDailyGiftOfTheThirdDayGrantsGems()
         {
             Boot();
@@ -166,6 +137,19 @@ namespace CNBGame.Tests
             Assert.Equal(1, Daily.DailyPlayTimes);
             Assert.Equal(5, Daily.DailyBlastBalls);
             Assert.Equal(5, Data.BlastBalls);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void YesterdaysTaskCountsStartAgainAtStart()
+        {
+            PlayerPrefs.SetString("UNITY_CNB_DAILY_TASKS_LAST_DATE_TIME", (TimeUtils.GetCurrentUTSeconds() - 24 * 60 * 60).ToString());
+            PlayerPrefs.SetInt("UNITY_CNB_DAILY_TASKS_PLAY_TIMES", 2);
+            PlayerPrefs.SetInt("UNITY_CNB_DAILY_TASKS_BLAST_BALLS", 7);
+            Boot();
+            OpenDailyTasks();
+            Assert.Contains("ItemProgressDes \"0/5\"", Player.Screen());
+            Assert.Equal(0, Daily.DailyBlastBalls);
             Assert.Empty(Player.Errors);
         }
 

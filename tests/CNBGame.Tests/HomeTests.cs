@@ -357,25 +357,45 @@ namespace CNBGame.Tests
         }
 
         [Fact]
-        public void BackHomeAfterARoundTheDailyWidgetsShowAndTheGiftWidgetGoesOnceTodaysGiftIsClaimed()
+        public void BackHomeAfterARoundTheBarAndTheDailyWidgetsShowAndTheGiftGrantsTodaysCoinsOnce()
         {
             Boot();
             // A round lost with no gems for the revival, and the fail screen's way home.
             GameData.GameGuideTimes = 2;
             Data.Diamond = 0;
             StartRound();
+            Assert.Null(Player.Find("m_Content"));
             StandStill();
             Player.Run(0.5f);
             Player.Tap("m_ContinueButton");
             Player.Run(1.5f);
             Assert.Null(WindowManager.GetView("CNBGameResultFailView"));
-            Assert.NotNull(Player.Find("DailyRewardWidget(Clone)"));
+            Assert.NotNull(Player.Find("m_Content"));
             Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
 
-            MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardDay++;
-            Player.Run(0.1f);
+            // The daily gift's widget is the first of the home screen's two EnterBtn.
+            int coins = Data.Coin;
+            Player.Tap("EnterBtn", 1);
+            Player.Run(0.5f);
+            string screen = Player.Screen();
+            Assert.Contains("DayNum \"Today\"", screen);
+            Assert.Contains("DayNum \"Day 15\"", screen);
+            // Day 1 pays the four upgrade costs of level 1 once: 25 + 30 + 15 + 20.
+            Assert.Contains("RewardCount \" 90 \"", screen);
+
+            Player.Tap("ClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(coins + 90, Data.Coin);
+            Assert.Contains("DayNum \"Claimed\"", Player.Screen());
+            Player.Tap("ClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(coins + 90, Data.Coin);
             Assert.Null(Player.Find("DailyRewardWidget(Clone)"));
             Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
+
+            Restart();
+            Assert.Equal(coins + 90, Data.Coin);
+            Assert.False(MonoSingleton<CNBDailyFunctionDataManager>.Instance.IsNewDay());
             Assert.Empty(Player.Errors);
         }
 
