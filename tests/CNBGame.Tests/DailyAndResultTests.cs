@@ -141,15 +141,18 @@ namespace CNBGame.Tests
         }
 
         [Fact]
-        public void YesterdaysTaskCountsStartAgainAtStart()
+        public void YesterdaysCountsStartAgainAtStartOnANewGameDay()
         {
             PlayerPrefs.SetString("UNITY_CNB_DAILY_TASKS_LAST_DATE_TIME", (TimeUtils.GetCurrentUTSeconds() - 24 * 60 * 60).ToString());
             PlayerPrefs.SetInt("UNITY_CNB_DAILY_TASKS_PLAY_TIMES", 2);
             PlayerPrefs.SetInt("UNITY_CNB_DAILY_TASKS_BLAST_BALLS", 7);
+            PlayerPrefs.SetInt(CNBDataMananger.UNITY_CNB_CUR_DAY_PLAY_GAMES, 2);
             Boot();
             OpenDailyTasks();
             Assert.Contains("ItemProgressDes \"0/5\"", Player.Screen());
             Assert.Equal(0, Daily.DailyBlastBalls);
+            Assert.Equal(0, Data.GamePlayCountsCurDay);
+            Assert.Equal(2, Data.GameDay);
             Assert.Empty(Player.Errors);
         }
 

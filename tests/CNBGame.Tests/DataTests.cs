@@ -82,23 +82,6 @@ namespace CNBGame.Tests
         }
 
         [Fact]
-        public void ADailyCounterStartsAgainOnANewDay()
-        {
-            Boot();
-            CNBDailyFunctionDataManager daily = MonoSingleton<CNBDailyFunctionDataManager>.Instance;
-            daily.CanShowDailyTasks();
-            daily.DailyPlayTimes += 2;
-            Data.GamePlayCountsCurDay = 2;
-
-            long tomorrow = System.DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds();
-            daily.SetCurrentTime(tomorrow);
-
-            Assert.Equal(0, daily.DailyPlayTimes);
-            Assert.Equal(0, Data.GamePlayCountsCurDay);
-            Assert.Equal(2, Data.GameDay);
-        }
-
-        [Fact]
         public void AVideoSpinComesBackAfterItsCoolDown()
         {
             Boot();
