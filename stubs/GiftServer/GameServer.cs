@@ -1,7 +1,7 @@
 // Stand-in for the game's server, run in process: it answers the routes that the game's API
 // operations reach, computing each answer here. GET /tbc/sync_time/{user} answers the current UTC
-// time in milliseconds; POST /tbc/user/upload_user_data/{user} keeps the posted data; every
-// /shop/purchase/ request is refused. It also keeps the server's remote settings,
+// time in milliseconds; POST /tbc/user/upload_user_data/{user} keeps the posted data; any other
+// route is refused. It also keeps the server's remote settings,
 // remote_config.json beside this file (copied next to the program), which the native bridge
 // delivers. A fresh scene (a new StandIn.Player) starts with a fresh server that holds no data.
 using System;
@@ -16,7 +16,6 @@ namespace GiftServer
     {
         private const string SyncTimeRoute = "/tbc/sync_time/";
         private const string UploadUserDataRoute = "/tbc/user/upload_user_data/";
-        private const string PurchaseRoute = "/shop/purchase/";
 
         /// <summary>The uploaded data of each user id, as JSON text.</summary>
         private static readonly Dictionary<string, string> s_UserData = new Dictionary<string, string>();
@@ -52,10 +51,6 @@ namespace GiftServer
         internal static Answer Handle(string method, string route, string body)
         {
             string user;
-            if (route != null && route.StartsWith(PurchaseRoute, StringComparison.Ordinal))
-            {
-                return new Answer(403, "purchases are not accepted here");
-            }
             if (TryRoute(route, SyncTimeRoute, out user))
             {
                 JsonObject time = new JsonObject();
