@@ -82,6 +82,7 @@ namespace CNBView {
             UpdatePlayButtonUI();
 
             NotificationCenter.DefaultCenter.AddObserver(this, CNBGameNotificationConst.ShowSpinGuide);
+            CNBData.CNBDailyFunctionDataManager.Instance.OnChangeCurTime += OnChangeCurTime;
             if (CNBData.CNBDailyFunctionDataManager.Instance.IsNewDay()) {
                 ShowDailyReward();
             }
@@ -95,6 +96,7 @@ namespace CNBView {
             CNBData.CNBGameData.Instance.OnHighScoreChange -= OnHighScoreChange;
             CNBData.CNBGameData.Instance.OnGameLevelChange -= OnGameLevelChanged;
             NotificationCenter.DefaultCenter.RemoveObserver(this, CNBGameNotificationConst.ShowSpinGuide);
+            CNBData.CNBDailyFunctionDataManager.Instance.OnChangeCurTime -= OnChangeCurTime;
 
             // Both sequences loop forever (-1), so they must be killed here or they keep running
             // on destroyed transforms.
@@ -210,6 +212,13 @@ namespace CNBView {
                 m_MapButton.onClick.AddListener(DidClickMapButton);
                 WindowManagerV2.ShowView("Chapter/CNBChapterMapView");
             };
+        }
+        void OnChangeCurTime()
+        {
+            // The server's time comes after Start, so the day's gift is placed when it arrives.
+            if (DRwidget == null && CNBData.CNBDailyFunctionDataManager.Instance.IsNewDay()) {
+                ShowDailyReward();
+            }
         }
         void ShowDailyReward()
         {

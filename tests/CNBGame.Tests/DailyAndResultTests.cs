@@ -36,10 +36,14 @@ namespace CNBGame.Tests
             return GameUIUtils.CollectAllGameObjects(view)[child].GetComponent<Text>().text;
         }
 
-        /// <summary>Opens the daily tasks from their widget on the home screen, the topmost EnterBtn.</summary>
-        private void OpenDailyTasks()
+        /// <summary>
+        /// Opens the daily tasks from their widget on the home screen, the k-th EnterBtn: at start
+        /// the first, as the gift's widget comes after it with the server's time; back home after
+        /// a round the second, behind the day's gift.
+        /// </summary>
+        private void OpenDailyTasks(int k = 1)
         {
-            Player.Tap("EnterBtn");
+            Player.Tap("EnterBtn", k);
             Player.Run(0.5f);
         }
 
@@ -126,7 +130,7 @@ namespace CNBGame.Tests
             // The success screen's way home, and the tasks from their widget there.
             Player.Tap("m_ContinueButton");
             Player.Run(1.5f);
-            OpenDailyTasks();
+            OpenDailyTasks(2);
             string screen = Player.Screen();
             Assert.Contains("TaskDescribe \"Score 300 points in one game\"", screen);
             Assert.Contains("ItemProgressDes \"" + score + "/300\"", screen);

@@ -357,25 +357,13 @@ namespace CNBGame.Tests
         }
 
         [Fact]
-        public void BackHomeAfterARoundTheBarAndTheDailyWidgetsShowAndTheGiftGrantsTodaysCoinsOnce()
+        public void AtStartTheDailyGiftGrantsTodaysCoinsOnceAndBackHomeAfterARoundTheBarAndTheTasksShow()
         {
             Boot();
-            // A round lost with no gems for the revival, and the fail screen's way home.
-            GameData.GameGuideTimes = 2;
-            Data.Diamond = 0;
-            StartRound();
-            Assert.Null(Player.Find("m_Content"));
-            StandStill();
-            Player.Run(0.5f);
-            Player.Tap("m_ContinueButton");
-            Player.Run(1.5f);
-            Assert.Null(WindowManager.GetView("CNBGameResultFailView"));
-            Assert.NotNull(Player.Find("m_Content"));
-            Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
-
-            // The daily gift's widget is the first of the home screen's two EnterBtn.
+            // The gift's widget comes with the server's time, after the tasks': the second EnterBtn.
+            Assert.NotNull(Player.Find("DailyRewardWidget(Clone)"));
             int coins = Data.Coin;
-            Player.Tap("EnterBtn", 1);
+            Player.Tap("EnterBtn", 2);
             Player.Run(0.5f);
             string screen = Player.Screen();
             Assert.Contains("DayNum \"Today\"", screen);
@@ -391,11 +379,26 @@ namespace CNBGame.Tests
             Player.Run(1.5f);
             Assert.Equal(coins + 90, Data.Coin);
             Assert.Null(Player.Find("DailyRewardWidget(Clone)"));
+            Player.Tap("BackBtn");
+            Player.Run(0.5f);
+
+            // A round lost with no gems for the revival, and the fail screen's way home.
+            GameData.GameGuideTimes = 2;
+            Data.Diamond = 0;
+            StartRound();
+            Assert.Null(Player.Find("m_Content"));
+            StandStill();
+            Player.Run(0.5f);
+            Player.Tap("m_ContinueButton");
+            Player.Run(1.5f);
+            Assert.Null(WindowManager.GetView("CNBGameResultFailView"));
+            Assert.NotNull(Player.Find("m_Content"));
             Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
+            Assert.Null(Player.Find("DailyRewardWidget(Clone)"));
 
             Restart();
-            Assert.Equal(coins + 90, Data.Coin);
-            Assert.False(MonoSingleton<CNBDailyFunctionDataManager>.Instance.IsNewDay());
+            Assert.NotNull(Player.Find("DailyTasksWidget(Clone)"));
+            Assert.Null(Player.Find("DailyRewardWidget(Clone)"));
             Assert.Empty(Player.Errors);
         }
 
