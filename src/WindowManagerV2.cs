@@ -87,11 +87,10 @@ public static class WindowManagerV2
         Close(GetTopView(layer));
     }
 
-    /// <summary>Closes the open view of that window type: a ChapterMap window is a view opened from Chapter/.</summary>
+    /// <summary>Closes the open view of that window type: the ChapterMap window is the chapter map view.</summary>
     public static void CloseView(EWindowType windowType)
     {
-        Prune();
-        Close(m_Views.FindLast(v => v.Name.StartsWith("Chapter/")));
+        CloseView("Chapter/CNBChapterMapView");
     }
 
     /// <summary>Closes the view the id names: CNBGameGuide is the view CNBGameGuideView.</summary>

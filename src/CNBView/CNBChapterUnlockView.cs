@@ -69,8 +69,7 @@ namespace CNBView
 
         void CloseUnlcokView()
         {
-            // Closes the chapter-map window type, not this view's own type.
-            WindowManagerV2.CloseView(EWindowType.ChapterMap);
+            WindowManagerV2.CloseView("Chapter/CNBChapterUnlockView");
 
             if (ChapterUnlockViewDidClose != null)
             {
