@@ -206,9 +206,9 @@ namespace  CNBData
         public int GetNextSpeedMaxLevel()
         {
             // The last stage has no next stage, so -1 is returned. This check assumes stage keys
-            // run consecutively with no gaps, so stage + 1 equal to the count means the stage is
-            // the last one.
-            if (CNBDataHolder.StatData.CurrentStatAdvanceStage + 1 == CNBDataHolder.StatData.StatAdvanceConfigModelDic().Count)
+            // run consecutively from 1 with no gaps, so a stage equal to the count is the last
+            // one.
+            if (CNBDataHolder.StatData.CurrentStatAdvanceStage == CNBDataHolder.StatData.StatAdvanceConfigModelDic().Count)
             {
                 return -1;
             }
@@ -224,7 +224,7 @@ namespace  CNBData
 
         public int GetNextPowerMaxLevel()
         {
-            if (CNBDataHolder.StatData.CurrentStatAdvanceStage + 1 == CNBDataHolder.StatData.StatAdvanceConfigModelDic().Count)
+            if (CNBDataHolder.StatData.CurrentStatAdvanceStage == CNBDataHolder.StatData.StatAdvanceConfigModelDic().Count)
             {
                 return -1;
             }
@@ -240,7 +240,7 @@ namespace  CNBData
 
         public int GetNextEarnCoinMaxLevel()
         {
-            if (CNBDataHolder.StatData.CurrentStatAdvanceStage + 1 == CNBDataHolder.StatData.StatAdvanceConfigModelDic().Count)
+            if (CNBDataHolder.StatData.CurrentStatAdvanceStage == CNBDataHolder.StatData.StatAdvanceConfigModelDic().Count)
             {
                 return -1;
             }
