@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using GiftClient;
 
@@ -137,7 +138,7 @@ namespace CNBData
             {
                 // Records the time of the pause so that on resume the time spent away can be
                 // subtracted.
-                m_LatestLifeRestoreDate = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
+                m_LatestLifeRestoreDate = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
             else
             {
@@ -184,8 +185,9 @@ namespace CNBData
                 return;
             }
 
-            // The saved string is parsed with current-culture rules.
-            DateTime recordTime = Convert.ToDateTime(m_LatestLifeRestoreDate);
+            // The saved string is written and parsed with invariant rules, whatever the device's
+            // region.
+            DateTime recordTime = Convert.ToDateTime(m_LatestLifeRestoreDate, CultureInfo.InvariantCulture);
             int recordRestoreTime = m_LeftTotalLifeRestoreTimeInSec;
 
             TimeSpan timeSpan = DateTime.UtcNow - recordTime;
@@ -245,7 +247,7 @@ namespace CNBData
                     }
                 }
 
-                m_LatestLifeRestoreDate = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
+                m_LatestLifeRestoreDate = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                 // The remaining total is the seconds left on this life plus one full interval for
                 // each further missing life.
                 m_LeftTotalLifeRestoreTimeInSec = LeftSecondsForRestoreCurrentLife + (m_TotalLife - m_LeftLife - 1) * (m_MinutesForRestoreOneLife * 60);

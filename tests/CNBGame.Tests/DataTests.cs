@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using CNBData;
 using CNBView;
@@ -44,6 +45,19 @@ namespace CNBGame.Tests
             Player = new StandIn.Player(PrefsPath);
             Restart();
             Assert.Equal(4, CNBDataHolder.LifeData.LeftLife);
+
+            // The device's region set to Thai, whose calendar counts other years, before the next start.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+                Restart();
+                Assert.Equal(4, CNBDataHolder.LifeData.LeftLife);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
