@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace CNBGameModel
@@ -37,13 +38,13 @@ namespace CNBGameModel
 					if (string.Equals(header, "SmallBricksCount"))
 					{
 						// Convert.ToInt32 and float.Parse throw on empty or non-numeric text, so a
-						// bad cell stops the whole load. float.Parse follows the current culture's
-						// decimal separator.
+						// bad cell stops the whole load. float.Parse reads the '.' decimals of the
+						// table whatever the device's locale.
 						model.SmallBricksCount = Convert.ToInt32(record.GetField(header));
 					}
 					else if (string.Equals(header, "Density"))
 					{
-						model.Density = float.Parse(record.GetField(header));
+						model.Density = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 				}
 				// Keyed by SmallBricksCount; a repeated count throws on Add, and a row without
@@ -103,19 +104,19 @@ namespace CNBGameModel
 					}
 					else if (string.Equals(header, "S1_Density"))
 					{
-						model.S1_Density = float.Parse(record.GetField(header));
+						model.S1_Density = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 					else if (string.Equals(header, "S2_Density"))
 					{
-						model.S2_Density = float.Parse(record.GetField(header));
+						model.S2_Density = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 					else if (string.Equals(header, "S3_Density"))
 					{
-						model.S3_Density = float.Parse(record.GetField(header));
+						model.S3_Density = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 					else if (string.Equals(header, "S4_Density"))
 					{
-						model.S4_Density = float.Parse(record.GetField(header));
+						model.S4_Density = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 				}
 				// A repeated SmallBricksCount throws on Add, so each count must appear only once
@@ -151,11 +152,11 @@ namespace CNBGameModel
 					}
 					else if (string.Equals(header, "StartPercent"))
 					{
-						model.StartPercent = float.Parse(record.GetField(header));
+						model.StartPercent = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 					else if (string.Equals(header, "EndPercent"))
 					{
-						model.EndPercent = float.Parse(record.GetField(header));
+						model.EndPercent = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
 					}
 				}
 				// Kept in file order in a list, so ID values may repeat and are not checked.

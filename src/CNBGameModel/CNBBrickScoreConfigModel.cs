@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -56,23 +57,21 @@ namespace CNBGameModel {
                     } else if (string.Equals(field, "score_XL")) {
                         model.ScoreXL = System.Convert.ToInt32(row.GetField(field));
                     } else if (string.Equals(field, "S1_P1")) {
-                        // float.Parse uses the current culture, so a decimal point in the CSV can
-                        // fail or misread under a locale that uses a comma.
-                        model.S1_P1 = float.Parse(row.GetField(field));
+                        model.S1_P1 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S1_P2")) {
-                        model.S1_P2 = float.Parse(row.GetField(field));
+                        model.S1_P2 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S2_P1")) {
-                        model.S2_P1 = float.Parse(row.GetField(field));
+                        model.S2_P1 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S2_P2")) {
-                        model.S2_P2 = float.Parse(row.GetField(field));
+                        model.S2_P2 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S3_P1")) {
-                        model.S3_P1 = float.Parse(row.GetField(field));
+                        model.S3_P1 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S3_P2")) {
-                        model.S3_P2 = float.Parse(row.GetField(field));
+                        model.S3_P2 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S4_P1")) {
-                        model.S4_P1 = float.Parse(row.GetField(field));
+                        model.S4_P1 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S4_P2")) {
-                        model.S4_P2 = float.Parse(row.GetField(field));
+                        model.S4_P2 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
                 m_BrickScoreConfigModelList.Add(model);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -46,9 +47,9 @@ namespace CNBGameModel {
                         // straight from the ID column.
                         model.Stage = System.Convert.ToInt32(row.GetField(field));
                     } else if (string.Equals(field, "StartPercent")) {
-                        model.StartPercent = float.Parse(row.GetField(field));
+                        model.StartPercent = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "EndPercent")) {
-                        model.EndPercent = float.Parse(row.GetField(field));
+                        model.EndPercent = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
                 m_ScoreStageConfigList.Add(model);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using CNBGame;
 
 /// <summary>
@@ -66,13 +67,13 @@ namespace CNBGameModel {
                         // number is stored as is.
                         model.DropType = (CNBGameCoinCollectionLauncher.DropType)System.Convert.ToInt32(row.GetField(field));
                     } else if (string.Equals(field, "DropCountMinBase")) {
-                        model.DropCountMinBase = float.Parse(row.GetField(field));
+                        model.DropCountMinBase = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "DropCountMinMagnification")) {
-                        model.DropCountMinMagnification = float.Parse(row.GetField(field));
+                        model.DropCountMinMagnification = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "DropCountMaxBase")) {
-                        model.DropCountMaxBase = float.Parse(row.GetField(field));
+                        model.DropCountMaxBase = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "DropCountMaxMagnification")) {
-                        model.DropCountMaxMagnification = float.Parse(row.GetField(field));
+                        model.DropCountMaxMagnification = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "EffectiveCondition")) {
                         model.EffectiveCondition = System.Convert.ToInt32(row.GetField(field));
                     }

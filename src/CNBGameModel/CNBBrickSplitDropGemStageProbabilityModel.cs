@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -64,17 +65,17 @@ namespace CNBGameModel {
                     if (string.Equals(field, "ID")) {
                         model.ID = System.Convert.ToInt32(row.GetField(field));
                     } else if (string.Equals(field, "StartPercent")) {
-                        model.StartPercent = float.Parse(row.GetField(field));
+                        model.StartPercent = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "EndPercent")) {
-                        model.EndPercent = float.Parse(row.GetField(field));
+                        model.EndPercent = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "DropGemType1")) {
-                        model.DropGemType1 = float.Parse(row.GetField(field));
+                        model.DropGemType1 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "DropGemType2")) {
-                        model.DropGemType2 = float.Parse(row.GetField(field));
+                        model.DropGemType2 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "DropGemType3")) {
-                        model.DropGemType3 = float.Parse(row.GetField(field));
+                        model.DropGemType3 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "DropGemType4")) {
-                        model.DropGemType4 = float.Parse(row.GetField(field));
+                        model.DropGemType4 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
                 configs.Add(model);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -65,11 +66,11 @@ namespace CNBGameModel {
                     } else if (string.Equals(field, "MaxFailTimes")) {
                         model.MaxFailTimes = System.Convert.ToInt32(row.GetField(field));
                     } else if (string.Equals(field, "BrickLaunchWaitForSecondsForLastBrickCrash")) {
-                        model.BrickLaunchWaitForSecondsForLastBrickCrash = float.Parse(row.GetField(field));
+                        model.BrickLaunchWaitForSecondsForLastBrickCrash = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "BrickLaunchWaitForSecondsForLast")) {
-                        model.BrickLaunchWaitForSecondsForLast = float.Parse(row.GetField(field));
+                        model.BrickLaunchWaitForSecondsForLast = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "DegreeOfDifficulty")) {
-                        model.DegreeOfDifficulty = float.Parse(row.GetField(field));
+                        model.DegreeOfDifficulty = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
                 configs.Add(model);

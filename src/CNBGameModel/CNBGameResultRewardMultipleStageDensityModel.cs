@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -62,9 +63,9 @@ namespace CNBGameModel {
                     if (string.Equals(field, "ID")) {
                         model.ID = System.Convert.ToInt32(row.GetField(field));
                     } else if (string.Equals(field, "StartPercent")) {
-                        model.StartPercent = float.Parse(row.GetField(field));
+                        model.StartPercent = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "EndPercent")) {
-                        model.EndPercent = float.Parse(row.GetField(field));
+                        model.EndPercent = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "MultipleType1")) {
                         // The multiple columns are read as integers, so a decimal cell such as 1.5
                         // makes Convert.ToInt32 throw.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -73,9 +74,9 @@ namespace CNBGameModel {
                     } else if (string.Equals(field, "LevelMax")) {
                         model.LevelMax = System.Convert.ToInt32(row.GetField(field));
                     } else if (string.Equals(field, "LevelUpVideoMultiple")) {
-                        model.LevelUpVideoMultiple = float.Parse(row.GetField(field));
+                        model.LevelUpVideoMultiple = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "LevelUpDiamondMultiple")) {
-                        model.LevelUpDiamondMultiple = float.Parse(row.GetField(field));
+                        model.LevelUpDiamondMultiple = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "FailLevelUpVideoMultiple")) {
                         string fieldStr = row.GetField(field);
                         // The field is passed by ref so the helper can create the list when it is
@@ -109,7 +110,7 @@ namespace CNBGameModel {
             foreach (string valueStr in valueStrs) {
                 // An empty cell or a trailing '#' produces an empty piece, and float.Parse throws
                 // on it.
-                values.Add(float.Parse(valueStr));
+                values.Add(float.Parse(valueStr, CultureInfo.InvariantCulture));
             }
         }
     }

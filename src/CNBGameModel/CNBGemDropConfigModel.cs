@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -39,15 +40,13 @@ namespace CNBGameModel {
                     if (string.Equals(field, "level")) {
                         model.GameLevel = System.Convert.ToInt32(row.GetField(field));
                     } else if (string.Equals(field, "Probability1")) {
-                        // float.Parse uses the current culture, so decimal cells are read
-                        // according to the device locale.
-                        model.ProbabilityValueList[0] = float.Parse(row.GetField(field));
+                        model.ProbabilityValueList[0] = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "Probability2")) {
-                        model.ProbabilityValueList[1] = float.Parse(row.GetField(field));
+                        model.ProbabilityValueList[1] = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "Probability3")) {
-                        model.ProbabilityValueList[2] = float.Parse(row.GetField(field));
+                        model.ProbabilityValueList[2] = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "Probability4")) {
-                        model.ProbabilityValueList[3] = float.Parse(row.GetField(field));
+                        model.ProbabilityValueList[3] = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
                 m_GemDropConfigs.Add(model);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -89,7 +90,7 @@ namespace CNBGameModel {
                 values.Clear();
             }
             foreach (string valueStr in valueStrs) {
-                values.Add(float.Parse(valueStr));
+                values.Add(float.Parse(valueStr, CultureInfo.InvariantCulture));
             }
         }
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -46,24 +47,23 @@ namespace CNBGameModel {
                     if (string.Equals(field, "Level")) {
                         model.Level = System.Convert.ToInt32(row.GetField(field));
                     } else if (string.Equals(field, "S1_P1")) {
-                        model.S1_P1 = float.Parse(row.GetField(field));
+                        model.S1_P1 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S1_P2")) {
-                        model.S1_P2 = float.Parse(row.GetField(field));
+                        model.S1_P2 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S2_P1")) {
-                        model.S2_P1 = float.Parse(row.GetField(field));
+                        model.S2_P1 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S2_P2")) {
-                        model.S2_P2 = float.Parse(row.GetField(field));
+                        model.S2_P2 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S3_P1")) {
-                        model.S3_P1 = float.Parse(row.GetField(field));
+                        model.S3_P1 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S3_P2")) {
-                        model.S3_P2 = float.Parse(row.GetField(field));
+                        model.S3_P2 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S4_P1")) {
-                        model.S4_P1 = float.Parse(row.GetField(field));
+                        model.S4_P1 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "S4_P2")) {
-                        model.S4_P2 = float.Parse(row.GetField(field));
+                        model.S4_P2 = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     } else if (string.Equals(field, "LevelParameter")) {
-                        // LevelParameter is read as a float using the current culture.
-                        model.LevelParameter = float.Parse(row.GetField(field));
+                        model.LevelParameter = float.Parse(row.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
                 configs.Add(model.Level, model);

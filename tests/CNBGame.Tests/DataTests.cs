@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Linq;
 using CNBData;
+using CNBGameModel;
 using CNBView;
 using UnityEngine;
 using Xunit;
@@ -82,6 +83,30 @@ namespace CNBGame.Tests
                 Singleton<CNBUpgradeManager>.Instance.UpgradeStat(GameUpgradeType.fire_speed);
             }
             Assert.Equal(new[] { 105 }, Singleton<CNBSkinManager>.Instance.ReadyUnlockSkinDic.Keys.ToArray());
+        }
+
+        [Fact]
+        public void OnADeviceWithCommaDecimalsTheTablesReadTheirPointDecimals()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Boot();
+                MonoSingleton<CNBGameData>.Instance.GameGuideTimes = 2;
+                StartRound();
+                // The difficulty table's first row, as the round took it: 3.0 s between balls, difficulty 1.0.
+                Assert.Equal(3f, CNBGameDataSetting.BrickLaunchWaitForSecondsForLast);
+                Assert.Equal(1f, CNBGameDataSetting.CurLevelDegreeOfDifficulty);
+                Assert.Equal(0.25f, CNBSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig("CNBSingleBrickScoreStageCountConfig")[0].EndPercent);
+                Assert.Equal(1.02f, CNBSingleBrickScoreLevelParameterModel.GetSingleBrickScoreLevelParameterConfig("CNBSingleBrickScoreLevelParameterConfig")[2].LevelParameter);
+                Assert.Equal(0.01f, CNBGemDropConfigModel.GetGemDropConfigs()[0].ProbabilityValueList[0]);
+                Assert.Empty(Player.Errors);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
