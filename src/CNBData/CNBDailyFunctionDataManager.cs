@@ -420,11 +420,12 @@ namespace CNBData
                 DailyTasksLevel = MonoSingleton<CNBGameData>.Instance.GameLevel;
                 // This fires OnCompleteTask as well.
                 DailyTaskCompleteTimes = 0;
-                DailyScore = 0;
-                DailyBlastBalls = 0;
-                DailyUpgradeTimes = 0;
-                DailyPlayTimes = 0;
-                DailySpinTimes = 0;
+                // Saved past the counters' setters, whose writes wait for CanShowDailyTasks.
+                SaveValue(UNITY_CNB_DAILY_TASKS_SCORE, 0);
+                SaveValue(UNITY_CNB_DAILY_TASKS_BLAST_BALLS, 0);
+                SaveValue(UNITY_CNB_DAILY_TASKS_UPGRADE, 0);
+                SaveValue(UNITY_CNB_DAILY_TASKS_PLAY_TIMES, 0);
+                SaveValue(UNITY_CNB_DAILY_TASKS_SPIN_TIMES, 0);
                 DailyTaskStatus = InitialDailyTaskStatus;
             }
         }
