@@ -90,12 +90,12 @@ namespace CNBData
                     }
 
                     var effectRequirement = spinCfg.effect_requirement;
-                    // With no requirement the wheel is shown at once; otherwise both the level and
-                    // the day must be reached. Note that SpinShowLevel stays at its huge default
-                    // unless this branch runs, so SpinIsReady is false until then.
+                    // With no requirement the wheel is shown at once; otherwise it shows from the
+                    // required level on, once the required day is reached. SpinShowLevel keeps its
+                    // huge default until then, so SpinIsReady is false.
+                    if (effectRequirement == null || Singleton<CNBDataMananger>.Instance.GameDay >= effectRequirement.day) SpinShowLevel = effectRequirement == null ? 0 : effectRequirement.level;
                     if (effectRequirement == null || MonoSingleton<CNBGameData>.Instance.GameLevel>=effectRequirement.level && Singleton<CNBDataMananger>.Instance.GameDay >= effectRequirement.day)
                     {
-                        if (effectRequirement != null) SpinShowLevel = effectRequirement.level;
                         _isSpinReady = true;
                         if (OnSpinShowStateChange != null) OnSpinShowStateChange(_isSpinReady);
                     }
