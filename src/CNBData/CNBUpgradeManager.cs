@@ -316,11 +316,10 @@ namespace CNBData
                                 }
 
                                 // Removing the previous type avoids offering the same stat twice
-                                // running; if it was the only entry, Random.Range(0, 0) indexes an
-                                // empty list.
+                                // running; if it was the only entry, none is offered.
                                 weightDict.Remove(gameUpgradeType.ToString());
                                 result = (GameUpgradeType) Enum.Parse(typeof(GameUpgradeType),
-                                                                      CNBUtil.CNBHitTarggetByWeightUtil.Grab(weightDict, weightDict.ToList()[UnityEngine.Random.Range(0, weightDict.Count)].Key));
+                                                                      CNBUtil.CNBHitTarggetByWeightUtil.Grab(weightDict, weightDict.Keys.ElementAtOrDefault(UnityEngine.Random.Range(0, weightDict.Count)) ?? GameUpgradeType.none.ToString()));
                             }
                             else
                             {
@@ -328,7 +327,7 @@ namespace CNBData
                                 weightDict.Remove(lastTypeTmp.ToString());
                                 weightDict.Remove(afterUpgradeUseCoinsSeveralTimesLastTypeTmp.ToString());
                                 result = (GameUpgradeType) Enum.Parse(typeof(GameUpgradeType),
-                                                                      CNBUtil.CNBHitTarggetByWeightUtil.Grab(weightDict, weightDict.ToList()[UnityEngine.Random.Range(0, weightDict.Count)].Key));
+                                                                      CNBUtil.CNBHitTarggetByWeightUtil.Grab(weightDict, weightDict.Keys.ElementAtOrDefault(UnityEngine.Random.Range(0, weightDict.Count)) ?? GameUpgradeType.none.ToString()));
                             }
                         }
                     }
