@@ -206,10 +206,12 @@ namespace CNBData
                 if (_videoSpinCountDownUtil == null)
                 {
                     // The timer object is created once and reused; later calls only restart it.
-                    var countDownObj = Instantiate(new GameObject()
+                    var countDownTemplate = new GameObject()
                     {
                         name = "VideoSpinCountDown"
-                    }, gameObject.transform, false);
+                    };
+                    var countDownObj = Instantiate(countDownTemplate, gameObject.transform, false);
+                    Destroy(countDownTemplate);
                     _videoSpinCountDownUtil = countDownObj.AddComponent<CountDownUtil>();
                     _videoSpinCountDownUtil.OnCountDown += (remainTime) =>
                     {

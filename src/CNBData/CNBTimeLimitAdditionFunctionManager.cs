@@ -79,6 +79,7 @@ namespace CNBData
                         name = "CNBTimeLimitAdditionFunctionManager_" + type
                     };
                     var countDownObj = Instantiate(obj, gameObject.transform, false);
+                    Destroy(obj);
                     var countUtil = countDownObj.AddComponent<CountDownUtil>();
                     countUtil.OnCountDown += (long seconds) =>
                     {
