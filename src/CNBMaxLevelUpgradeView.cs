@@ -31,6 +31,12 @@ public class CNBMaxLevelUpgradeView : MonoBehaviour
 
     public CNBMaxLevelUpgradeModel mUpgradeModel;
 
+    /// <summary>
+    /// Set by the first tap on either button, so that a second tap during the disappear animation
+    /// neither closes the view again nor upgrades again.
+    /// </summary>
+    private bool mIsClosing;
+
     // Use this for initialization
     void Start()
     {
@@ -51,6 +57,9 @@ public class CNBMaxLevelUpgradeView : MonoBehaviour
 
     private void OnClickClose()
     {
+        if (mIsClosing)
+            return;
+        mIsClosing = true;
         CNBAlertDisplayEffect.PlayDisappearAnimation(GetComponent<Image>(), mContainer,()=>
         {
             WindowManagerV2.CloseView(10);
@@ -63,6 +72,9 @@ public class CNBMaxLevelUpgradeView : MonoBehaviour
     /// </summary>
     private void OnClickPrestige()
     {
+        if (mIsClosing)
+            return;
+        mIsClosing = true;
         CNBAlertDisplayEffect.PlayDisappearAnimation(GetComponent<Image>(), mContainer, () =>
         {
             WindowManagerV2.CloseView(10);

@@ -38,6 +38,11 @@ public class CNBTankContinueView : MonoBehaviour
     /// </summary>
     private int mProgressCount = -1;
 
+    /// <summary>
+    /// Set by the first ending, so that a second tap during the disappear animation ends nothing.
+    /// </summary>
+    private bool mIsEnding;
+
     void Start()
     {
         Singleton<EventLogger>.Instance.LogEvent("show_save_me_times", string.Empty, string.Empty);
@@ -117,11 +122,16 @@ public class CNBTankContinueView : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops the countdown first so that no second ending can start during the disappear animation.
-    /// The action runs after the window closes.
+    /// Runs once: stops the countdown first, and ignores any later ending, so that no second ending
+    /// can start during the disappear animation. The action runs after the window closes.
     /// </summary>
     void ContinueEnd(System.Action action = null)
     {
+        if(mIsEnding)
+        {
+            return;
+        }
+        mIsEnding = true;
         mProgressCount = -1;
         CNBView.CNBAlertDisplayEffect.PlayDisappearAnimation(mBg, mContainer, () => 
         {

@@ -144,6 +144,7 @@ namespace CNBView
 						// video was shown.
 						if (Singleton<CNBDataMananger>.Instance.offlineNoAdsSwitcher == false)
 						{
+							HasClickBtn();
 							AfterClickCollectCoins(coin * Singleton<CNBDataMananger>.Instance.offlineCoinMultiple);
 						}
 						else

@@ -338,9 +338,12 @@ namespace CNBGame.Tests
                 Player.Run(0.5f);
                 Assert.Contains("mNewMaxLevel \"LV.50\"", Player.Screen());
 
+                // A second tap while the view closes neither upgrades nor closes anything more.
+                Player.Tap("mUpgradeButton");
                 Player.Tap("mUpgradeButton");
                 Player.Run(0.5f);
                 Assert.Null(WindowManager.GetView("CNBMaxLevelUpgradeView"));
+                Assert.NotNull(WindowManager.GetView("HomeView/CNBHomeView"));
             }
             Assert.Equal(2, CNBDataHolder.StatData.CurrentStatAdvanceStage);
             Assert.Equal(50, Data.Diamond);

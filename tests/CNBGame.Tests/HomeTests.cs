@@ -350,7 +350,9 @@ namespace CNBGame.Tests
         {
             int coins = BootAfterAnHourAway();
             Assert.Equal("x2", TextOf("multiple"));
+            // Continue tapped while the coins fly collects nothing more.
             Player.Tap("getDouble");
+            Player.Tap("continueButton");
             Player.Run(2.5f);
             Assert.Equal(coins * 2, Data.Coin);
             Assert.Empty(Player.Errors);

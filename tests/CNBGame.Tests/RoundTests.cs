@@ -205,6 +205,8 @@ namespace CNBGame.Tests
             Assert.NotNull(WindowManagerV2.GetView("CNBNoAdContinueView"));
             Assert.Equal("20", TextOf("CNBNoAdContinueView", "mDiamondText"));
 
+            // A second tap while the offer closes pays nothing more.
+            Player.Tap("mExtraLifeButton");
             Player.Tap("mExtraLifeButton");
             Player.Run(0.5f);
             Assert.Null(WindowManagerV2.GetView("CNBNoAdContinueView"));
