@@ -138,8 +138,9 @@ namespace CNBView
                     btn.interactable = true;
                     chestClickObj.GetComponent<Image>().sprite=AssetUtils.GetSprite("DailyTasks/cnb_dailyTask_claim");
                     chestClickText.text = "Claim";
-                    // Each pass through Complete adds another claim listener to the same button,
-                    // and none are ever removed.
+                    // Each pass through Complete replaces the claim listener of an earlier pass,
+                    // so one claim pays the box once.
+                    btn.onClick.RemoveAllListeners();
                     btn.onClick.AddListener(() =>
                     {
                         int day = CNBDataMananger.Instance.GameDay;

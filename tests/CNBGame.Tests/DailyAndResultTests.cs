@@ -221,6 +221,15 @@ namespace CNBGame.Tests
             Assert.Equal(700, Data.Coin);
             Assert.Equal(DailyTasksStatus.Received, Daily.GetDailyTasksStatus(DailyTasksType.Box));
             Assert.Contains("ChestClickDes \"Next in ", Player.Screen());
+
+            // The day ends with the tasks open, and the next day's box, completed again, pays once.
+            Daily.countDown.SetRemainTime(1);
+            Player.Run(1.1f);
+            Assert.Contains("ChestClickDes \"0/5\"", Player.Screen());
+            Daily.DailyTaskCompleteTimes = 5;
+            Player.Tap("ChestClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(1200, Data.Coin);
             Assert.Empty(Player.Errors);
         }
 
