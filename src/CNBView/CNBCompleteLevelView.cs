@@ -194,8 +194,7 @@ namespace CNBView
             DOTween.Sequence().AppendInterval(1f).Append(tip.DOFade(1, 0.25f)).AppendCallback(() =>
             {
                 // Both home containers open once the tip has faded in, about 1.25 s after Start.
-                // ContinueGame reads BottomObj, so continuing before this callback runs would find
-                // it null.
+                // ContinueGame reads BottomObj, so Continue waits for this callback.
                 BottomObj = WindowManager.ShowView("HomeView/BottomContainer", 10);
                 BottomObj.transform.DOLocalMoveY(0, 0.3f).SetEase(Ease.OutCirc);
                 TopObj = WindowManager.ShowView("HomeView/TopContainer", 10);
@@ -220,8 +219,9 @@ namespace CNBView
         void AfterClickContinueBtn()
         {
             // _isQuiting blocks repeated taps while a transition or ad check is pending. Every
-            // branch below sets it, and callbacks clear it again.
-            if (_isQuiting)
+            // branch below sets it, and callbacks clear it again. Taps before the home containers
+            // have opened are ignored too, as ContinueGame closes them through BottomObj.
+            if (_isQuiting || BottomObj == null)
             {
                 return;
             }

@@ -284,7 +284,10 @@ namespace CNBGame.Tests
             MonoSingleton<CNBGameData>.Instance.GameLevel = 2;
             Game.CurGameStatus = CNBGameStatus.Upgrade;
             WindowManager.ShowView("CNBCompleteLevelView", 10);
-            Player.Run(1.5f);
+            // Continue pressed once the bar is full, before the home containers come, does nothing yet.
+            Player.Run(0.5f);
+            Player.Tap("continueBtn");
+            Player.Run(1f);
             Assert.Contains("des \"Level 1 Cleared!\"", Player.Screen());
 
             Player.Tap("continueBtn");
