@@ -313,10 +313,10 @@ namespace CNBView
         {
             foreach (KeyValuePair<int, CNBGame.CNBSkinConditionModel> pair in _festivalSkinDic)
             {
-                // This returns rather than continues, so once any festival id in the dictionary is
-                // already unlocked, the festival ids after it are not checked on this call.
+                // An already unlocked festival id is skipped, and the festival ids after it are
+                // still checked.
                 if (_unlockedSkinIdList.Contains(pair.Key))
-                    return;
+                    continue;
 
                 // UnlockNumber packs a date range as digits: the last two are the end day, the two
                 // before are the end month, the two before that are the start day, and the leading
@@ -348,13 +348,16 @@ namespace CNBView
                         _mapLockID.Remove(pair.Key);
 
                         // Unlocking festival background 118 also unlocks cannon 217. Neither id
-                        // goes through AddUnlockedSkinName, so the list is not saved and
-                        // OnUnlockNewSkin does not fire here.
+                        // goes through AddUnlockedSkinName, whose rebuild would change this
+                        // dictionary mid-loop, so the list is saved and OnUnlockNewSkin fired here.
                         if (pair.Key == 118)
                         {
                             _unlockedSkinIdList.Add(217);
                             _cannonLockID.Remove(217);
                         }
+                        CNBData.CNBDataMananger.Instance.UnlockedSkin = LitJson.JsonMapper.ToJson(_unlockedSkinIdList);
+                        if (OnUnlockNewSkin != null)
+                            OnUnlockNewSkin();
                     }
             }
         }
