@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using CNBData;
 using CNBUtil;
 using DG.Tweening;
@@ -86,9 +87,8 @@ namespace CNBView
                 StartCoroutine(CNBCoroutineUtil.DelayAction(1, () =>
                 {
                     // "N1" adds group separators and the part after the dot is dropped. For
-                    // example, 12345 becomes "12,345.0" and then "12,345". This relies on '.'
-                    // being the decimal mark in the current culture.
-                    rewardDes.text = coinValue.ToString("N1").Split('.')[0];
+                    // example, 12345 becomes "12,345.0" and then "12,345", in every device culture.
+                    rewardDes.text = coinValue.ToString("N1", CultureInfo.InvariantCulture).Split('.')[0];
                     rewardCount.text = string.Empty;
                     DOTween.Sequence().Append(rewardDes.DOFade(1, 0.5f)).Append(continueText.DOFade(1, 0.5f));
                     coinIcon.DOFade(1, 0.5f);

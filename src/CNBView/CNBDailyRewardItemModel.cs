@@ -1,6 +1,7 @@
 using CNBData;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace CNBView
 {
@@ -43,7 +44,7 @@ namespace CNBView
                     }
                     else if (string.Equals(header, "RewardCount"))
                     {
-                        cnbCoinRewardsItemModel.RewardCount = float.Parse(record.GetField(header));
+                        cnbCoinRewardsItemModel.RewardCount = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "BoxReward"))
                     {
@@ -52,7 +53,7 @@ namespace CNBView
                         string[] boxReward = record.GetField(header).Split('_');
                         for (int i = 0; i < boxReward.Length/2; i++)
                         {
-                            cnbCoinRewardsItemModel.BoxReward.Add( boxReward[i*2],float.Parse(boxReward[i*2+1]));
+                            cnbCoinRewardsItemModel.BoxReward.Add( boxReward[i*2],float.Parse(boxReward[i*2+1], CultureInfo.InvariantCulture));
                         }
                     }
                 }

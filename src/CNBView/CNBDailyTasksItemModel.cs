@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using CNBData;
 
 namespace CNBView
@@ -46,13 +47,12 @@ namespace CNBView
                     }
                     else if (string.Equals(header, "Condition"))
                     {
-                        // float.Parse uses the current culture, so decimal separators in the file
-                        // must suit the device locale.
-                        cnbCoinRewardsItemModel.Condition = float.Parse(record.GetField(header));
+                        // The table is written with '.' decimals, whatever the device locale.
+                        cnbCoinRewardsItemModel.Condition = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "Reward"))
                     {
-                        cnbCoinRewardsItemModel.Reward = float.Parse(record.GetField(header));
+                        cnbCoinRewardsItemModel.Reward = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                 }
                 config.Add(cnbCoinRewardsItemModel);

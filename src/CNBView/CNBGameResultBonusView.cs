@@ -8,6 +8,7 @@ using CNBData;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace CNBView {
 
@@ -144,7 +145,7 @@ namespace CNBView {
             multiple.text = "x" + _bonusMultiple.x;
             // Formats with one decimal and keeps the part before the point, for example 15 × 1.5 =
             // 22.5 shows "22".
-            multipleCoins.text = (MonoSingleton<CNBGameController>.Instance.CurCoin * _bonusMultiple.x).ToString("N1").Split('.')[0];
+            multipleCoins.text = (MonoSingleton<CNBGameController>.Instance.CurCoin * _bonusMultiple.x).ToString("N1", CultureInfo.InvariantCulture).Split('.')[0];
             videoIcon.SetActive(Singleton<CNBDataMananger>.Instance.showVideoIcon);
         }
 

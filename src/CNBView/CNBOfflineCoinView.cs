@@ -1,5 +1,6 @@
 using DG.Tweening;
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using CNBData;
@@ -159,8 +160,8 @@ namespace CNBView
 			});
 
 			// "N1" adds group separators and one decimal, and the split drops that decimal; for
-			// example 12345 becomes "12,345".
-			offlineCoins.text = coin.ToString("N1").Split('.')[0];
+			// example 12345 becomes "12,345" in every device culture.
+			offlineCoins.text = coin.ToString("N1", CultureInfo.InvariantCulture).Split('.')[0];
 
 			var go = GameObject.Instantiate(AssetUtils.GetView("Animation/BtnFlashAnimation"), getDouble.transform);
 			var rt = go.GetComponent<RectTransform>();
@@ -169,7 +170,7 @@ namespace CNBView
 			rt.sizeDelta = new Vector2(620, 160);
 
 			multiple.text = "x" + Singleton<CNBDataMananger>.Instance.offlineCoinMultiple;
-			multipleCoins.text = (coin * Singleton<CNBDataMananger>.Instance.offlineCoinMultiple).ToString("N1").Split('.')[0];
+			multipleCoins.text = (coin * Singleton<CNBDataMananger>.Instance.offlineCoinMultiple).ToString("N1", CultureInfo.InvariantCulture).Split('.')[0];
 
 			videoIcon.SetActive(Singleton<CNBDataMananger>.Instance.showVideoIcon);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using CNBData;
@@ -356,6 +357,35 @@ namespace CNBGame.Tests
             Player.Run(2.5f);
             Assert.Equal(coins * 2, Data.Coin);
             Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void OnADeviceWithCommaDecimalsTheOfflineCoinsAndTheDailyGiftShowTheTablesAmounts()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                int coins = BootAfterAnHourAway();
+                Assert.Equal((coins * 2).ToString(), TextOf("multipleCoins"));
+                Player.Tap("continueButton");
+                Player.Run(2.5f);
+
+                // The gift of day 5, a box, with the calendar's first days: 90 coins, then 103.
+                MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardDay = 5;
+                WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+                Player.Run(0.5f);
+                Assert.Contains("RewardCount \" 90 \"", Player.Screen());
+                Assert.Contains("RewardCount \" 103 \"", Player.Screen());
+                Player.Tap("ClickBtn");
+                Player.Run(2f);
+                Assert.Equal("200", WindowManager.GetView("DailyReward/CNBDailyRewardBoxReward").transform.Find("Reward/RewardDes").GetComponent<Text>().text);
+                Assert.Empty(Player.Errors);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
