@@ -53,9 +53,10 @@ namespace CNBView
         public void StopFlashAnimation()
         {
             gameObject.SetActive(false);
-            // Paused but not killed; OnDestroy does the kill.
+            // Paused but not killed; OnDestroy does the kill. The button it bounces is left at
+            // its own size.
             _sequence.Pause();
-            transform.localScale = Vector3.one;
+            parent.localScale = Vector3.one;
         }
 
         void OnDestroy()

@@ -55,16 +55,16 @@ namespace CNBView
 		/// <summary>
 		/// Opens a mailto link to the remote-config address, or the fixed fallback when that
 		/// address is null. The subject is the product name followed directly by the version, and
-		/// the body carries the device, OS and user id.
+		/// the body carries the device, OS and user id; both are percent-encoded for the link.
 		/// </summary>
 		void SendEmail()
 		{
 			string url = GiftConfigCache.Instance.RemoteConfig.misc_config.feedback_email;
 			Application.OpenURL("mailto:"+(url==null?"feedback@studio.example":url)+
-				"?subject=Feedback for "+Application.productName + Application.version + 
-				"&body=Please write your own message here.\n\n\n"+"Device Model: " + SystemInfo.deviceModel+ "\n" 
+				"?subject="+System.Uri.EscapeDataString("Feedback for "+Application.productName + Application.version) + 
+				"&body="+System.Uri.EscapeDataString("Please write your own message here.\n\n\n"+"Device Model: " + SystemInfo.deviceModel+ "\n" 
 				+ "Operating System: " + SystemInfo.operatingSystem + "\n" 
-                + "User Id: "+ GiftUserInfoCache.Instance.CurrentUser.user_id);
+                + "User Id: "+ GiftUserInfoCache.Instance.CurrentUser.user_id));
 		}
 
     }

@@ -57,7 +57,9 @@ namespace CNBGame.Tests
             Player.Run(0.5f);
             Assert.Contains("RewardCount \" 5 \"", Player.Screen());
 
+            // Claimed as its shine bounces the button, which stops at its own size.
             Player.Tap("ClickBtn");
+            Assert.Equal(1f, Player.Find("ClickBtn").transform.localScale.x, 3);
             Player.Run(1.5f);
             Assert.Equal(gems + 5, Data.Diamond);
             Assert.Equal(0, Data.Coin);

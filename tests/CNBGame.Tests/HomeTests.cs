@@ -87,7 +87,8 @@ namespace CNBGame.Tests
             {
                 Console.SetOut(console);
             }
-            Assert.Contains("OpenURL: mailto:feedback@studio.example?subject=Feedback for ", log.ToString());
+            Assert.Contains("OpenURL: mailto:feedback@studio.example?subject=Feedback%20for%20", log.ToString());
+            Assert.Contains("&body=Please%20write%20your%20own%20message%20here.%0A%0A%0ADevice%20Model%3A%20", log.ToString());
 
             Player.Tap("m_CloseButton");
             Player.Run(0.5f);
