@@ -96,11 +96,14 @@ public class SwitchButton : MonoBehaviour, IPointerClickHandler {
     }
 
     /// <summary>
-    /// Sets the state without animating and without raising StatusUpdateEvent.
+    /// Sets the state without animating and without raising StatusUpdateEvent. A switch animation
+    /// still running is stopped, so it does not end on the old state.
     /// </summary>
     public void ConfigSwitcher(bool isOn)
     {
         m_IsOn = isOn;
+        m_ToggleRectTransform.DOKill();
+        m_BackgroundImageOn.DOKill();
         StartCoroutine(ConfigUI());
     }
 
