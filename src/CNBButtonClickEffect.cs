@@ -10,6 +10,11 @@ public class CNBButtonClickEffect : MonoBehaviour, IPointerDownHandler, IPointer
     /// </summary>
     public Action OnClick;
 
+    /// <summary>
+    /// Set by a press and cleared when the pointer leaves the button, which cancels the press.
+    /// </summary>
+    private bool m_IsPressed;
+
     #region Interface Methods
 
     /// <summary>
@@ -17,16 +22,21 @@ public class CNBButtonClickEffect : MonoBehaviour, IPointerDownHandler, IPointer
     /// </summary>
     public void OnPointerDown(PointerEventData eventData)
     {
+        m_IsPressed = true;
         PlayZoomOutAnimation();
     }
 
     public void OnPointerExit(PointerEventData eventData)
     {
+        m_IsPressed = false;
         PlayZoomInAnimation();
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
+        // A release after the pointer has left the button does not click.
+        if (!m_IsPressed)
+            return;
         // OnClick fires after the grow-back animation ends, not on release itself.
         PlayZoomInAnimation(() =>
         {

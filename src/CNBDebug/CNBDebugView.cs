@@ -36,10 +36,12 @@ namespace CNBDebug
                 string value = _allObjects["InputField"].GetComponent<InputField>().text;
 				if (!string.IsNullOrEmpty(value))
 				{
-					// int.Parse throws on non-numeric or overflowing text; only empty input is
-					// skipped.
-					int level = int.Parse(value);
-                    MonoSingleton<CNBGameData>.Instance.GameLevel = level;
+					// Non-numeric or overflowing text is skipped like empty input.
+					int level;
+					if (int.TryParse(value, out level))
+					{
+						MonoSingleton<CNBGameData>.Instance.GameLevel = level;
+					}
                 }
 			};
 
