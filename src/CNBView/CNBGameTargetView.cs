@@ -14,6 +14,12 @@ namespace CNBView {
         [SerializeField] private Button m_CloseButton;
         [SerializeField] private Button m_PlayButton;
 
+        /// <summary>
+        /// Set by the first tap on Close or Play, so that a second tap neither closes the layer's
+        /// next view nor starts a scene change behind a closing popup.
+        /// </summary>
+        private bool m_IsClosing;
+
         private void Start () {
             UpdateUI ();
 
@@ -33,6 +39,8 @@ namespace CNBView {
 
         // Private Method
         private void OnClickCloseButton () {
+            if (m_IsClosing) return;
+            m_IsClosing = true;
             // The view is closed only after the disappear animation finishes.
             CNBAlertDisplayEffect.PlayDisappearAnimation (m_Mask, m_Container, delegate {
                 WindowManagerV2.CloseView (10);
@@ -40,6 +48,8 @@ namespace CNBView {
         }
 
         private void OnClickPlayButton () {
+            if (m_IsClosing) return;
+            m_IsClosing = true;
             // Clearing the click handler makes Play one-shot, so a double tap cannot start two
             // scene changes.
             m_PlayButton.GetComponent<CNBButtonClickEffect>().OnClick = null;

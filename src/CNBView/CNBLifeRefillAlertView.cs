@@ -48,6 +48,12 @@ namespace CNBView
 		
 		Image m_RefillButtonImage;
 		Text m_RefillButtonText;
+
+		/// <summary>
+		/// Set by the first tap on Refill or Close, so that a second tap during the disappear
+		/// animation neither refills again nor closes the layer's next view.
+		/// </summary>
+		bool m_IsClosing;
 		
 		void Start()
 		{
@@ -143,6 +149,9 @@ namespace CNBView
 				
 		void OnClickRefillButton()
 		{
+			if (m_IsClosing)
+				return;
+			m_IsClosing = true;
 			// Logged before diamonds are spent, so the logged price is the one charged.
 			Singleton<EventLogger>.Instance.LogEvent("refill_life", "resource", "purchase_" + CNBDataHolder.DiamondData.RefillLifePrice, null);
 			CNBDataHolder.DiamondData.UseDiamondForRefillLife();
@@ -156,6 +165,9 @@ namespace CNBView
 		
 		void OnClickCloseButton()
 		{
+			if (m_IsClosing)
+				return;
+			m_IsClosing = true;
 			CNBAlertDisplayEffect.PlayDisappearAnimation(m_Mask, m_Container, () =>
 			{
 				WindowManagerV2.CloseView(10);	

@@ -23,6 +23,12 @@ namespace CNBView
         [SerializeField]
         private GameObject m_VibrateButton;
 
+        /// <summary>
+        /// Set by the first tap on Close, so that a second tap during the disappear animation does
+        /// not close the layer's next view.
+        /// </summary>
+        private bool m_IsClosing;
+
         void Start()
         {
             AddButtonActions();
@@ -43,6 +49,8 @@ namespace CNBView
         }
 
         void OnClickCloseButton(){
+            if (m_IsClosing) return;
+            m_IsClosing = true;
             CNBAlertDisplayEffect.PlayDisappearAnimation(m_Mask, m_Container,() => {
                 WindowManagerV2.CloseView(WindowDepth.HiddenTips);
             });

@@ -90,9 +90,12 @@ namespace CNBGame.Tests
             Assert.Contains("OpenURL: mailto:feedback@studio.example?subject=Feedback%20for%20", log.ToString());
             Assert.Contains("&body=Please%20write%20your%20own%20message%20here.%0A%0A%0ADevice%20Model%3A%20", log.ToString());
 
+            // A double tap on Close closes the settings only.
+            Player.Tap("m_CloseButton");
             Player.Tap("m_CloseButton");
             Player.Run(0.5f);
             Assert.Null(WindowManager.GetView("CNBSettingView"));
+            Assert.NotNull(WindowManager.GetView("HomeView/CNBHomeView"));
 
             Restart();
             Assert.False(Data.VibrateStatu);
@@ -118,12 +121,15 @@ namespace CNBGame.Tests
             Assert.Equal("0", TextOf("m_LifeText"));
             Assert.Equal("50", TextOf("m_DiamondText"));
 
+            // A double tap on Refill refills and closes the refill only.
+            Player.Tap("m_RefillButton");
             Player.Tap("m_RefillButton");
             Player.Run(0.5f);
 
             Assert.Equal(5, CNBDataHolder.LifeData.LeftLife);
             Assert.Equal(0, Data.Diamond);
             Assert.Null(WindowManager.GetView("CNBLifeRefillAlertView"));
+            Assert.NotNull(WindowManager.GetView("HomeView/CNBHomeView"));
             Assert.Equal("FULL", TextOf("m_LifeRestoreTimeText"));
             Assert.Empty(Player.Errors);
         }

@@ -57,6 +57,15 @@ namespace CNBGame.Tests
         public void PlayOnTheHomeScreenThenOnTheTargetAndADragStartTheRound()
         {
             BootPastTheGuide();
+            // The target closed by a double tap on its Close leaves the home screen.
+            Player.Tap("m_PlayButton");
+            Player.Run(0.5f);
+            Player.Tap("m_CloseButton");
+            Player.Tap("m_CloseButton");
+            Player.Run(0.5f);
+            Assert.Null(WindowManagerV2.GetView("CNBGameTargetView"));
+            Assert.NotNull(WindowManagerV2.GetView("HomeView/CNBHomeView"));
+
             Player.Tap("m_PlayButton");
             Player.Run(0.5f);
             Assert.Equal("Lv. 1", TextOf("CNBGameTargetView", "m_TitleText"));
