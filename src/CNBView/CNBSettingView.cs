@@ -23,6 +23,12 @@ namespace CNBView
         [SerializeField]
         private GameObject m_VibrateButton;
 
+        /// <summary>
+        /// Set by the first tap on Close, so that a second tap during the disappear animation does
+        /// not close the layer's next view.
+        /// </summary>
+        private bool m_IsClosing;
+
         void Start()
         {
             AddButtonActions();
@@ -43,6 +49,8 @@ namespace CNBView
         }
 
         void OnClickCloseButton(){
+            if (m_IsClosing) return;
+            m_IsClosing = true;
             CNBAlertDisplayEffect.PlayDisappearAnimation(m_Mask, m_Container,() => {
                 WindowManagerV2.CloseView(WindowDepth.HiddenTips);
             });
@@ -55,16 +63,16 @@ namespace CNBView
 		/// <summary>
 		/// Opens a mailto link to the remote-config address, or the fixed fallback when that
 		/// address is null. The subject is the product name followed directly by the version, and
-		/// the body carries the device, OS and user id.
+		/// the body carries the device, OS and user id; both are percent-encoded for the link.
 		/// </summary>
 		void SendEmail()
 		{
 			string url = GiftConfigCache.Instance.RemoteConfig.misc_config.feedback_email;
 			Application.OpenURL("mailto:"+(url==null?"feedback@studio.example":url)+
-				"?subject=Feedback for "+Application.productName + Application.version + 
-				"&body=Please write your own message here.\n\n\n"+"Device Model: " + SystemInfo.deviceModel+ "\n" 
+				"?subject="+System.Uri.EscapeDataString("Feedback for "+Application.productName + Application.version) + 
+				"&body="+System.Uri.EscapeDataString("Please write your own message here.\n\n\n"+"Device Model: " + SystemInfo.deviceModel+ "\n" 
 				+ "Operating System: " + SystemInfo.operatingSystem + "\n" 
-                + "User Id: "+ GiftUserInfoCache.Instance.CurrentUser.user_id);
+                + "User Id: "+ GiftUserInfoCache.Instance.CurrentUser.user_id));
 		}
 
     }

@@ -57,7 +57,9 @@ namespace CNBGame.Tests
             Player.Run(0.5f);
             Assert.Contains("RewardCount \" 5 \"", Player.Screen());
 
+            // Claimed as its shine bounces the button, which stops at its own size.
             Player.Tap("ClickBtn");
+            Assert.Equal(1f, Player.Find("ClickBtn").transform.localScale.x, 3);
             Player.Run(1.5f);
             Assert.Equal(gems + 5, Data.Diamond);
             Assert.Equal(0, Data.Coin);
@@ -221,6 +223,15 @@ namespace CNBGame.Tests
             Assert.Equal(700, Data.Coin);
             Assert.Equal(DailyTasksStatus.Received, Daily.GetDailyTasksStatus(DailyTasksType.Box));
             Assert.Contains("ChestClickDes \"Next in ", Player.Screen());
+
+            // The day ends with the tasks open, and the next day's box, completed again, pays once.
+            Daily.countDown.SetRemainTime(1);
+            Player.Run(1.1f);
+            Assert.Contains("ChestClickDes \"0/5\"", Player.Screen());
+            Daily.DailyTaskCompleteTimes = 5;
+            Player.Tap("ChestClickBtn");
+            Player.Run(1.5f);
+            Assert.Equal(1200, Data.Coin);
             Assert.Empty(Player.Errors);
         }
 
@@ -275,7 +286,10 @@ namespace CNBGame.Tests
             MonoSingleton<CNBGameData>.Instance.GameLevel = 2;
             Game.CurGameStatus = CNBGameStatus.Upgrade;
             WindowManager.ShowView("CNBCompleteLevelView", 10);
-            Player.Run(1.5f);
+            // Continue pressed once the bar is full, before the home containers come, does nothing yet.
+            Player.Run(0.5f);
+            Player.Tap("continueBtn");
+            Player.Run(1f);
             Assert.Contains("des \"Level 1 Cleared!\"", Player.Screen());
 
             Player.Tap("continueBtn");
@@ -338,9 +352,12 @@ namespace CNBGame.Tests
                 Player.Run(0.5f);
                 Assert.Contains("mNewMaxLevel \"LV.50\"", Player.Screen());
 
+                // A second tap while the view closes neither upgrades nor closes anything more.
+                Player.Tap("mUpgradeButton");
                 Player.Tap("mUpgradeButton");
                 Player.Run(0.5f);
                 Assert.Null(WindowManager.GetView("CNBMaxLevelUpgradeView"));
+                Assert.NotNull(WindowManager.GetView("HomeView/CNBHomeView"));
             }
             Assert.Equal(2, CNBDataHolder.StatData.CurrentStatAdvanceStage);
             Assert.Equal(50, Data.Diamond);

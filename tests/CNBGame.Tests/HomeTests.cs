@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using CNBData;
@@ -86,11 +87,15 @@ namespace CNBGame.Tests
             {
                 Console.SetOut(console);
             }
-            Assert.Contains("OpenURL: mailto:feedback@studio.example?subject=Feedback for ", log.ToString());
+            Assert.Contains("OpenURL: mailto:feedback@studio.example?subject=Feedback%20for%20", log.ToString());
+            Assert.Contains("&body=Please%20write%20your%20own%20message%20here.%0A%0A%0ADevice%20Model%3A%20", log.ToString());
 
+            // A double tap on Close closes the settings only.
+            Player.Tap("m_CloseButton");
             Player.Tap("m_CloseButton");
             Player.Run(0.5f);
             Assert.Null(WindowManager.GetView("CNBSettingView"));
+            Assert.NotNull(WindowManager.GetView("HomeView/CNBHomeView"));
 
             Restart();
             Assert.False(Data.VibrateStatu);
@@ -116,12 +121,15 @@ namespace CNBGame.Tests
             Assert.Equal("0", TextOf("m_LifeText"));
             Assert.Equal("50", TextOf("m_DiamondText"));
 
+            // A double tap on Refill refills and closes the refill only.
+            Player.Tap("m_RefillButton");
             Player.Tap("m_RefillButton");
             Player.Run(0.5f);
 
             Assert.Equal(5, CNBDataHolder.LifeData.LeftLife);
             Assert.Equal(0, Data.Diamond);
             Assert.Null(WindowManager.GetView("CNBLifeRefillAlertView"));
+            Assert.NotNull(WindowManager.GetView("HomeView/CNBHomeView"));
             Assert.Equal("FULL", TextOf("m_LifeRestoreTimeText"));
             Assert.Empty(Player.Errors);
         }
@@ -350,10 +358,41 @@ namespace CNBGame.Tests
         {
             int coins = BootAfterAnHourAway();
             Assert.Equal("x2", TextOf("multiple"));
+            // Continue tapped while the coins fly collects nothing more.
             Player.Tap("getDouble");
+            Player.Tap("continueButton");
             Player.Run(2.5f);
             Assert.Equal(coins * 2, Data.Coin);
             Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void OnADeviceWithCommaDecimalsTheOfflineCoinsAndTheDailyGiftShowTheTablesAmounts()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                int coins = BootAfterAnHourAway();
+                Assert.Equal((coins * 2).ToString(), TextOf("multipleCoins"));
+                Player.Tap("continueButton");
+                Player.Run(2.5f);
+
+                // The gift of day 5, a box, with the calendar's first days: 90 coins, then 103.
+                MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardDay = 5;
+                WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+                Player.Run(0.5f);
+                Assert.Contains("RewardCount \" 90 \"", Player.Screen());
+                Assert.Contains("RewardCount \" 103 \"", Player.Screen());
+                Player.Tap("ClickBtn");
+                Player.Run(2f);
+                Assert.Equal("200", WindowManager.GetView("DailyReward/CNBDailyRewardBoxReward").transform.Find("Reward/RewardDes").GetComponent<Text>().text);
+                Assert.Empty(Player.Errors);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
