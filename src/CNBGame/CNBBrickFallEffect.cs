@@ -11,6 +11,7 @@ namespace CNBGame
         public void Launch(CNBBrick.CNBBrickSize size)
         {
             ParticleSystem.LimitVelocityOverLifetimeModule limitMoudle = GetComponent<ParticleSystem>().limitVelocityOverLifetime;
+            ParticleSystem.MinMaxCurve limitY = limitMoudle.limitY;
             ParticleSystem.ShapeModule shapeModule = GetComponent<ParticleSystem>().shape;
             ParticleSystem.MinMaxCurve startLifetime = GetComponent<ParticleSystem>().main.startLifetime;
             ParticleSystem.MainModule mainModule = GetComponent<ParticleSystem>().main;
@@ -21,7 +22,7 @@ namespace CNBGame
                     GetComponent<ParticleSystem>().startSpeed = 5;
                     // Adds a key to the limit curve on every call, so a reused pooled instance
                     // builds up keys at time 0.
-                    limitMoudle.limitY.curve.AddKey(0, 3);
+                    limitY.curve.AddKey(0, 3);
                     shapeModule.radius = 1;
                     startLifetime.constantMax = 2.5f;
                     startLifetime.constantMin = 0.5f;
@@ -33,7 +34,7 @@ namespace CNBGame
                     break;
                 case CNBBrick.CNBBrickSize.M:
                     GetComponent<ParticleSystem>().startSpeed = 10;
-                    limitMoudle.limitY.curve.AddKey(0, 12);
+                    limitY.curve.AddKey(0, 12);
                     shapeModule.radius = 5;
                     startLifetime.constantMax = 2.8f;
                     startLifetime.constantMin = 0.7f;
@@ -44,7 +45,7 @@ namespace CNBGame
                     break;
                 case CNBBrick.CNBBrickSize.L:
                     GetComponent<ParticleSystem>().startSpeed = 15;
-                    limitMoudle.limitY.curve.AddKey(0, 21);
+                    limitY.curve.AddKey(0, 21);
                     shapeModule.radius = 10;
                     startLifetime.constantMax = 3f;
                     startLifetime.constantMin = 0.7f;
@@ -55,7 +56,7 @@ namespace CNBGame
                     break;
                 case CNBBrick.CNBBrickSize.XL:
                     GetComponent<ParticleSystem>().startSpeed = 22;
-                    limitMoudle.limitY.curve.AddKey(0, 30);
+                    limitY.curve.AddKey(0, 30);
                     shapeModule.radius = 15;
                     startLifetime.constantMax = 3.5f;
                     startLifetime.constantMin = 1f;
@@ -64,6 +65,9 @@ namespace CNBGame
                     emission.SetBurst(0, new ParticleSystem.Burst(0, 9));
                     break;
             }
+            // The curves are values, so the changed copies are assigned back.
+            limitMoudle.limitY = limitY;
+            mainModule.startLifetime = startLifetime;
             GetComponent<ParticleSystem>().Play();
         }
     }

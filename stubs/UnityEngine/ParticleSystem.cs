@@ -82,6 +82,7 @@ namespace UnityEngine
             public MinMaxCurve startLifetime
             {
                 get { return m_System.m_StartLifetime; }
+                set { m_System.m_StartLifetime = value; }
             }
 
             public float simulationSpeed
@@ -152,6 +153,7 @@ namespace UnityEngine
             public MinMaxCurve limitY
             {
                 get { return new MinMaxCurve { m_Curve = new AnimationCurve(m_System.m_LimitYKeys) }; }
+                set { m_System.m_LimitYKeys = value.m_Curve.m_Keys; }
             }
         }
 
@@ -197,7 +199,7 @@ namespace UnityEngine
     /// <summary>The keys of a curve over time; a curve handed out by a particle system writes into the system's keys.</summary>
     public sealed class AnimationCurve
     {
-        private readonly List<Vector2> m_Keys;
+        internal readonly List<Vector2> m_Keys;
 
         internal AnimationCurve(List<Vector2> keys)
         {

@@ -132,6 +132,23 @@ namespace CNBGame.Tests
         }
 
         [Fact]
+        public void ASmallBallThatLandsBurstsForAtMostTwoAndAHalfSeconds()
+        {
+            BootPastTheGuide();
+            StartRound();
+
+            // Held at the middle, the first ball splits there and a small half lands.
+            GameObject burst = null;
+            for (int frame = 0; frame < 360 && burst == null; frame++)
+            {
+                Player.Frame();
+                burst = GameObject.Find("EffectLauncher/CNBBrickFallEffect");
+            }
+            Assert.Equal(2.5f, burst.GetComponent<ParticleSystem>().main.startLifetime.constantMax);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
         public void BreakingAllTheLevelsSmallBallsPassesItWithThreeStarsSaved()
         {
             BootPastTheGuide();
