@@ -51,8 +51,8 @@ namespace CNBGame
                     gameObject.transform.localScale = new Vector3(0.75f, 0.75f, 0.75f);
                     seq.Append(gameObject.transform.DOScale(0.4f, 0.5f).From().SetEase(Ease.OutCirc));
                     break;
-                // L has no localScale of its own and keeps whatever scale the object already had.
                 case CNBBrick.CNBBrickSize.L:
+                    gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
                     seq.Append(gameObject.transform.DOScale(0.5f, 0.5f).From().SetEase(Ease.OutCirc));
                     break;
                 case CNBBrick.CNBBrickSize.XL:

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using CNBData;
 using UnityEngine;
@@ -145,6 +146,56 @@ namespace CNBGame.Tests
                 burst = GameObject.Find("EffectLauncher/CNBBrickFallEffect");
             }
             Assert.Equal(2.5f, burst.GetComponent<ParticleSystem>().main.startLifetime.constantMax);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ALargeBallsSplashGrowsToFullSizeOnASplashPooledFromASmallerBall()
+        {
+            BootPastTheGuide();
+            MonoSingleton<CNBGameData>.Instance.GameLevel = 4;
+            CNBDataHolder.StatData.CurPowerLevel = 59;
+            CNBDataMananger.Instance.Diamond = 100;
+            StartRound();
+            Chase(() => CNBGameController.Instance.CurUpgradeProcessBrickCount >= 2, 8f);
+            StandStill();
+            Player.Run(0.5f);
+            Player.Tap("mExtraLifeButton");
+            Player.Run(2.5f);
+
+            // By the time the large ball breaks, the first ball's splashes are back in the pool. A
+            // splash that starts at half size is the large ball's; it grows to full size.
+            Transform effects = GameObject.Find("EffectLauncher").transform;
+            var last = new HashSet<Transform>();
+            var large = new Dictionary<Transform, int>();
+            int frame = 0, grown = 0;
+            Player.Press(Middle);
+            Chase(() =>
+            {
+                var now = new HashSet<Transform>();
+                for (int i = 0; i < effects.childCount; i++)
+                {
+                    Transform splash = effects.GetChild(i);
+                    if (splash.GetComponent<CNBWaterColor>() == null)
+                    {
+                        continue;
+                    }
+                    now.Add(splash);
+                    if (frame > 0 && !last.Contains(splash) && splash.localScale.x >= 0.5f && splash.localScale.x < 0.55f)
+                    {
+                        large[splash] = frame;
+                    }
+                    else if (large.TryGetValue(splash, out int start) && start == frame - 40)
+                    {
+                        Assert.Equal(1f, splash.localScale.x);
+                        grown++;
+                    }
+                }
+                last = now;
+                frame++;
+                return grown > 0 || CNBGameController.Instance.CurGameStatus != CNBGameStatus.Gaming;
+            }, 15f);
+            Assert.Equal(1, grown);
             Assert.Empty(Player.Errors);
         }
 
