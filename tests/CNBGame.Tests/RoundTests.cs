@@ -92,6 +92,12 @@ namespace CNBGame.Tests
             Assert.Equal(2, CNBGameController.Instance.CurScore);
             Assert.Equal(Mathf.Max((int)number - 2, 1).ToString(), ball.transform.Find("Number").GetComponent<Text>().text);
             Assert.Equal("2", TextOf("CNBScoreView", "score"));
+
+            // A fire-speed boost granted during the round, as a reward grants it, doubles the fire
+            // speed at once.
+            float speed = CNBBulletLauncher.Instance.CurFireSpeed;
+            MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AddAdditionFunctionTime(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed, 0.05f);
+            Assert.Equal(speed * 2, CNBBulletLauncher.Instance.CurFireSpeed);
             Assert.Empty(Player.Errors);
         }
 
