@@ -267,10 +267,10 @@ namespace CNBGame {
                     tmpMinMaxRanges.Add(range);
                 }
             }
-            // Starting from the level keeps the result consistent with the level floor applied to
-            // every score.
-            float globalMin = MonoSingleton<CNBGameData>.Instance.GameLevel;
-            float globalMax = globalMin;
+            // Every range is already floored at the level, so the lowest of them is the true lowest
+            // score and the highest never falls below the level.
+            float globalMin = float.MaxValue;
+            float globalMax = MonoSingleton<CNBGameData>.Instance.GameLevel;
             for(int i = 0; i < tmpMinMaxRanges.Count; i++) {
                 Vector2 value = tmpMinMaxRanges[i];
                 if (value.x < globalMin) {

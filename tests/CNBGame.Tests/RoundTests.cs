@@ -75,6 +75,8 @@ namespace CNBGame.Tests
             Player.Run(0.2f);
             Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
             Assert.Equal(1, Balls().Single().LeftSplitCount);
+            // The balls' colours step up from the lowest score a ball of level 1 can have, 3 x 0.7.
+            Assert.Equal(2.1f, CNBBrickLauncher.Instance.BricksColorChangeLimit[0], 0.001f);
             Assert.Empty(Player.Errors);
         }
 
