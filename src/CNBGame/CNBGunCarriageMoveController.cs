@@ -113,12 +113,13 @@ namespace CNBGame
         {
             if (MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Upgrade || MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Gaming || _ignoreGameStatus)
             {
-                // A fixed 0.015 s step keeps the cart moving when time scale is zero.
+                // A fixed 0.015 s step, on a tween that runs on unscaled time, keeps the cart moving
+                // when time scale is zero.
                 float deltaTime = _ignoreTimeScale ? 0.015f : Time.deltaTime;
 
                 float sourceX = _transform.localPosition.x;
                 float resultX = Mathf.SmoothDamp(sourceX, _targetPositionX, ref _curVelocity, _smoothTime, float.PositiveInfinity, deltaTime);
-                _transform.DOLocalMoveX(resultX, deltaTime, false);
+                _transform.DOLocalMoveX(resultX, deltaTime, false).SetUpdate(_ignoreTimeScale);
 
                 // The model gets the per-frame x change so the wheels can follow the motion.
                 MonoSingleton<CNBGunCarriage>.Instance.DragMove(resultX - sourceX, false);
