@@ -159,7 +159,7 @@ namespace CNBGame
             // example, height 1920 at 0.6 gives 1152 - 960 = 192.
             var height = borderSize.y * UnityEngine.Random.Range(CNBGameDataSetting.BrickLaunchHeightList[0], CNBGameDataSetting.BrickLaunchHeightList[1]) - borderSize.y / 2;
             var len = (borderSize.x + brickWidth) / 2;
-            var orientation = new System.Random().Next(2) == 0 ? len : -len;    // 正负标识方向 `正的从右往左`取(borderSize.x + brickWidth) / 2；`负的从左到右`取-(borderSize.x + brickWidth) / 2
+            var orientation = UnityEngine.Random.Range(0, 2) == 0 ? len : -len;    // 正负标识方向 `正的从右往左`取(borderSize.x + brickWidth) / 2；`负的从左到右`取-(borderSize.x + brickWidth) / 2
             
             var brick = TrashMan.spawn(CNBGameViewConst.Brick, new Vector2(orientation, height), default(Quaternion));
             brick.transform.SetParent(transform, false);
@@ -167,7 +167,7 @@ namespace CNBGame
             var cbrick = brick.GetComponent<CNBBrick>();
             var info = new CNBBrick.CNBBrickInfo
             {
-                BrickType = new System.Random().Next(2) == 0 ? CNBBrick.CNBBrickType.Ball : CNBBrick.CNBBrickType.Diamond,
+                BrickType = UnityEngine.Random.Range(0, 2) == 0 ? CNBBrick.CNBBrickType.Ball : CNBBrick.CNBBrickType.Diamond,
                 InitialNumber = initialNumber,
                 SplitCount = splitCount
             };
@@ -235,7 +235,7 @@ namespace CNBGame
             {
                 _curBrickCount++;
                 
-                var splitCount = _levelBricksList[new System.Random().Next(_levelBricksList.Count)];
+                var splitCount = _levelBricksList[UnityEngine.Random.Range(0, _levelBricksList.Count)];
                 if (_curBrickCount == 1)
                 {
                     // The first brick of a level is always split count 1, whatever was drawn.

@@ -220,6 +220,8 @@ namespace CNBGame
         {
             // Gravity is cut so the coin holds still while its parts animate to the counter.
             _rb.gravityScale = 0;
+            // The exit timer stops now, so its flash cannot also despawn the collected coin.
+            _appearTime = 0;
             
             var coinValueObj = _allObjects["CoinValue"];
             var coinImageObj = _allObjects["CoinImage"];

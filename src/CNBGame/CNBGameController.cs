@@ -530,7 +530,7 @@ namespace CNBGame
                                 // Half the size difference between the parent's size entry and the
                                 // child's.
                                 var offset = (CNBGameDataSetting.BrickSizeList[curSplitCount + 1] - CNBGameDataSetting.BrickSizeList[curSplitCount]) / 2f;
-                                pos += new Vector3(i == 0 ? -offset : offset, 0);
+                                var subPos = pos + new Vector3(i == 0 ? -offset : offset, 0);
                                 float scaleSpeed = CNBGameDataSetting.BrickSplitInitialSpeed[curSplitCount] * 1.2f;
                                 var baseSpeedX = CNBGameDataSetting.BrickBouncingSpeed[0].x;
                                 var angle = Mathf.Tan((CNBGameDataSetting.BrickSplitInitialAngle[curSplitCount]) * Mathf.PI / 180);
@@ -539,7 +539,7 @@ namespace CNBGame
                                 // it is baseSpeedX times that ratio.
                                 var fallDownSpeed = baseSpeedX * angle * CNBGameDataSetting.BrickFallDownGravityScale[curSplitCount + 1] / CNBGameDataSetting.BrickFallDownGravityScale[1];
                                 
-                                GameObject subBrickObj = TrashMan.spawn(CNBGameViewConst.Brick, pos);
+                                GameObject subBrickObj = TrashMan.spawn(CNBGameViewConst.Brick, subPos);
                                 subBrickObj.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.gameObject.transform, false);
                                 var subBrick = subBrickObj.GetComponent<CNBBrick>();
                                 // Each child gets half the number, at least 1. Example: 7 gives 3,
