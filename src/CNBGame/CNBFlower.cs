@@ -57,6 +57,7 @@ namespace CNBGame
         void OnDestroy()
         {
             StopCoroutine("ResetConfig");
+            transform.DOKill();
         }
 
     }

@@ -22,6 +22,7 @@ namespace CNBGame
 
         private int _showGuideTimes;
         private bool _canDrag = false;
+        private Sequence _handAnima;
 
         // Use this for initialization
         void Awake()
@@ -76,11 +77,17 @@ namespace CNBGame
 
             gameObject.AddComponent<DragRecognizer>().EventMessageTarget = gameObject;
 
-            DOTween.Sequence()
+            _handAnima = DOTween.Sequence()
                                 .Append(_guideHand.transform.DOLocalMoveX(_swipeLeft ? -200 : 219, 1.5f, false).SetEase(Ease.InCubic))
                                 .Append(_guideHand.GetComponent<Image>().DOFade(0f, 0.1f))
                                 .AppendInterval(0.3f)
                                 .SetLoops(-1).SetUpdate(true).Play();
+        }
+
+        void OnDestroy()
+        {
+            // The hand's loop never ends on its own, so it goes with the view.
+            _handAnima.Kill();
         }
 
 

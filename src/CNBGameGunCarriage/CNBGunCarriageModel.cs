@@ -54,6 +54,11 @@ namespace CNBGameGunCarriage
 		private Sequence _headAnima;
 
 		/// <summary>
+		/// The recoil callback of the latest fire call
+		/// </summary>
+		private Action _headToBottom;
+
+		/// <summary>
 		/// 顯示車輪/坦克履帶的容器
 		/// </summary>
 		private CNBGunCarriageWheelContainer _cnbGunCarriageWheelContainer;
@@ -145,8 +150,9 @@ namespace CNBGameGunCarriage
 					fireBelowObj.SetActive(false);
 	                // Every flash adds one to the count when it starts and takes one off here when
 	                // it ends, so the cap of two in the chain check and in DisplayTankFire depends
-	                // on this pairing.
-	                _crtPlayingFireCount--;
+	                // on this pairing. StopFire sets the count to 0 while flashes may still play, so
+	                // it stops at 0 here.
+	                _crtPlayingFireCount = Mathf.Max(0, _crtPlayingFireCount - 1);
 	                // The template objects from Awake are only hidden and kept for reuse; only the
 	                // copies made by Instantiate are destroyed, after a one second delay.
 	                if (fireAboveObj != _fireEffectAboveObj)
@@ -211,6 +217,8 @@ namespace CNBGameGunCarriage
 
 		private void HeadAnima(bool loop, Action headToBottom = null)
 		{
+			// A looping recoil that is restarted runs the callback of the latest call.
+			_headToBottom = headToBottom;
 			// A looping recoil that already exists is restarted rather than rebuilt; a single shot
 			// always kills the old sequence and builds a fresh one.
 			if (_headAnima == null || !loop)
@@ -230,9 +238,10 @@ namespace CNBGameGunCarriage
 					headTransform.anchoredPosition = new Vector2(anchoredPosition.x, v);
 				}, -15f, 0.06f).OnComplete(() =>
 				{
-					if (headToBottom != null)
+					Action toBottom = loop ? _headToBottom : headToBottom;
+					if (toBottom != null)
 					{
-						headToBottom();
+						toBottom();
 					}
 				}));
 				_headAnima.Append(DOTween.To(() => headTransform.anchoredPosition.y, v =>

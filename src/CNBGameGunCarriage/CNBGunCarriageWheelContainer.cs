@@ -358,11 +358,12 @@ namespace CNBGameGunCarriage
 				{
 					// SmoothDamp eases toward the target angle over about 0.4 s, and the gap must
 					// be more than 1 degree for the wheels to keep turning.
+					float lastAngle = this._newAngle;
 					this._newAngle = Mathf.SmoothDamp(this._newAngle, this._newAngleList, ref _curVelocity, _smoothTime);
 					for (int i = 0; i < transform.childCount; i++)
 					{
 						Transform wheel = transform.GetChild(i);
-						wheel.transform.Rotate(new Vector3(0,0,this._newAngle) * Time.deltaTime);
+						wheel.transform.Rotate(new Vector3(0,0,this._newAngle - lastAngle));
 					}
 				}
 			}
