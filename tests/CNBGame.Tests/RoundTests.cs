@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using CNBData;
 using UnityEngine;
@@ -83,6 +84,8 @@ namespace CNBGame.Tests
             Player.Run(0.2f);
             Assert.Equal(CNBGameStatus.Gaming, CNBGameController.Instance.CurGameStatus);
             Assert.Equal(1, Balls().Single().LeftSplitCount);
+            // The balls' colours step up from the lowest score a ball of level 1 can have, 3 x 0.7.
+            Assert.Equal(2.1f, CNBBrickLauncher.Instance.BricksColorChangeLimit[0], 0.001f);
             Assert.Empty(Player.Errors);
         }
 
@@ -100,6 +103,12 @@ namespace CNBGame.Tests
             Assert.Equal(2, CNBGameController.Instance.CurScore);
             Assert.Equal(Mathf.Max((int)number - 2, 1).ToString(), ball.transform.Find("Number").GetComponent<Text>().text);
             Assert.Equal("2", TextOf("CNBScoreView", "score"));
+
+            // A fire-speed boost granted during the round, as a reward grants it, doubles the fire
+            // speed at once.
+            float speed = CNBBulletLauncher.Instance.CurFireSpeed;
+            MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.AddAdditionFunctionTime(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed, 0.05f);
+            Assert.Equal(speed * 2, CNBBulletLauncher.Instance.CurFireSpeed);
             Assert.Empty(Player.Errors);
         }
 
@@ -138,6 +147,73 @@ namespace CNBGame.Tests
 
             Restart();
             Assert.Equal(coin, CNBDataMananger.Instance.Coin);
+        }
+
+        [Fact]
+        public void ASmallBallThatLandsBurstsForAtMostTwoAndAHalfSeconds()
+        {
+            BootPastTheGuide();
+            StartRound();
+
+            // Held at the middle, the first ball splits there and a small half lands.
+            GameObject burst = null;
+            for (int frame = 0; frame < 360 && burst == null; frame++)
+            {
+                Player.Frame();
+                burst = GameObject.Find("EffectLauncher/CNBBrickFallEffect");
+            }
+            Assert.Equal(2.5f, burst.GetComponent<ParticleSystem>().main.startLifetime.constantMax);
+            Assert.Empty(Player.Errors);
+        }
+
+        [Fact]
+        public void ALargeBallsSplashGrowsToFullSizeOnASplashPooledFromASmallerBall()
+        {
+            BootPastTheGuide();
+            MonoSingleton<CNBGameData>.Instance.GameLevel = 4;
+            CNBDataHolder.StatData.CurPowerLevel = 59;
+            CNBDataMananger.Instance.Diamond = 100;
+            StartRound();
+            Chase(() => CNBGameController.Instance.CurUpgradeProcessBrickCount >= 2, 8f);
+            StandStill();
+            Player.Run(0.5f);
+            Player.Tap("mExtraLifeButton");
+            Player.Run(2.5f);
+
+            // By the time the large ball breaks, the first ball's splashes are back in the pool. A
+            // splash that starts at half size is the large ball's; it grows to full size.
+            Transform effects = GameObject.Find("EffectLauncher").transform;
+            var last = new HashSet<Transform>();
+            var large = new Dictionary<Transform, int>();
+            int frame = 0, grown = 0;
+            Player.Press(Middle);
+            Chase(() =>
+            {
+                var now = new HashSet<Transform>();
+                for (int i = 0; i < effects.childCount; i++)
+                {
+                    Transform splash = effects.GetChild(i);
+                    if (splash.GetComponent<CNBWaterColor>() == null)
+                    {
+                        continue;
+                    }
+                    now.Add(splash);
+                    if (frame > 0 && !last.Contains(splash) && splash.localScale.x >= 0.5f && splash.localScale.x < 0.55f)
+                    {
+                        large[splash] = frame;
+                    }
+                    else if (large.TryGetValue(splash, out int start) && start == frame - 40)
+                    {
+                        Assert.Equal(1f, splash.localScale.x);
+                        grown++;
+                    }
+                }
+                last = now;
+                frame++;
+                return grown > 0 || CNBGameController.Instance.CurGameStatus != CNBGameStatus.Gaming;
+            }, 15f);
+            Assert.Equal(1, grown);
+            Assert.Empty(Player.Errors);
         }
 
         [Fact]
