@@ -12,13 +12,13 @@ namespace CNBUtil
         /// Waits in real time, so a zero timeScale does not hold the callback back. It must be run
         /// with StartCoroutine.
         /// </summary>
-        public static IEnumerator DelayAction(float time, Action callback2)
+        public static IEnumerator DelayAction(float time, Action callback)
         {
             yield return new WaitForSecondsRealtime(time);
 
-            if (callback2 != null)
+            if (callback != null)
             {
-                callback2();
+                callback();
             }
         }
     }
