@@ -23,12 +23,12 @@ namespace CNBUtil
                 totalWeight += pair.Value;
             }
             float curGrab = UnityEngine.Random.Range(0, totalWeight);
-            float totalWeight2 = 0;
+            float runningWeight = 0;
             foreach (var pair in weightDic)
             {
-                totalWeight2 += pair.Value;
+                runningWeight += pair.Value;
                 // Using <= means a draw that lands exactly on a boundary goes to the earlier key.
-                if (curGrab <= totalWeight2)
+                if (curGrab <= runningWeight)
                 {
                     return pair.Key;
                 }
