@@ -20,11 +20,11 @@ namespace CNBUtil
         /// </summary>
         public static void MoveCoinAni(int coinNum, Transform creatCoinTransform, Vector3 startPos, Vector3 endPos, Action eachAddCoin, Action afterFinishAni, AnimationType type = AnimationType.coin)
         {
-            int endIndex = 0;
+            int landedCount = 0;
             float max = 180f;
             // With coinNum 0 or negative, 3 pickups still fly.
-            var loopIndex = coinNum > 9 ? 10 : 3;
-            for (int i = 0; i < loopIndex; i++)
+            var pickupCount = coinNum > 9 ? 10 : 3;
+            for (int i = 0; i < pickupCount; i++)
             {
                 GameObject coin;
                 // Each pickup first bursts to a random local offset of up to 180 units on both
@@ -60,8 +60,8 @@ namespace CNBUtil
                         UnityEngine.Object.Destroy(coin);
                         // The counter is shared by every closure in this call, so completion is
                         // counted across all pickups.
-                        endIndex++;
-                        if (endIndex == loopIndex)
+                        landedCount++;
+                        if (landedCount == pickupCount)
                         {
                             afterFinishAni?.Invoke();
                         }
