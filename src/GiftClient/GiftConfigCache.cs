@@ -76,8 +76,7 @@ namespace GiftClient
         private string setConfig(string configJson)
         {
             Debug.Log("Did Set Config " + configJson);
-            GiftRemoteConfig config = JsonMapper.ToObject<GiftRemoteConfig>(configJson);
-            ReloadConfig(config);
+            ReloadConfig(JsonMapper.ToObject<GiftRemoteConfig>(configJson));
 
             // Reply string handed back to the native sender.
             return "complete";
