@@ -19,7 +19,7 @@ namespace GiftClient
 
         /// <summary>
         /// Uploads the user's data to the server, which keeps it. The only caller passes true as the
-        /// flag; what it meant is not known, and it changes nothing here.
+        /// flag; it changes nothing here.
         /// </summary>
         public static void UploadUserData(LoadUserDataConfig data, Action<LoadUserDataAPIOutput> onSuccess, Action<NetworkError> onFail, bool flag)
         {
