@@ -103,8 +103,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            object routine = Messages.Invoke(this, methodName);
-            return StartCoroutine(routine as IEnumerator);
+            return StartCoroutine(Messages.Invoke(this, methodName) as IEnumerator);
         }
 
         public void StopCoroutine(Coroutine routine)

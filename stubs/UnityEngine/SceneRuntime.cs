@@ -225,8 +225,7 @@ namespace UnityEngine
             GameObject go = obj as GameObject;
             if (go != null)
             {
-                bool wasActive = go.activeInHierarchy;
-                if (wasActive)
+                if (go.activeInHierarchy)
                 {
                     Deactivate(go);
                 }
