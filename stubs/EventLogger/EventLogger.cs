@@ -40,9 +40,9 @@ public class EventLogger
     }
 
     /// <summary>A reward of amount, from source (a number the game gives each kind of reward), with a count and an item when given.</summary>
-    public void OnGameBonus(int amount, int source, int n = 0, string item = null)
+    public void OnGameBonus(int amount, int source, int count = 0, string item = null)
     {
-        Print("OnGameBonus", amount.ToString(), source.ToString(), n.ToString(), item);
+        Print("OnGameBonus", amount.ToString(), source.ToString(), count.ToString(), item);
     }
 
     /// <summary>A use of count items, for price each.</summary>
