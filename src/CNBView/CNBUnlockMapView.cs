@@ -36,28 +36,28 @@ namespace CNBView
             int curNum = 1;
             switch (model.Type)
             {
-                case 3:
+                case (int)SkinUnlockType.PlayTimes:
                     curNum = Singleton<CNBData.CNBDataMananger>.Instance.GamePlayCounts;
                     break;
-                case 4:
+                case (int)SkinUnlockType.BestScore:
                     curNum = MonoSingleton<CNBData.CNBGameData>.Instance.BestScore;
                     break;
-                case 5:
+                case (int)SkinUnlockType.FireSpeed:
                     curNum = System.Convert.ToInt32(CNBData.CNBDataHolder.StatData.CurSpeedProperty());
                     break;
-                case 6:
+                case (int)SkinUnlockType.BlastBall:
                     curNum = Singleton<CNBData.CNBDataMananger>.Instance.BlastBalls;
                     break;
-                case 7:
+                case (int)SkinUnlockType.GameDay:
                     curNum = Singleton<CNBData.CNBDataMananger>.Instance.GameDay;
                     break;
-                case 8:
+                case (int)SkinUnlockType.GameLevel:
                     curNum = MonoSingleton<CNBData.CNBGameData>.Instance.GameLevel;
                     break;
-                case 9:
+                case (int)SkinUnlockType.UnlockCannon:
                     curNum = Singleton<CNBSkinManager>.Instance.CannonUnlockCount;
                     break;
-                case 10:
+                case (int)SkinUnlockType.Festival:
                     // This changes the passed-in model itself, so the number shown becomes 1/1.
                     model.UnlockNumber = 1;
                     break;
