@@ -324,13 +324,13 @@ namespace CNBView
                 // start day 25, end month 1 and end day 2. A 7-digit value such as 1011007 gives
                 // start month 1, start day 01, end month 10 and end day 07. Fewer than 6 digits
                 // makes Substring throw.
-                int key = Convert.ToInt32(Convert.ToInt32(pair.Value.UnlockNumber.ToString()
+                int endMonth = Convert.ToInt32(Convert.ToInt32(pair.Value.UnlockNumber.ToString()
                     .Substring(pair.Value.UnlockNumber.ToString().Length - 4, 2)));
-                int value = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
+                int endDay = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
                     .Substring(pair.Value.UnlockNumber.ToString().Length - 2));
-                int month = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
+                int startMonth = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
                     .Substring(0, pair.Value.UnlockNumber.ToString().Length == 8 ? 2 : 1));
-                int day = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
+                int startDay = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
                     .Substring(pair.Value.UnlockNumber.ToString().Length - 6, 2));
                 DateTime now = DateTime.Now;
                 // A festival id already waiting in the ready list is skipped, so it is not granted
@@ -338,8 +338,8 @@ namespace CNBView
                 if (!_readyUnlockSkinDic.ContainsKey(pair.Key))
                     //节日也可以形成跨年，这里头尾月份相等说明节日没有跨年
                     if (
-                    (month == key && now.Month == month && now.Day >= day && now.Day <= value) ||
-                    (month != key && (now.Month == month && now.Day >= day || now.Month == key && now.Day <= value))
+                    (startMonth == endMonth && now.Month == startMonth && now.Day >= startDay && now.Day <= endDay) ||
+                    (startMonth != endMonth && (now.Month == startMonth && now.Day >= startDay || now.Month == endMonth && now.Day <= endDay))
                    )
                     {
                         // The festival grant goes straight into the unlocked list and skips the
