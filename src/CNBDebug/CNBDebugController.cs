@@ -20,7 +20,7 @@ namespace CNBDebug
 				return;
 
 			var obj = Resources.Load<GameObject>("Debug/CNBDebugView");
-			GameObject go = (GameObject)GameObject.Instantiate(obj);
+			GameObject go = GameObject.Instantiate(obj);
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;
             go.transform.parent = null;

@@ -41,7 +41,7 @@ namespace CNBView
       m_ProgressText.text = string.Format("{0}/{1}",CNBData.CNBDataHolder.LevelData.CurrentStarCount, CNBData.CNBChestOpenManager.Instance.StarCounsForOpenChestOnce());
       // Float division gives a 0..1 fill, for example 6 of 10 stars gives 0.6; a zero requirement
       // would produce infinity or NaN.
-      m_Progress.value = (float)CNBData.CNBDataHolder.LevelData.CurrentStarCount/(float)CNBData.CNBChestOpenManager.Instance.StarCounsForOpenChestOnce();
+      m_Progress.value = (float)CNBData.CNBDataHolder.LevelData.CurrentStarCount/CNBData.CNBChestOpenManager.Instance.StarCounsForOpenChestOnce();
       if (CNBData.CNBChestOpenManager.Instance.CanOpenStarChest())
       {
         ChangeChestToOpenStatus();

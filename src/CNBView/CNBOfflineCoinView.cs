@@ -85,7 +85,7 @@ namespace CNBView
 			continueButton.onClick.AddListener(() =>
 			{
 				// Milliseconds to seconds; for example 2350 ms is logged as "2.4".
-				float during = (float)(TimeUtils.GetCurrentUTCMilliSeconds() - _showTime) / 1000.0f;
+				float during = (TimeUtils.GetCurrentUTCMilliSeconds() - _showTime) / 1000.0f;
 
 				Singleton<EventLogger>.Instance.LogEvent("dialog_offline_earnings", "action", "collect");
 				Singleton<EventLogger>.Instance.LogEvent("offline_dialog_duration", "duration", during.ToString("F1"));

@@ -158,7 +158,7 @@ namespace CNBView
 			// stored best.
 			if (score > MonoSingleton<CNBGameData>.Instance.BestScore)
 			{
-				MonoSingleton<CNBGameData>.Instance.BestScore = Convert.ToInt32(score);
+				MonoSingleton<CNBGameData>.Instance.BestScore = score;
 				bestScore.text = "New Record!";
 			}
 			else
@@ -168,7 +168,7 @@ namespace CNBView
 
 			if (score > MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyScore)
 			{
-				MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyScore = (int)score;
+				MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyScore = score;
 			}
 
 			curLevel.text = MonoSingleton<CNBGameData>.Instance.GameLevel.ToString();

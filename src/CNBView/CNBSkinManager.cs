@@ -324,8 +324,8 @@ namespace CNBView
                 // start day 25, end month 1 and end day 2. A 7-digit value such as 1011007 gives
                 // start month 1, start day 01, end month 10 and end day 07. Fewer than 6 digits
                 // makes Substring throw.
-                int endMonth = Convert.ToInt32(Convert.ToInt32(pair.Value.UnlockNumber.ToString()
-                    .Substring(pair.Value.UnlockNumber.ToString().Length - 4, 2)));
+                int endMonth = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
+                    .Substring(pair.Value.UnlockNumber.ToString().Length - 4, 2));
                 int endDay = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
                     .Substring(pair.Value.UnlockNumber.ToString().Length - 2));
                 int startMonth = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
