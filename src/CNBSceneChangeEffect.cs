@@ -62,8 +62,7 @@ public class CNBSceneChangeEffect : MonoBehaviour
         Vector2 viewSize = transform.parent.GetComponent<RectTransform>().sizeDelta;
         // Half of the parent's diagonal, so a circle this size about the centre covers the view;
         // e.g. 1080x1920 gives about 1101.
-        float maxDistance = Mathf.Sqrt(viewSize.x * viewSize.x / 4 + viewSize.y * viewSize.y / 4);
-        m_ViewMaxRadius = maxDistance;
+        m_ViewMaxRadius = Mathf.Sqrt(viewSize.x * viewSize.x / 4 + viewSize.y * viewSize.y / 4);
 		m_Material = m_Mask.material;
 		m_ContentImage.sizeDelta = Vector2.zero;
 

@@ -576,38 +576,31 @@ namespace CNBView
             model = model == null ? _skinConditionDic[CNBData.CNBDataMananger.Instance.CurrentCannonSkinID] : model;
             // The asset path is built from the name, the part, and the id. For example, Name "gun"
             // with ID 205 gives "Game/gun_wheel_205".
-            UnityEngine.Sprite sprite = AssetUtils.GetSprite("Game/" + model.Name + "_wheel_" + model.ID, null);
-
-            return sprite;
+            return AssetUtils.GetSprite("Game/" + model.Name + "_wheel_" + model.ID, null);
         }
 
         public UnityEngine.Sprite GetCurCannonHead(CNBGame.CNBSkinConditionModel model = null)
         {
             model = model == null ? _skinConditionDic[CNBData.CNBDataMananger.Instance.CurrentCannonSkinID] : model;
-            UnityEngine.Sprite sprite = AssetUtils.GetSprite("Game/" + model.Name + "_head_" + model.ID, null);
-
-            return sprite;
+            return AssetUtils.GetSprite("Game/" + model.Name + "_head_" + model.ID, null);
         }
 
         public UnityEngine.Sprite GetCurCannonBody(CNBGame.CNBSkinConditionModel model = null)
         {
             model = model == null ? _skinConditionDic[CNBData.CNBDataMananger.Instance.CurrentCannonSkinID] : model;
-            UnityEngine.Sprite sprite = AssetUtils.GetSprite("Game/" + model.Name + "_body_" + model.ID, null);
-            return sprite;
+            return AssetUtils.GetSprite("Game/" + model.Name + "_body_" + model.ID, null);
         }
 
         public UnityEngine.Sprite GetCurCannonLeftBottom(CNBGame.CNBSkinConditionModel model = null)
         {
             model = model == null ? _skinConditionDic[CNBData.CNBDataMananger.Instance.CurrentCannonSkinID] : model;
-            UnityEngine.Sprite sprite = AssetUtils.GetSprite("Game/" + model.Name + "_leftbottom_" + model.ID, null);
-            return sprite;
+            return AssetUtils.GetSprite("Game/" + model.Name + "_leftbottom_" + model.ID, null);
         }
 
         public UnityEngine.Sprite GetCurCannonRightBottom(CNBGame.CNBSkinConditionModel model = null)
         {
             model = model == null ? _skinConditionDic[CNBData.CNBDataMananger.Instance.CurrentCannonSkinID] : model;
-            UnityEngine.Sprite sprite = AssetUtils.GetSprite("Game/" + model.Name + "_rightbottom_" + model.ID, null);
-            return sprite;
+            return AssetUtils.GetSprite("Game/" + model.Name + "_rightbottom_" + model.ID, null);
         }
 
         public string GetCurMapBrickParticle()
