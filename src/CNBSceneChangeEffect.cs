@@ -110,7 +110,7 @@ public class CNBSceneChangeEffect : MonoBehaviour
     {
         isZoomDone = false;
 		m_CurRadius = m_ViewMaxRadius;
-        m_TargetRadius = 0;
+        m_TargetRadius = MIN_MASK_RADIUS;
 		UpdateMaterial(m_Material);
 		UpdateContent();
 
@@ -143,7 +143,7 @@ public class CNBSceneChangeEffect : MonoBehaviour
     private IEnumerator ZoomIn()
     {
 		isZoomDone = false;
-		m_CurRadius = 0;
+		m_CurRadius = MIN_MASK_RADIUS;
 		m_TargetRadius = m_ViewMaxRadius;
 		UpdateMaterial(m_Material);
 		UpdateContent();
@@ -161,7 +161,7 @@ public class CNBSceneChangeEffect : MonoBehaviour
 			if (m_TargetRadius - m_CurRadius > 2)
 			{
 				m_TargetCenter = new Vector4((m_Target.transform.localPosition.x + m_Target.transform.parent.localPosition.x), (m_Target.transform.localPosition.y + m_Target.transform.parent.localPosition.y), 0, 0);
-				m_CurRadius = Mathf.Lerp(0, m_TargetRadius, time / zoomInDuration);
+				m_CurRadius = Mathf.Lerp(MIN_MASK_RADIUS, m_TargetRadius, time / zoomInDuration);
 				m_CurRadius += MASK_ZOOM_SPEED;
 				UpdateMaterial(m_Material);
 				UpdateContent();
