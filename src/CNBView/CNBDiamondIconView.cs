@@ -35,7 +35,7 @@ namespace CNBView {
 			DisplayDiamondText(Singleton<CNBData.CNBDataMananger>.Instance.Diamond);
 		}
 
-		public void PlayDiamondAddEffect(int increasedCoins) {
+		public void PlayDiamondAddEffect(int increasedDiamond) {
 			if (m_UI == null) {
 				DisplayDiamondText(Singleton<CNBData.CNBDataMananger>.Instance.Diamond);
 				return;
@@ -44,7 +44,7 @@ namespace CNBView {
 			DOTween.Sequence().Append(transform.DOScale(Vector3.one * 1.2f, 0.2f).SetEase(Ease.Linear))
 				.Append(transform.DOScale(Vector3.one, 0.1f).SetDelay(1).SetEase(Ease.Linear)).SetUpdate(true);
 
-			StartCoroutine(ShowDiamondValueIncreaseEffect(increasedCoins));
+			StartCoroutine(ShowDiamondValueIncreaseEffect(increasedDiamond));
 		}
 
 		IEnumerator ShowDiamondValueIncreaseEffect(int increasedDiamond) {
