@@ -158,10 +158,10 @@ namespace CNBView
             }, AnimationType.coin);
         }
 
-        void SetAnchor(RectTransform congratulationRectTransform, float value)
+        void SetAnchor(RectTransform rectTransform, float anchorY)
         {
-            congratulationRectTransform.anchorMax = new Vector2(0.5f, value);
-            congratulationRectTransform.anchorMin = new Vector2(0.5f, value);
+            rectTransform.anchorMax = new Vector2(0.5f, anchorY);
+            rectTransform.anchorMin = new Vector2(0.5f, anchorY);
         }
 
         void Start()
