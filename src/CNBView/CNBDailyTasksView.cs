@@ -48,7 +48,7 @@ namespace CNBView
             boxParticle=_allObjects["BoxParticle"].GetComponent<ParticleSystem>();
             bigRewardIcon=_allObjects["BigRewardIcon"].transform;
             boxProgress=_allObjects["BoxProgress"].GetComponent<Image>();
-            MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCompleteTask+=RefreshStarColor;
+            MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCompleteTask+=RefreshChest;
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCountDownFinish += OnCountDownFinish;
         }
 
@@ -59,7 +59,7 @@ namespace CNBView
             EventLogger.Instance.LogEvent("daily_quest", "day_" + (day > 30 ? 30 : day), "show");
             
 
-            RefreshStarColor();
+            RefreshChest();
             backBtn.onClick.AddListener(() =>
             {
                 // Captures the day read in Start, so a close after a day change still logs the day
@@ -73,7 +73,7 @@ namespace CNBView
 
         private void OnDestroy()
         {
-            MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCompleteTask-=RefreshStarColor;
+            MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCompleteTask-=RefreshChest;
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCountDownFinish -= OnCountDownFinish;
             // Detaches the countdown handler in case the chest was left in the Received state.
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.countDown.OnCountDown -= OnCountDown;
@@ -99,11 +99,11 @@ namespace CNBView
                 Destroy(scrollContent.GetChild(i).gameObject);
             }
 
-            // Detached before RefreshStarColor, which attaches it again if the chest is still
+            // Detached before RefreshChest, which attaches it again if the chest is still
             // Received, so the handler is not doubled.
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.countDown.OnCountDown-=OnCountDown;
             
-            RefreshStarColor();
+            RefreshChest();
             CrearItem();
         }
         
@@ -111,7 +111,7 @@ namespace CNBView
         /// Runs on open, on every completed task and on countdown end, so each branch sets every
         /// part of the chest it uses.
         /// </summary>
-        private void RefreshStarColor()
+        private void RefreshChest()
         {
             var statu = MonoSingleton<CNBDailyFunctionDataManager>.Instance.GetDailyTasksStatus(DailyTasksType.Box);
             Button btn = chestClickObj.GetComponent<Button>();
@@ -154,7 +154,7 @@ namespace CNBView
                             DailyTasksStatus.Received);
                         // The status is set to Received first, so this redraw shows the countdown
                         // and disables the button.
-                        RefreshStarColor();
+                        RefreshChest();
                     });
                     boxParticle.Play();
                     break;
