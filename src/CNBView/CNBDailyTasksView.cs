@@ -68,7 +68,7 @@ namespace CNBView
                 WindowManager.CloseView("DailyTasks/CNBDailyTasksView");
             });
            
-            CrearItem();
+            CreateItems();
         }
 
         private void OnDestroy()
@@ -79,7 +79,7 @@ namespace CNBView
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.countDown.OnCountDown -= OnCountDown;
         }
 
-        private void CrearItem()
+        private void CreateItems()
         {
             GameObject obj = AssetUtils.GetView(itemPrefabPath);
             
@@ -92,7 +92,7 @@ namespace CNBView
 
         private void OnCountDownFinish()
         {
-            // Clears the old rows before CrearItem rebuilds them from the new day's list;
+            // Clears the old rows before CreateItems rebuilds them from the new day's list;
             // otherwise both sets would show.
             for (int i = 0; i < scrollContent.childCount; i++)
             {
@@ -104,7 +104,7 @@ namespace CNBView
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.countDown.OnCountDown-=OnCountDown;
             
             RefreshChest();
-            CrearItem();
+            CreateItems();
         }
         
         /// <summary>
