@@ -26,25 +26,25 @@ namespace CNBView
             string configPath = "CNBDailyRewardItemConfig";
             List<CNBDailyRewardItemModel> config = new List<CNBDailyRewardItemModel>();
             CSVLoader loader = new CSVLoader();
-            CSVTable sessionConfig = loader.LoadCSV("CSVTable/" + configPath);
-            foreach (var record in sessionConfig.Records)
+            CSVTable table = loader.LoadCSV("CSVTable/" + configPath);
+            foreach (var record in table.Records)
             {
-                CNBDailyRewardItemModel cnbCoinRewardsItemModel = new CNBDailyRewardItemModel();
-                foreach (var header in sessionConfig.Headers)
+                CNBDailyRewardItemModel model = new CNBDailyRewardItemModel();
+                foreach (var header in table.Headers)
                 {
                     if (string.Equals(header, "Day"))
                     {
-                        cnbCoinRewardsItemModel.Day = Convert.ToInt32(record.GetField(header));
+                        model.Day = Convert.ToInt32(record.GetField(header));
                     }
                     else if (string.Equals(header, "Type"))
                     {
                         // Enum.Parse is case-sensitive here and throws on a Type value not named
                         // in DailyRewardType.
-                        cnbCoinRewardsItemModel.Type = (DailyRewardType)Enum.Parse(typeof(DailyRewardType), record.GetField(header));
+                        model.Type = (DailyRewardType)Enum.Parse(typeof(DailyRewardType), record.GetField(header));
                     }
                     else if (string.Equals(header, "RewardCount"))
                     {
-                        cnbCoinRewardsItemModel.RewardCount = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
+                        model.RewardCount = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "BoxReward"))
                     {
@@ -53,11 +53,11 @@ namespace CNBView
                         string[] boxReward = record.GetField(header).Split('_');
                         for (int i = 0; i < boxReward.Length/2; i++)
                         {
-                            cnbCoinRewardsItemModel.BoxReward.Add( boxReward[i*2],float.Parse(boxReward[i*2+1], CultureInfo.InvariantCulture));
+                            model.BoxReward.Add( boxReward[i*2],float.Parse(boxReward[i*2+1], CultureInfo.InvariantCulture));
                         }
                     }
                 }
-                config.Add(cnbCoinRewardsItemModel);
+                config.Add(model);
             }
             // Subtraction comparer is fine for small day numbers; sorting lets the view index rows
             // by day - 1.

@@ -25,37 +25,37 @@ namespace CNBView
             string configPath = "CNBDailyTasksItemConfig";
             List<CNBDailyTasksItemModel> config = new List<CNBDailyTasksItemModel>();
             CSVLoader loader = new CSVLoader();
-            CSVTable sessionConfig = loader.LoadCSV("CSVTable/" + configPath);
-            foreach (var record in sessionConfig.Records)
+            CSVTable table = loader.LoadCSV("CSVTable/" + configPath);
+            foreach (var record in table.Records)
             {
-                CNBDailyTasksItemModel cnbCoinRewardsItemModel = new CNBDailyTasksItemModel();
-                foreach (var header in sessionConfig.Headers)
+                CNBDailyTasksItemModel model = new CNBDailyTasksItemModel();
+                foreach (var header in table.Headers)
                 {
                     if (string.Equals(header, "Order"))
                     {
-                        cnbCoinRewardsItemModel.Order = Convert.ToInt32(record.GetField(header));
+                        model.Order = Convert.ToInt32(record.GetField(header));
                     }
                     else if (string.Equals(header, "Type"))
                     {
                         // Enum.Parse throws on a Type value not named in DailyTasksType, which
                         // stops the whole table from loading.
-                        cnbCoinRewardsItemModel.Type = (DailyTasksType)Enum.Parse(typeof(DailyTasksType), record.GetField(header));
+                        model.Type = (DailyTasksType)Enum.Parse(typeof(DailyTasksType), record.GetField(header));
                     }
                     else if (string.Equals(header, "Description"))
                     {
-                        cnbCoinRewardsItemModel.Description = record.GetField(header);
+                        model.Description = record.GetField(header);
                     }
                     else if (string.Equals(header, "Condition"))
                     {
                         // The table is written with '.' decimals, whatever the device locale.
-                        cnbCoinRewardsItemModel.Condition = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
+                        model.Condition = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "Reward"))
                     {
-                        cnbCoinRewardsItemModel.Reward = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
+                        model.Reward = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                 }
-                config.Add(cnbCoinRewardsItemModel);
+                config.Add(model);
             }
             config.Sort((a, b) => a.Order - b.Order);
 
