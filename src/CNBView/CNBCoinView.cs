@@ -50,7 +50,7 @@ namespace CNBView
             };
         }
 
-        public void UpdateAddUpdate(bool show)
+        public void UpdateAddButton(bool show)
         {
             _canClick = show;
             if(addImg != null)

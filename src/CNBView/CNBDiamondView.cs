@@ -19,7 +19,7 @@ namespace CNBView {
         private bool _canClick = true;
 
         void Start() {
-            // Taps are allowed only when the add image starts active; UpdateAddUpdate changes both
+            // Taps are allowed only when the add image starts active; UpdateAddButton changes both
             // together later.
             _canClick = addImg.gameObject.activeSelf;
             ShowDiamonds();
@@ -53,7 +53,7 @@ namespace CNBView {
             }
         }
 
-        public void UpdateAddUpdate(bool show) {
+        public void UpdateAddButton(bool show) {
             _canClick = show;
             addImg.gameObject.SetActive(show);
         }
