@@ -366,7 +366,7 @@ namespace CNBView
                 .SetUpdate(true);
         }
 
-        void RealGame()
+        void ResumeGame()
         {
             Close();
             MonoSingleton<CNBGameController>.Instance.GameContinueAfterLevelUpGrade();
@@ -392,7 +392,7 @@ namespace CNBView
                             // The gun carriage moves to the touch's x position before play
                             // restarts, so the first touch also aims.
                             MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(pos.x, true, false, false);
-                            RealGame();
+                            ResumeGame();
                         }
                     });
             }
@@ -402,7 +402,7 @@ namespace CNBView
                 {
                     var pos = downEvent.Finger.Position;
                     MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(pos.x, true, false, false);
-                    RealGame();
+                    ResumeGame();
                 }
             }
         }
