@@ -90,7 +90,7 @@ namespace CNBView
 				Singleton<EventLogger>.Instance.LogEvent("dialog_offline_earnings", "action", "collect");
 				Singleton<EventLogger>.Instance.LogEvent("offline_dialog_duration", "duration", during.ToString("F1"));
 
-				HasClickBtn();
+				DisableButtons();
 				AfterClickCollectCoins(coin);
 			});
 
@@ -102,7 +102,7 @@ namespace CNBView
 				// credited only after the close animation.
 				if (Singleton<CNBDataMananger>.Instance.Diamond >= offlineDiamondNum)
 				{
-					HasClickBtn();
+					DisableButtons();
 					Singleton<CNBDataMananger>.Instance.Diamond -= offlineDiamondNum;
 					AfterClickCollectCoins(coin * 3);
 				}
@@ -128,7 +128,7 @@ namespace CNBView
 							}
 							// All buttons are locked whether or not the reward was granted;
 							// without a reward the base amount is still collected.
-							HasClickBtn();
+							DisableButtons();
 							if (reward)
 							{
 								AfterClickCollectCoins(coin * Singleton<CNBDataMananger>.Instance.offlineCoinMultiple);
@@ -145,7 +145,7 @@ namespace CNBView
 						// video was shown.
 						if (Singleton<CNBDataMananger>.Instance.offlineNoAdsSwitcher == false)
 						{
-							HasClickBtn();
+							DisableButtons();
 							AfterClickCollectCoins(coin * Singleton<CNBDataMananger>.Instance.offlineCoinMultiple);
 						}
 						else
@@ -182,7 +182,7 @@ namespace CNBView
 			}));
 		}
 
-		void HasClickBtn()
+		void DisableButtons()
 		{
 			continueButton.interactable = false;
 			diamondBtn.interactable = false;
