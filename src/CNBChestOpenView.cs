@@ -224,8 +224,8 @@ public class CNBChestOpenView : MonoBehaviour
             mChestIndex++;
             // Sprite names are the prefix plus the frame number, for example "cnb_star_chest_3";
             // the atlas must hold frames 1 to ChestImageCount for each chest type.
-            string chestType = mChestModel.chestType == CNBChestOpenModel.CNBChestOpenType.Level ? "cnb_level_chest_" : "cnb_star_chest_";
-            mChestImage.sprite = UGUIAtlasSpriteLoader.Instance.Load(chestType + mChestIndex.ToString(), "TankChest");
+            string spritePrefix = mChestModel.chestType == CNBChestOpenModel.CNBChestOpenType.Level ? "cnb_level_chest_" : "cnb_star_chest_";
+            mChestImage.sprite = UGUIAtlasSpriteLoader.Instance.Load(spritePrefix + mChestIndex.ToString(), "TankChest");
             if (mChestIndex == 2)
             {
                 PlayShowCardAnimation();
