@@ -150,7 +150,7 @@ namespace CNBView
                 _unlockedSkinIdList = LitJson.JsonMapper.ToObject<List<int>>(CNBData.CNBDataMananger.Instance.UnlockedSkin);
             }
             // The default set is the current background and cannon plus ids 301 and 302. It is not
-            // saved until AddUnlockedSkinName runs.
+            // saved until AddUnlockedSkinId runs.
             if (_unlockedSkinIdList == null)
             {
                 //池塘背景 免费解锁 
@@ -348,7 +348,7 @@ namespace CNBView
                         _mapLockID.Remove(pair.Key);
 
                         // Unlocking festival background 118 also unlocks cannon 217. Neither id
-                        // goes through AddUnlockedSkinName, whose rebuild would change this
+                        // goes through AddUnlockedSkinId, whose rebuild would change this
                         // dictionary mid-loop, so the list is saved and OnUnlockNewSkin fired here.
                         if (pair.Key == 118)
                         {
@@ -483,7 +483,7 @@ namespace CNBView
         /// Saving the list and firing OnUnlockNewSkin only happen for a new id. The lock lists are
         /// updated and achievements re-checked even when the id was already unlocked.
         /// </summary>
-        public void AddUnlockedSkinName(int id)
+        public void AddUnlockedSkinId(int id)
         {
             if (!_unlockedSkinIdList.Contains(id))
             {
@@ -693,7 +693,7 @@ namespace CNBView
 
             if (id >= 0)
             {
-                AddUnlockedSkinName(id);
+                AddUnlockedSkinId(id);
                 // The id is removed from the ready list so it is not offered again as a pending
                 // achievement unlock.
                 if (_readyUnlockSkinDic.ContainsKey(id))

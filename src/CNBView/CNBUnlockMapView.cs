@@ -69,7 +69,7 @@ namespace CNBView
             mapIcon.sprite = AssetUtils.GetSprite("StoreView/" + model.Name);
             CNBEventLgger.CNBXiCustionTrackHelper.Instance.TrackGainItem(CNBEventLgger.CNBGameType.normal, new CNBPropItemModel() { item_type = CNBPropItemType.background, item_name = model.ID.ToString() });
             Singleton<CNBSkinManager>.Instance.ReadyUnlockSkinDic.Remove(model.ID);
-            Singleton<CNBSkinManager>.Instance.AddUnlockedSkinName(model.ID);
+            Singleton<CNBSkinManager>.Instance.AddUnlockedSkinId(model.ID);
             ok.onClick.AddListener(() =>
             {
                 // Both buttons defer their work until after the close animation. Both post
