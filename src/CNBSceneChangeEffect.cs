@@ -62,8 +62,7 @@ public class CNBSceneChangeEffect : MonoBehaviour
         Vector2 viewSize = transform.parent.GetComponent<RectTransform>().sizeDelta;
         // Half of the parent's diagonal, so a circle this size about the centre covers the view;
         // e.g. 1080x1920 gives about 1101.
-        float maxDistance = Mathf.Sqrt(viewSize.x * viewSize.x / 4 + viewSize.y * viewSize.y / 4);
-        m_ViewMaxRadius = maxDistance;
+        m_ViewMaxRadius = Mathf.Sqrt(viewSize.x * viewSize.x / 4 + viewSize.y * viewSize.y / 4);
 		m_Material = m_Mask.material;
 		m_ContentImage.sizeDelta = Vector2.zero;
 
@@ -111,7 +110,7 @@ public class CNBSceneChangeEffect : MonoBehaviour
     {
         isZoomDone = false;
 		m_CurRadius = m_ViewMaxRadius;
-        m_TargetRadius = 0;
+        m_TargetRadius = MIN_MASK_RADIUS;
 		UpdateMaterial(m_Material);
 		UpdateContent();
 
@@ -144,7 +143,7 @@ public class CNBSceneChangeEffect : MonoBehaviour
     private IEnumerator ZoomIn()
     {
 		isZoomDone = false;
-		m_CurRadius = 0;
+		m_CurRadius = MIN_MASK_RADIUS;
 		m_TargetRadius = m_ViewMaxRadius;
 		UpdateMaterial(m_Material);
 		UpdateContent();
@@ -162,7 +161,7 @@ public class CNBSceneChangeEffect : MonoBehaviour
 			if (m_TargetRadius - m_CurRadius > 2)
 			{
 				m_TargetCenter = new Vector4((m_Target.transform.localPosition.x + m_Target.transform.parent.localPosition.x), (m_Target.transform.localPosition.y + m_Target.transform.parent.localPosition.y), 0, 0);
-				m_CurRadius = Mathf.Lerp(0, m_TargetRadius, time / zoomInDuration);
+				m_CurRadius = Mathf.Lerp(MIN_MASK_RADIUS, m_TargetRadius, time / zoomInDuration);
 				m_CurRadius += MASK_ZOOM_SPEED;
 				UpdateMaterial(m_Material);
 				UpdateContent();

@@ -48,7 +48,7 @@ namespace CNBView
             boxParticle=_allObjects["BoxParticle"].GetComponent<ParticleSystem>();
             bigRewardIcon=_allObjects["BigRewardIcon"].transform;
             boxProgress=_allObjects["BoxProgress"].GetComponent<Image>();
-            MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCompleteTask+=RefreshStarColor;
+            MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCompleteTask+=RefreshChest;
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCountDownFinish += OnCountDownFinish;
         }
 
@@ -59,7 +59,7 @@ namespace CNBView
             EventLogger.Instance.LogEvent("daily_quest", "day_" + (day > 30 ? 30 : day), "show");
             
 
-            RefreshStarColor();
+            RefreshChest();
             backBtn.onClick.AddListener(() =>
             {
                 // Captures the day read in Start, so a close after a day change still logs the day
@@ -68,18 +68,18 @@ namespace CNBView
                 WindowManager.CloseView("DailyTasks/CNBDailyTasksView");
             });
            
-            CrearItem();
+            CreateItems();
         }
 
         private void OnDestroy()
         {
-            MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCompleteTask-=RefreshStarColor;
+            MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCompleteTask-=RefreshChest;
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.OnCountDownFinish -= OnCountDownFinish;
             // Detaches the countdown handler in case the chest was left in the Received state.
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.countDown.OnCountDown -= OnCountDown;
         }
 
-        private void CrearItem()
+        private void CreateItems()
         {
             GameObject obj = AssetUtils.GetView(itemPrefabPath);
             
@@ -92,26 +92,26 @@ namespace CNBView
 
         private void OnCountDownFinish()
         {
-            // Clears the old rows before CrearItem rebuilds them from the new day's list;
+            // Clears the old rows before CreateItems rebuilds them from the new day's list;
             // otherwise both sets would show.
             for (int i = 0; i < scrollContent.childCount; i++)
             {
                 Destroy(scrollContent.GetChild(i).gameObject);
             }
 
-            // Detached before RefreshStarColor, which attaches it again if the chest is still
+            // Detached before RefreshChest, which attaches it again if the chest is still
             // Received, so the handler is not doubled.
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.countDown.OnCountDown-=OnCountDown;
             
-            RefreshStarColor();
-            CrearItem();
+            RefreshChest();
+            CreateItems();
         }
         
         /// <summary>
         /// Runs on open, on every completed task and on countdown end, so each branch sets every
         /// part of the chest it uses.
         /// </summary>
-        private void RefreshStarColor()
+        private void RefreshChest()
         {
             var statu = MonoSingleton<CNBDailyFunctionDataManager>.Instance.GetDailyTasksStatus(DailyTasksType.Box);
             Button btn = chestClickObj.GetComponent<Button>();
@@ -154,7 +154,7 @@ namespace CNBView
                             DailyTasksStatus.Received);
                         // The status is set to Received first, so this redraw shows the countdown
                         // and disables the button.
-                        RefreshStarColor();
+                        RefreshChest();
                     });
                     boxParticle.Play();
                     break;

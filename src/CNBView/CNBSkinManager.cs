@@ -150,7 +150,7 @@ namespace CNBView
                 _unlockedSkinIdList = LitJson.JsonMapper.ToObject<List<int>>(CNBData.CNBDataMananger.Instance.UnlockedSkin);
             }
             // The default set is the current background and cannon plus ids 301 and 302. It is not
-            // saved until AddUnlockedSkinName runs.
+            // saved until AddUnlockedSkinId runs.
             if (_unlockedSkinIdList == null)
             {
                 //池塘背景 免费解锁 
@@ -324,13 +324,13 @@ namespace CNBView
                 // start day 25, end month 1 and end day 2. A 7-digit value such as 1011007 gives
                 // start month 1, start day 01, end month 10 and end day 07. Fewer than 6 digits
                 // makes Substring throw.
-                int key = Convert.ToInt32(Convert.ToInt32(pair.Value.UnlockNumber.ToString()
-                    .Substring(pair.Value.UnlockNumber.ToString().Length - 4, 2)));
-                int value = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
+                int endMonth = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
+                    .Substring(pair.Value.UnlockNumber.ToString().Length - 4, 2));
+                int endDay = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
                     .Substring(pair.Value.UnlockNumber.ToString().Length - 2));
-                int month = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
+                int startMonth = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
                     .Substring(0, pair.Value.UnlockNumber.ToString().Length == 8 ? 2 : 1));
-                int day = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
+                int startDay = Convert.ToInt32(pair.Value.UnlockNumber.ToString()
                     .Substring(pair.Value.UnlockNumber.ToString().Length - 6, 2));
                 DateTime now = DateTime.Now;
                 // A festival id already waiting in the ready list is skipped, so it is not granted
@@ -338,8 +338,8 @@ namespace CNBView
                 if (!_readyUnlockSkinDic.ContainsKey(pair.Key))
                     //节日也可以形成跨年，这里头尾月份相等说明节日没有跨年
                     if (
-                    (month == key && now.Month == month && now.Day >= day && now.Day <= value) ||
-                    (month != key && (now.Month == month && now.Day >= day || now.Month == key && now.Day <= value))
+                    (startMonth == endMonth && now.Month == startMonth && now.Day >= startDay && now.Day <= endDay) ||
+                    (startMonth != endMonth && (now.Month == startMonth && now.Day >= startDay || now.Month == endMonth && now.Day <= endDay))
                    )
                     {
                         // The festival grant goes straight into the unlocked list and skips the
@@ -348,7 +348,7 @@ namespace CNBView
                         _mapLockID.Remove(pair.Key);
 
                         // Unlocking festival background 118 also unlocks cannon 217. Neither id
-                        // goes through AddUnlockedSkinName, whose rebuild would change this
+                        // goes through AddUnlockedSkinId, whose rebuild would change this
                         // dictionary mid-loop, so the list is saved and OnUnlockNewSkin fired here.
                         if (pair.Key == 118)
                         {
@@ -483,7 +483,7 @@ namespace CNBView
         /// Saving the list and firing OnUnlockNewSkin only happen for a new id. The lock lists are
         /// updated and achievements re-checked even when the id was already unlocked.
         /// </summary>
-        public void AddUnlockedSkinName(int id)
+        public void AddUnlockedSkinId(int id)
         {
             if (!_unlockedSkinIdList.Contains(id))
             {
@@ -576,38 +576,31 @@ namespace CNBView
             model = model == null ? _skinConditionDic[CNBData.CNBDataMananger.Instance.CurrentCannonSkinID] : model;
             // The asset path is built from the name, the part, and the id. For example, Name "gun"
             // with ID 205 gives "Game/gun_wheel_205".
-            UnityEngine.Sprite sprite = AssetUtils.GetSprite("Game/" + model.Name + "_wheel_" + model.ID, null);
-
-            return sprite;
+            return AssetUtils.GetSprite("Game/" + model.Name + "_wheel_" + model.ID, null);
         }
 
         public UnityEngine.Sprite GetCurCannonHead(CNBGame.CNBSkinConditionModel model = null)
         {
             model = model == null ? _skinConditionDic[CNBData.CNBDataMananger.Instance.CurrentCannonSkinID] : model;
-            UnityEngine.Sprite sprite = AssetUtils.GetSprite("Game/" + model.Name + "_head_" + model.ID, null);
-
-            return sprite;
+            return AssetUtils.GetSprite("Game/" + model.Name + "_head_" + model.ID, null);
         }
 
         public UnityEngine.Sprite GetCurCannonBody(CNBGame.CNBSkinConditionModel model = null)
         {
             model = model == null ? _skinConditionDic[CNBData.CNBDataMananger.Instance.CurrentCannonSkinID] : model;
-            UnityEngine.Sprite sprite = AssetUtils.GetSprite("Game/" + model.Name + "_body_" + model.ID, null);
-            return sprite;
+            return AssetUtils.GetSprite("Game/" + model.Name + "_body_" + model.ID, null);
         }
 
         public UnityEngine.Sprite GetCurCannonLeftBottom(CNBGame.CNBSkinConditionModel model = null)
         {
             model = model == null ? _skinConditionDic[CNBData.CNBDataMananger.Instance.CurrentCannonSkinID] : model;
-            UnityEngine.Sprite sprite = AssetUtils.GetSprite("Game/" + model.Name + "_leftbottom_" + model.ID, null);
-            return sprite;
+            return AssetUtils.GetSprite("Game/" + model.Name + "_leftbottom_" + model.ID, null);
         }
 
         public UnityEngine.Sprite GetCurCannonRightBottom(CNBGame.CNBSkinConditionModel model = null)
         {
             model = model == null ? _skinConditionDic[CNBData.CNBDataMananger.Instance.CurrentCannonSkinID] : model;
-            UnityEngine.Sprite sprite = AssetUtils.GetSprite("Game/" + model.Name + "_rightbottom_" + model.ID, null);
-            return sprite;
+            return AssetUtils.GetSprite("Game/" + model.Name + "_rightbottom_" + model.ID, null);
         }
 
         public string GetCurMapBrickParticle()
@@ -700,7 +693,7 @@ namespace CNBView
 
             if (id >= 0)
             {
-                AddUnlockedSkinName(id);
+                AddUnlockedSkinId(id);
                 // The id is removed from the ready list so it is not offered again as a pending
                 // achievement unlock.
                 if (_readyUnlockSkinDic.ContainsKey(id))
