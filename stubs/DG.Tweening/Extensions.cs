@@ -1,6 +1,6 @@
 // Stand-in for DOTween's extension methods: a tween's settings and controls, a sequence's
-// Append/Join/Insert, and the shortcuts on Transform, Graphic, Image, CanvasGroup and Slider that
-// make tweens. Each one called on a null tween does nothing, as DOTween's do.
+// Append/Join/Insert, and DOTween.To, which tweens a float or Vector3 through a getter and a setter.
+// An extension called on a null tween does nothing, as DOTween's do.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
