@@ -133,7 +133,7 @@ public class CNBChestOpenView : MonoBehaviour
         // closes the window.
         StartCoroutine(DelayInvokeUtils.DelayToInvokeDo(() => { 
             CNBSceneChangeEffect.ShowSceneChangeEffect().SceneWillChange = () => {
-                WindowManagerV2.CloseView(10);
+                WindowManagerV2.CloseView(WindowDepth.HiddenTips);
             };
         }, 1.5f));
     }

@@ -62,7 +62,7 @@ public class CNBMaxLevelUpgradeView : MonoBehaviour
         mIsClosing = true;
         CNBAlertDisplayEffect.PlayDisappearAnimation(GetComponent<Image>(), mContainer,()=>
         {
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView(WindowDepth.HiddenTips);
         });
     }
 
@@ -77,7 +77,7 @@ public class CNBMaxLevelUpgradeView : MonoBehaviour
         mIsClosing = true;
         CNBAlertDisplayEffect.PlayDisappearAnimation(GetComponent<Image>(), mContainer, () =>
         {
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView(WindowDepth.HiddenTips);
             CNBUpgradeManager.Instance.AdvanceStat(mUpgradeModel.upgradeType);
         });
     }

@@ -195,9 +195,9 @@ namespace CNBView
             {
                 // Both home containers open once the tip has faded in, about 1.25 s after Start.
                 // ContinueGame reads BottomObj, so Continue waits for this callback.
-                BottomObj = WindowManager.ShowView("HomeView/BottomContainer", 10);
+                BottomObj = WindowManager.ShowView("HomeView/BottomContainer", WindowDepth.HiddenTips);
                 BottomObj.transform.DOLocalMoveY(0, 0.3f).SetEase(Ease.OutCirc);
-                TopObj = WindowManager.ShowView("HomeView/TopContainer", 10);
+                TopObj = WindowManager.ShowView("HomeView/TopContainer", WindowDepth.HiddenTips);
                 TopObj.transform.DOLocalMoveY(0, 0.3f).SetEase(Ease.OutCirc);
             });
         }
@@ -243,7 +243,7 @@ namespace CNBView
                 // The bonus view opens only after this window's dismiss animation ends.
                 AfterDismissAnim = () =>
                 {
-                    var gameResult = WindowManager.ShowView("CNBGameResultBonusView", 10);
+                    var gameResult = WindowManager.ShowView("CNBGameResultBonusView", WindowDepth.HiddenTips);
                     gameResultView = gameResult.GetComponent<CNBGameResultBonusView>();
                     gameResultView.SetBonusFrom(CNBGameResultBonusView.BonusFromType.LevelUp);
                     gameResultView.AfterEnter = () =>

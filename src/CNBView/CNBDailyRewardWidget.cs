@@ -21,7 +21,7 @@ namespace CNBView
             enterBtn = _allObjects["EnterBtn"].GetComponent<Button>();
             enterBtn.onClick.AddListener(() =>
             {
-                WindowManager.ShowView("DailyReward/CNBDailyRewardView", 10);
+                WindowManager.ShowView("DailyReward/CNBDailyRewardView", WindowDepth.HiddenTips);
             });
             // The handler is removed in OnDestroy so the long-lived data manager keeps no
             // reference to a destroyed widget.

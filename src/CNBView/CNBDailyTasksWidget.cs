@@ -29,7 +29,7 @@ namespace CNBView
             enterBtn.onClick.AddListener(() =>
             {
                 // The 10 is passed to WindowManager.ShowView as given.
-                WindowManager.ShowView("DailyTasks/CNBDailyTasksView",10);
+                WindowManager.ShowView("DailyTasks/CNBDailyTasksView",WindowDepth.HiddenTips);
             });
             
         }

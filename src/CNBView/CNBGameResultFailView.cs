@@ -86,7 +86,7 @@ namespace CNBView{
 			// behind the effect.
 			CNBSceneChangeEffect.ShowSceneChangeEffect().SceneWillChange = (() => {
 				WindowManagerV2.CloseToView("CNBDoubleStatuView", 10);
-				WindowManagerV2.ShowView("HomeView/CNBHomeView", 10, false, true, true, 0);
+				WindowManagerV2.ShowView("HomeView/CNBHomeView", WindowDepth.HiddenTips, false, true, true, 0);
 				NotificationCenter.DefaultCenter.PostNotification(this, CNBGameNotificationConst.OnBackToMainUI);
 			});
 		}

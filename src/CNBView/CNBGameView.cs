@@ -54,7 +54,7 @@ namespace CNBView {
 
         public void OnDrag (DragGesture gesture) {
             // Drags are ignored while the home view is on top.
-            if(WindowManagerV2.GetTopView(10).Name == "HomeView/CNBHomeView")
+            if(WindowManagerV2.GetTopView(WindowDepth.HiddenTips).Name == "HomeView/CNBHomeView")
                 return;
             // Only the first drag in Idle state, before a round, with the tutorial showing counts. It
             // moves the launcher to the finger's X and starts the game, and OnGameStart then clears isGuide.

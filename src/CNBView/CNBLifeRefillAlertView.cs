@@ -159,7 +159,7 @@ namespace CNBView
 			
 			CNBAlertDisplayEffect.PlayDisappearAnimation(m_Mask, m_Container, () =>
 			{
-				WindowManagerV2.CloseView(10);	
+				WindowManagerV2.CloseView(WindowDepth.HiddenTips);	
 			});
 		}
 		
@@ -170,7 +170,7 @@ namespace CNBView
 			m_IsClosing = true;
 			CNBAlertDisplayEffect.PlayDisappearAnimation(m_Mask, m_Container, () =>
 			{
-				WindowManagerV2.CloseView(10);	
+				WindowManagerV2.CloseView(WindowDepth.HiddenTips);	
 			});
 		}
 		

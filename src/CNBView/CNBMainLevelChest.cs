@@ -68,7 +68,7 @@ namespace CNBView
 			{
 				// The chest window is shown on layer 10; its model must be assigned right after it
 				// is created so the view has data to display.
-				var chestOpenGO = WindowManagerV2.ShowView("Chest/CNBChestOpenView", 10);
+				var chestOpenGO = WindowManagerV2.ShowView("Chest/CNBChestOpenView", WindowDepth.HiddenTips);
 				chestOpenGO.GetComponent<CNBChestOpenView>().mChestModel = chestOpenModel;
 			}
 		}

@@ -69,7 +69,7 @@ namespace CNBView
       var chestOpenModel = CNBData.CNBChestOpenManager.Instance.StarChestReward();
       if (chestOpenModel != null)
       {
-        var chestOpenGO = WindowManagerV2.ShowView("Chest/CNBChestOpenView", 10);
+        var chestOpenGO = WindowManagerV2.ShowView("Chest/CNBChestOpenView", WindowDepth.HiddenTips);
         chestOpenGO.GetComponent<CNBChestOpenView>().mChestModel = chestOpenModel;
       }
     }

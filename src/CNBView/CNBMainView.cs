@@ -34,7 +34,7 @@ namespace CNBView {
                 CNBData.CNBDataMananger.Instance.HasShowGuide = true;
             }
             // Closes the layer-10 window, such as a chest window, before the game starts.
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView(WindowDepth.HiddenTips);
             NotificationCenter.DefaultCenter.PostNotification(this, CNBGameNotificationConst.OnGameWillStart);
             midObj.GetComponent<CNBMainMidContainer>().PlayDisappearAnimation();
         }

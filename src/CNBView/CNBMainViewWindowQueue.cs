@@ -49,12 +49,12 @@ namespace CNBView
                     // Only the first pending unlock is shown; later ones need further queue
                     // entries.
                     var skinModel = Singleton<CNBSkinManager>.Instance.ReadyUnlockSkinDic.Values.First();
-                    var mapView = WindowManager.ShowView("CNBUnlockMapView", 10);
+                    var mapView = WindowManager.ShowView("CNBUnlockMapView", WindowDepth.HiddenTips);
                     mapView.GetComponent<CNBUnlockMapView>().initData(skinModel);
                     break;
                 case WindowType.OfflineBonus:
                     if (!MonoSingleton<CNBOfflineDataManager>.Instance.HasOfflineCoins())return;
-                    var offlineView = WindowManager.ShowView("CNBOfflineCoinView", 10);
+                    var offlineView = WindowManager.ShowView("CNBOfflineCoinView", WindowDepth.HiddenTips);
                     offlineView.GetComponent<CNBOfflineCoinView>().InitUI(MonoSingleton<CNBOfflineDataManager>.Instance.OfflineCoins());
                     break;
                 case WindowType.UpgradeGuide:

@@ -204,7 +204,7 @@ namespace CNBView
 					_isQuiting = true;
 					AfterDismissAnim = () =>
 					{
-						GameObject bonusview = WindowManager.ShowView("CNBGameResultBonusView", 10);
+						GameObject bonusview = WindowManager.ShowView("CNBGameResultBonusView", WindowDepth.HiddenTips);
 						gameResultBonusView = bonusview.GetComponent<CNBGameResultBonusView>();
 						gameResultBonusView.SetBonusFrom(CNBGameResultBonusView.BonusFromType.GameOver);
 
@@ -297,7 +297,7 @@ namespace CNBView
 			AfterCloseAnim = () =>
 			{
 				WindowManager.CloseView("CNBScoreView");
-				WindowManager.ShowView("HomeView/CNBHomeView", 10);
+				WindowManager.ShowView("HomeView/CNBHomeView", WindowDepth.HiddenTips);
 			};
 			Close();
 		}
