@@ -166,15 +166,14 @@ namespace CNBData
         }
 
         /// <summary>
-        /// Picks 10, 15, 20, 25 or 30 with equal chance. The first and third entries reuse the
-        /// chest threshold constants, so changing those constants changes these rewards too.
+        /// Picks 10, 15, 20, 25 or 30 with equal chance.
         /// </summary>
         private int CaculateDiamondReward()
         {
             System.Collections.Generic.List<int> diamonds = new System.Collections.Generic.List<int>();
-            diamonds.Add(kCumulativePlayedLevelsForOpenChestOnce);
+            diamonds.Add(10);
             diamonds.Add(15);
-            diamonds.Add(kCurrentStarsForOpenChestOnce);
+            diamonds.Add(20);
             diamonds.Add(25);
             diamonds.Add(30);
 
