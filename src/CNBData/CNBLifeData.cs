@@ -204,9 +204,9 @@ namespace CNBData
             // Counts lives still missing, including the one now refilling. For example, with a
             // 1800 s interval and 4000 s left: 4000/1800 = 2, plus 1 gives 3 missing, and the next
             // life is due in 4000 % 1800 = 400 s.
-            int passedCount = (int)(leftRestoreTime / (m_MinutesForRestoreOneLife * 60)) + 1;
+            int missingLifeCount = (int)(leftRestoreTime / (m_MinutesForRestoreOneLife * 60)) + 1;
             int restoreCurrentLifeTime = leftRestoreTime % (m_MinutesForRestoreOneLife * 60);
-            m_LeftLife = m_TotalLife - passedCount;
+            m_LeftLife = m_TotalLife - missingLifeCount;
 
             // Stops any existing countdown so two of them never run at once.
             if (m_LifeRestoreCoroutine != null)
