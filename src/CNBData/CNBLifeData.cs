@@ -204,7 +204,7 @@ namespace CNBData
             // Counts lives still missing, including the one now refilling. For example, with a
             // 1800 s interval and 4000 s left: 4000/1800 = 2, plus 1 gives 3 missing, and the next
             // life is due in 4000 % 1800 = 400 s.
-            int missingLifeCount = (int)(leftRestoreTime / (m_MinutesForRestoreOneLife * 60)) + 1;
+            int missingLifeCount = leftRestoreTime / (m_MinutesForRestoreOneLife * 60) + 1;
             int restoreCurrentLifeTime = leftRestoreTime % (m_MinutesForRestoreOneLife * 60);
             m_LeftLife = m_TotalLife - missingLifeCount;
 
