@@ -216,9 +216,9 @@ namespace CNBData
             m_LifeRestoreCoroutine = StartCoroutine(BeginRestoreLife(restoreCurrentLifeTime));
         }
 
-        private IEnumerator BeginRestoreLife(int SecondsForRestoreOneLife)
+        private IEnumerator BeginRestoreLife(int secondsForRestoreCurrentLife)
         {
-            LeftSecondsForRestoreCurrentLife = SecondsForRestoreOneLife;
+            LeftSecondsForRestoreCurrentLife = secondsForRestoreCurrentLife;
             while (m_LeftLife < m_TotalLife)
             {
                 if (DidUpdateRestoreLifeEvent != null)
