@@ -226,8 +226,8 @@ namespace CNBData
 			// 获取当前使用的皮肤
 			if (PlayerPrefs.HasKey(s_CNBCurrentBulletSkinKey))
 			{
-				int skinModel = PlayerPrefs.GetInt(s_CNBCurrentBulletSkinKey);
-				CurrentBulletSkin = GetCurrentSkin<CNBSkinBulletModel>(m_BulletData.BulletList, skinModel);
+				int skinID = PlayerPrefs.GetInt(s_CNBCurrentBulletSkinKey);
+				CurrentBulletSkin = GetCurrentSkin<CNBSkinBulletModel>(m_BulletData.BulletList, skinID);
 				// A saved ID that no longer exists in config falls back to the first Install skin;
 				// that fallback is not written back.
 				if (CurrentBulletSkin == null)
@@ -329,8 +329,8 @@ namespace CNBData
 			// 获取当前使用的皮肤
 			if (PlayerPrefs.HasKey(s_CNBCurrentGameSceneSkinKey))
 			{
-				int skinModel = PlayerPrefs.GetInt(s_CNBCurrentGameSceneSkinKey);
-				CurrentGameSceneSkin = GetCurrentSkin<CNBSkinGameSceneModel>(m_GameSceneData.GameSceneList, skinModel);
+				int skinID = PlayerPrefs.GetInt(s_CNBCurrentGameSceneSkinKey);
+				CurrentGameSceneSkin = GetCurrentSkin<CNBSkinGameSceneModel>(m_GameSceneData.GameSceneList, skinID);
 				if (CurrentGameSceneSkin == null)
 				{
 					CurrentGameSceneSkin = m_GameSceneInstallTypeSkinList[0];
@@ -470,8 +470,8 @@ namespace CNBData
 			// 获取当前使用的皮肤
 			if (PlayerPrefs.HasKey(s_CNBCurrentTankSkinKey))
 			{
-				int skinModel = PlayerPrefs.GetInt(s_CNBCurrentTankSkinKey);
-				CurrentTankSkin = GetCurrentSkin(m_TankData.TankList, skinModel);
+				int skinID = PlayerPrefs.GetInt(s_CNBCurrentTankSkinKey);
+				CurrentTankSkin = GetCurrentSkin(m_TankData.TankList, skinID);
 				if (CurrentTankSkin == null)
 				{
 					CurrentTankSkin = m_TankInstallTypeSkinList[0];
