@@ -158,12 +158,12 @@ namespace CNBData
 
 		#endregion
 
-		#region Load SkinList Data And GetCurrentSkin
+		#region Load SkinList Data And GetSkinByID
 
 		/// <summary>
 		/// Returns the first skin with the ID, or null when no skin matches.
 		/// </summary>
-		private T GetCurrentSkin<T>(List<T> skinList, int skinID) where T : CNBSkinBaseModel
+		private T GetSkinByID<T>(List<T> skinList, int skinID) where T : CNBSkinBaseModel
 		{
 			for (int i = 0; i < skinList.Count; i++)
 			{
@@ -227,7 +227,7 @@ namespace CNBData
 			if (PlayerPrefs.HasKey(s_CNBCurrentBulletSkinKey))
 			{
 				int skinID = PlayerPrefs.GetInt(s_CNBCurrentBulletSkinKey);
-				CurrentBulletSkin = GetCurrentSkin<CNBSkinBulletModel>(m_BulletData.BulletList, skinID);
+				CurrentBulletSkin = GetSkinByID<CNBSkinBulletModel>(m_BulletData.BulletList, skinID);
 				// A saved ID that no longer exists in config falls back to the first Install skin;
 				// that fallback is not written back.
 				if (CurrentBulletSkin == null)
@@ -248,7 +248,7 @@ namespace CNBData
 		/// </summary>
 		public void TryToUnlockBulletSkinForCoins(int skinID)
 		{
-			CNBSkinBulletModel skin = GetCurrentSkin<CNBSkinBulletModel>(m_BulletData.BulletList, skinID);
+			CNBSkinBulletModel skin = GetSkinByID<CNBSkinBulletModel>(m_BulletData.BulletList, skinID);
 
 			if (UnlockSkinForCoin(skin))
 			{
@@ -330,7 +330,7 @@ namespace CNBData
 			if (PlayerPrefs.HasKey(s_CNBCurrentGameSceneSkinKey))
 			{
 				int skinID = PlayerPrefs.GetInt(s_CNBCurrentGameSceneSkinKey);
-				CurrentGameSceneSkin = GetCurrentSkin<CNBSkinGameSceneModel>(m_GameSceneData.GameSceneList, skinID);
+				CurrentGameSceneSkin = GetSkinByID<CNBSkinGameSceneModel>(m_GameSceneData.GameSceneList, skinID);
 				if (CurrentGameSceneSkin == null)
 				{
 					CurrentGameSceneSkin = m_GameSceneInstallTypeSkinList[0];
@@ -471,7 +471,7 @@ namespace CNBData
 			if (PlayerPrefs.HasKey(s_CNBCurrentTankSkinKey))
 			{
 				int skinID = PlayerPrefs.GetInt(s_CNBCurrentTankSkinKey);
-				CurrentTankSkin = GetCurrentSkin(m_TankData.TankList, skinID);
+				CurrentTankSkin = GetSkinByID(m_TankData.TankList, skinID);
 				if (CurrentTankSkin == null)
 				{
 					CurrentTankSkin = m_TankInstallTypeSkinList[0];
@@ -486,7 +486,7 @@ namespace CNBData
 
 		public void TryToUnlockTankSkinForCoins(int skinID)
 		{
-			CNBSkinTankModel skin = GetCurrentSkin<CNBSkinTankModel>(m_TankData.TankList, skinID);
+			CNBSkinTankModel skin = GetSkinByID<CNBSkinTankModel>(m_TankData.TankList, skinID);
 
 			if (UnlockSkinForCoin(skin))
 			{
