@@ -118,7 +118,7 @@ namespace CNBData
             return Singleton<CNBDataMananger>.Instance.Diamond >= DiamondCostForAdvance();
         }
 
-        public bool IsStatLevelEnoughForAdvance(GameUpgradeType statu)
+        public bool IsStatLevelEnoughForAdvance(GameUpgradeType upgradeType)
         {
             // Stage 0 or below, and the max stage, never qualify; this also guards the dictionary
             // lookup below.
@@ -130,7 +130,7 @@ namespace CNBData
             // Throws if the current stage is missing from the config dictionary.
             var statAdvance = CNBDataHolder.StatData.StatAdvanceConfigModelDic()
                 [CNBDataHolder.StatData.CurrentStatAdvanceStage];
-            switch (statu)
+            switch (upgradeType)
             {
                 case GameUpgradeType.fire_speed:
                     return CNBDataHolder.StatData.CurSpeedLevel >= statAdvance.FireSpeedUpperLimitLevel;
@@ -152,9 +152,9 @@ namespace CNBData
         /// Does nothing unless both diamonds and the stat level allow it; diamonds are deducted
         /// before the stage rises.
         /// </summary>
-        public void AdvanceStat(GameUpgradeType statu)
+        public void AdvanceStat(GameUpgradeType upgradeType)
         {
-            if (!IsDiamondEnoughForAdvance() || !IsStatLevelEnoughForAdvance(statu))
+            if (!IsDiamondEnoughForAdvance() || !IsStatLevelEnoughForAdvance(upgradeType))
             {
                 return;
             }
@@ -172,9 +172,9 @@ namespace CNBData
         /// Raises one stat level with no cost check; offline earnings is not logged and none does
         /// nothing.
         /// </summary>
-        public void UpgradeStat(GameUpgradeType statu)
+        public void UpgradeStat(GameUpgradeType upgradeType)
         {
-            switch (statu)
+            switch (upgradeType)
             {
                 case GameUpgradeType.fire_speed:
                     CNBDataHolder.StatData.CurSpeedLevel++;
