@@ -234,8 +234,8 @@ namespace CNBData
                         var lastAppearTime       = GetFreeUpgradeAppearLastTime(UpgradeConsumeType.nature.ToString());
                         var lastType             = GetFreeUpgradeAppearLastType(UpgradeConsumeType.nature.ToString());
                         // Elapsed minutes since the last offer, e.g. 5400 seconds gives 90.0.
-                        var seecondsToMinutes    = (TimeUtils.GetCurrentUTSeconds() - lastAppearTime) / 60.0f;
-                        Debug.Log("[CNBUpgradeManager] : Last show free upgrade has gun --> " + seecondsToMinutes +" minutes");
+                        var elapsedMinutes       = (TimeUtils.GetCurrentUTSeconds() - lastAppearTime) / 60.0f;
+                        Debug.Log("[CNBUpgradeManager] : Last show free upgrade has gun --> " + elapsedMinutes +" minutes");
                         Debug.Log("[CNBUpgradeManager] : Last show free upgrade type " + lastType);
                         var curDayFreeUpgradeTimes =
                             GetCurDayFreeUpgradeTimes(UpgradeConsumeType.nature.ToString());
@@ -269,7 +269,7 @@ namespace CNBData
                         // Both offer paths share this rule: below max_times today and at least
                         // intervalMinutes since the last appearance.
                         if (curDayFreeUpgradeTimes < appearConfig.max_times &&
-                            seecondsToMinutes >= appearConfig.intervalMinutes)
+                            elapsedMinutes >= appearConfig.intervalMinutes)
                         {
                             Dictionary<string, float> weightDict = new Dictionary<string, float>();
                             // Fire speed is always a candidate; each later stat joins only once
@@ -385,13 +385,13 @@ namespace CNBData
                     )
                     {
                         var lastAppearTime    = GetFreeUpgradeAppearLastTime(UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString());
-                        var seecondsToMinutes = (TimeUtils.GetCurrentUTSeconds() - lastAppearTime) / 60.0f;
-                        Debug.Log("[CNBUpgradeManager] : CanShowFreeUpgradeAfterUpgradeUseCoinsSeveralTimes Last show free upgrade has gun --> " + seecondsToMinutes + " minutes");
+                        var elapsedMinutes    = (TimeUtils.GetCurrentUTSeconds() - lastAppearTime) / 60.0f;
+                        Debug.Log("[CNBUpgradeManager] : CanShowFreeUpgradeAfterUpgradeUseCoinsSeveralTimes Last show free upgrade has gun --> " + elapsedMinutes + " minutes");
                         var curDayFreeUpgradeTimes =
                             GetCurDayFreeUpgradeTimes(UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString());
                         Debug.Log("[CNBUpgradeManager] : CanShowFreeUpgradeAfterUpgradeUseCoinsSeveralTimes curDayFreeUpgradeTimes " + curDayFreeUpgradeTimes);
                         if (curDayFreeUpgradeTimes < appearConfig.max_times &&
-                            seecondsToMinutes >= appearConfig.intervalMinutes)
+                            elapsedMinutes >= appearConfig.intervalMinutes)
                         {
                             result = curUpgradeType;
                             // Only the type is stored here; the count and appear time must be
