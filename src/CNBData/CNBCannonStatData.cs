@@ -212,8 +212,8 @@ namespace  CNBData
             {
                 return -1;
             }
-            CNBStatAdvanceConfigModel curStatAdvanceConfigModel = CNBDataHolder.StatData.StatAdvanceConfigModelDic()[CNBDataHolder.StatData.CurrentStatAdvanceStage + 1];
-            return Mathf.Min(_speedConfigDic.Last().Key, curStatAdvanceConfigModel.FireSpeedUpperLimitLevel);
+            CNBStatAdvanceConfigModel nextStatAdvanceConfigModel = CNBDataHolder.StatData.StatAdvanceConfigModelDic()[CNBDataHolder.StatData.CurrentStatAdvanceStage + 1];
+            return Mathf.Min(_speedConfigDic.Last().Key, nextStatAdvanceConfigModel.FireSpeedUpperLimitLevel);
         }
 
         public int GetPowerMaxLevel()
@@ -228,8 +228,8 @@ namespace  CNBData
             {
                 return -1;
             }
-            CNBStatAdvanceConfigModel curStatAdvanceConfigModel = CNBDataHolder.StatData.StatAdvanceConfigModelDic()[CNBDataHolder.StatData.CurrentStatAdvanceStage + 1];
-            return Mathf.Min(_powerConfigDic.Last().Key, curStatAdvanceConfigModel.FirePowerUpperLimitLevel);
+            CNBStatAdvanceConfigModel nextStatAdvanceConfigModel = CNBDataHolder.StatData.StatAdvanceConfigModelDic()[CNBDataHolder.StatData.CurrentStatAdvanceStage + 1];
+            return Mathf.Min(_powerConfigDic.Last().Key, nextStatAdvanceConfigModel.FirePowerUpperLimitLevel);
         }
 
         public int GetEarnCoinMaxLevel()
@@ -244,8 +244,8 @@ namespace  CNBData
             {
                 return -1;
             }
-            CNBStatAdvanceConfigModel curStatAdvanceConfigModel = CNBDataHolder.StatData.StatAdvanceConfigModelDic()[CNBDataHolder.StatData.CurrentStatAdvanceStage + 1];
-            return Mathf.Min(_coinConfigDic.Last().Key, curStatAdvanceConfigModel.EarningUpperLimitLevel);
+            CNBStatAdvanceConfigModel nextStatAdvanceConfigModel = CNBDataHolder.StatData.StatAdvanceConfigModelDic()[CNBDataHolder.StatData.CurrentStatAdvanceStage + 1];
+            return Mathf.Min(_coinConfigDic.Last().Key, nextStatAdvanceConfigModel.EarningUpperLimitLevel);
         }
 
         public int GetOfflineMaxLevel()
