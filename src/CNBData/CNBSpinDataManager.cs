@@ -282,10 +282,10 @@ namespace CNBData
             Debug.Log("[CNBSpinDataManager] : last play video spin time : " + TimeUtils.ConvertUTCSecondToDateTime(PlayVideoSpinTime));
             Debug.Log("[CNBSpinDataManager] : cur time : " + TimeUtils.ConvertUTCSecondToDateTime(curTime));
             
-            var tmpSeconds = totalSeconds - passSeconds;
+            var secondsToNextSpin = totalSeconds - passSeconds;
             // The fraction of a second is cut off here.
-            long secondLong = (long) tmpSeconds;
-            Debug.Log("[CNBSpinDataManager] : nextVideoSpinTime float : " + TimeUtils.GetTimeFormat(tmpSeconds) + "; long : " + TimeUtils.GetTimeFormat(secondLong));
+            long secondLong = (long) secondsToNextSpin;
+            Debug.Log("[CNBSpinDataManager] : nextVideoSpinTime float : " + TimeUtils.GetTimeFormat(secondsToNextSpin) + "; long : " + TimeUtils.GetTimeFormat(secondLong));
             
             return secondLong;
         }
