@@ -158,12 +158,12 @@ namespace CNBData
 
 		#endregion
 
-		#region Load SkinList Data And GetCurrentSkin
+		#region Load SkinList Data And GetSkinByID
 
 		/// <summary>
 		/// Returns the first skin with the ID, or null when no skin matches.
 		/// </summary>
-		private T GetCurrentSkin<T>(List<T> skinList, int skinID) where T : CNBSkinBaseModel
+		private T GetSkinByID<T>(List<T> skinList, int skinID) where T : CNBSkinBaseModel
 		{
 			for (int i = 0; i < skinList.Count; i++)
 			{
@@ -226,8 +226,8 @@ namespace CNBData
 			// 获取当前使用的皮肤
 			if (PlayerPrefs.HasKey(s_CNBCurrentBulletSkinKey))
 			{
-				int skinModel = PlayerPrefs.GetInt(s_CNBCurrentBulletSkinKey);
-				CurrentBulletSkin = GetCurrentSkin<CNBSkinBulletModel>(m_BulletData.BulletList, skinModel);
+				int skinID = PlayerPrefs.GetInt(s_CNBCurrentBulletSkinKey);
+				CurrentBulletSkin = GetSkinByID<CNBSkinBulletModel>(m_BulletData.BulletList, skinID);
 				// A saved ID that no longer exists in config falls back to the first Install skin;
 				// that fallback is not written back.
 				if (CurrentBulletSkin == null)
@@ -248,7 +248,7 @@ namespace CNBData
 		/// </summary>
 		public void TryToUnlockBulletSkinForCoins(int skinID)
 		{
-			CNBSkinBulletModel skin = GetCurrentSkin<CNBSkinBulletModel>(m_BulletData.BulletList, skinID);
+			CNBSkinBulletModel skin = GetSkinByID<CNBSkinBulletModel>(m_BulletData.BulletList, skinID);
 
 			if (UnlockSkinForCoin(skin))
 			{
@@ -329,8 +329,8 @@ namespace CNBData
 			// 获取当前使用的皮肤
 			if (PlayerPrefs.HasKey(s_CNBCurrentGameSceneSkinKey))
 			{
-				int skinModel = PlayerPrefs.GetInt(s_CNBCurrentGameSceneSkinKey);
-				CurrentGameSceneSkin = GetCurrentSkin<CNBSkinGameSceneModel>(m_GameSceneData.GameSceneList, skinModel);
+				int skinID = PlayerPrefs.GetInt(s_CNBCurrentGameSceneSkinKey);
+				CurrentGameSceneSkin = GetSkinByID<CNBSkinGameSceneModel>(m_GameSceneData.GameSceneList, skinID);
 				if (CurrentGameSceneSkin == null)
 				{
 					CurrentGameSceneSkin = m_GameSceneInstallTypeSkinList[0];
@@ -470,8 +470,8 @@ namespace CNBData
 			// 获取当前使用的皮肤
 			if (PlayerPrefs.HasKey(s_CNBCurrentTankSkinKey))
 			{
-				int skinModel = PlayerPrefs.GetInt(s_CNBCurrentTankSkinKey);
-				CurrentTankSkin = GetCurrentSkin(m_TankData.TankList, skinModel);
+				int skinID = PlayerPrefs.GetInt(s_CNBCurrentTankSkinKey);
+				CurrentTankSkin = GetSkinByID(m_TankData.TankList, skinID);
 				if (CurrentTankSkin == null)
 				{
 					CurrentTankSkin = m_TankInstallTypeSkinList[0];
@@ -486,7 +486,7 @@ namespace CNBData
 
 		public void TryToUnlockTankSkinForCoins(int skinID)
 		{
-			CNBSkinTankModel skin = GetCurrentSkin<CNBSkinTankModel>(m_TankData.TankList, skinID);
+			CNBSkinTankModel skin = GetSkinByID<CNBSkinTankModel>(m_TankData.TankList, skinID);
 
 			if (UnlockSkinForCoin(skin))
 			{
