@@ -27,13 +27,13 @@ namespace CNBGameGunCarriage
 		#endregion
 		#region 車輪滾動
 
-		private float _newAngleList;
+		private float _targetAngle;
 
 		private float _smoothTime = 0.4f;
 		private float _curVelocity;
 		private bool _needRotateSmooth;
 		private float _newAngle;
-		private Vector3[] trackOPosition;
+		private Vector3[] trackStartPositions;
 		#endregion
 
 		#region Unity回呼
@@ -73,12 +73,12 @@ namespace CNBGameGunCarriage
 				// Stores each track piece's start x and y, with its z angle in the z slot, so
 				// ResetWheelRotation can put it back. ResetWheelRotation reads this array by child
 				// index, so AdjustPosition must have run with the Tank type first.
-				trackOPosition = new Vector3[transform.childCount];
+				trackStartPositions = new Vector3[transform.childCount];
 				for (int i = 0; i < transform.childCount; i++)
 				{
 					Transform track = transform.GetChild(i);
 					RectTransform trackRectTransform = (RectTransform)track;
-					trackOPosition[i] = new Vector3(trackRectTransform.anchoredPosition.x,
+					trackStartPositions[i] = new Vector3(trackRectTransform.anchoredPosition.x,
 						trackRectTransform.anchoredPosition.y,
 						track.localEulerAngles.z);
 				}
@@ -115,7 +115,7 @@ namespace CNBGameGunCarriage
 	            float angleLength = (deltaDistance * 360) / (wheel.transform as RectTransform).sizeDelta.x / Mathf.PI;
 	            // Only the first child sets the target angle; Update then applies the same turn to
 	            // every wheel.
-	            _newAngleList = wheel.transform.localEulerAngles.z - angleLength;
+	            _targetAngle = wheel.transform.localEulerAngles.z - angleLength;
 	            _newAngle = wheel.transform.localEulerAngles.z;
 	        }
 	        else
@@ -125,8 +125,8 @@ namespace CNBGameGunCarriage
 	                Transform wheel = transform.GetChild(i);
 	                // The cast to int drops the fraction, so small drags that add up to less than
 	                // one degree do not turn the wheel at all.
-	                int orientation = (int)((deltaDistance * 360) / (wheel.transform as RectTransform).sizeDelta.x / Mathf.PI);
-	                wheel.transform.DOLocalRotate(wheel.transform.localEulerAngles - new Vector3(0, 0, orientation), Time.deltaTime);
+	                int angle = (int)((deltaDistance * 360) / (wheel.transform as RectTransform).sizeDelta.x / Mathf.PI);
+	                wheel.transform.DOLocalRotate(wheel.transform.localEulerAngles - new Vector3(0, 0, angle), Time.deltaTime);
 	            }
 	        }
 
@@ -183,11 +183,11 @@ namespace CNBGameGunCarriage
 	                        // 102.10176 is PI * 32.5, the length of a half-circle; a result of 0
 	                        // or more means the piece has passed the end of the curve, and that
 	                        // extra length is carried onto the straight.
-	                        float angel = track.localEulerAngles.z * Mathf.PI * 32.5f / 180f - deltaDistance - 102.10176f;
-	                        if (angel >= 0)
+	                        float overrun = track.localEulerAngles.z * Mathf.PI * 32.5f / 180f - deltaDistance - 102.10176f;
+	                        if (overrun >= 0)
 	                        {
 	                            track.DOLocalRotate(new Vector3(0, 0, 180f), 0);
-	                            track.DOLocalMove(new Vector3(42.5f - angel, -17.5f, 0), 0);
+	                            track.DOLocalMove(new Vector3(42.5f - overrun, -17.5f, 0), 0);
 	                        }
 	                        else
 	                        {
@@ -202,11 +202,11 @@ namespace CNBGameGunCarriage
 	                    }
 	                    else if (track.localPosition.x <= -42.5f)
 	                    {
-	                        float angel = (track.localEulerAngles.z - 180f) * Mathf.PI * 32.5f / 180f - deltaDistance - 102.10176f;
-	                        if (angel >= 0f)
+	                        float overrun = (track.localEulerAngles.z - 180f) * Mathf.PI * 32.5f / 180f - deltaDistance - 102.10176f;
+	                        if (overrun >= 0f)
 	                        {
 	                            track.DOLocalRotate(new Vector3(0, 0, 0), 0);
-	                            track.DOLocalMove(new Vector3(-42.5f + angel, -82.5f, 0), 0);
+	                            track.DOLocalMove(new Vector3(-42.5f + overrun, -82.5f, 0), 0);
 	                        }
 	                        else
 	                        {
@@ -225,12 +225,12 @@ namespace CNBGameGunCarriage
 	                    }
 	                    else if (track.localPosition.x >= 42.5f)
 	                    {
-	                        float angel = (180f - track.localEulerAngles.z) * Mathf.PI * 32.5f / 180f + deltaDistance -
+	                        float overrun = (180f - track.localEulerAngles.z) * Mathf.PI * 32.5f / 180f + deltaDistance -
 	                                      102.101761241668f;
-	                        if (angel >= 0)
+	                        if (overrun >= 0)
 	                        {
 	                            track.DOLocalRotate(new Vector3(0, 0, 0), 0);
-	                            track.DOLocalMove(new Vector3(42.5f - angel, -82.5f, 0), 0);
+	                            track.DOLocalMove(new Vector3(42.5f - overrun, -82.5f, 0), 0);
 	                        }
 	                        else
 	                        {
@@ -248,12 +248,12 @@ namespace CNBGameGunCarriage
 	                    else if (track.localPosition.x <= -42.5f)
 	                    {
 
-	                        float angel = (360f - track.localEulerAngles.z) * Mathf.PI * 32.5f / 180f + deltaDistance -
+	                        float overrun = (360f - track.localEulerAngles.z) * Mathf.PI * 32.5f / 180f + deltaDistance -
 	                                      102.10176124166827f;
-	                        if (angel >= 0f)
+	                        if (overrun >= 0f)
 	                        {
 	                            track.DOLocalRotate(new Vector3(0, 0, 180), 0);
-	                            track.DOLocalMove(new Vector3(-42.5f + angel, -17.5f, 0), 0);
+	                            track.DOLocalMove(new Vector3(-42.5f + overrun, -17.5f, 0), 0);
 	                        }
 	                        else
 	                        {
@@ -283,27 +283,27 @@ namespace CNBGameGunCarriage
 		/// </summary>
 		/// <param name="target"></param>
 		/// <param name="deltaDistance"></param>
-		/// <param name="oAngel"></param>
-		void TrackRotateR(Transform target, float deltaDistance, float oAngel, bool updown = false)
+		/// <param name="startAngle"></param>
+		void TrackRotateR(Transform target, float deltaDistance, float startAngle, bool updown = false)
 		{
-			float babs;
+			float arcAngle;
 			if (updown == false)
-				babs = (deltaDistance) / 32.5f + oAngel / 360f * Mathf.PI * 2;
+				arcAngle = (deltaDistance) / 32.5f + startAngle / 360f * Mathf.PI * 2;
 			else
-				babs = (deltaDistance) / 32.5f - oAngel / 360f * Mathf.PI * 2;
-			// babs is the angle around the right-hand curve in radians, arc length divided by the
+				arcAngle = (deltaDistance) / 32.5f - startAngle / 360f * Mathf.PI * 2;
+			// arcAngle is the angle around the right-hand curve in radians, arc length divided by the
 			// radius 32.5; x and y are then read off the circle centred at (42.5, -50).
-			float newX = Mathf.Sin(babs) * 32.5f + 42.5f;
+			float newX = Mathf.Sin(arcAngle) * 32.5f + 42.5f;
 			float newY;
 			if (updown == false)
-				newY = -(Mathf.Cos(babs)) * 32.5f - 50;
+				newY = -(Mathf.Cos(arcAngle)) * 32.5f - 50;
 			else
-				newY = (Mathf.Cos(babs)) * 32.5f - 50;
+				newY = (Mathf.Cos(arcAngle)) * 32.5f - 50;
 
 			if (updown == false)
-				target.DOLocalRotate(new Vector3(0, 0, babs * 360 / 6.28318531f), 0);
+				target.DOLocalRotate(new Vector3(0, 0, arcAngle * 360 / 6.28318531f), 0);
 			else
-				target.DOLocalRotate(new Vector3(0, 0, 180 - babs * 360 / 6.28318531f), 0);
+				target.DOLocalRotate(new Vector3(0, 0, 180 - arcAngle * 360 / 6.28318531f), 0);
 
 
 			target.DOLocalMove(new Vector3(newX, newY, 0), 0);
@@ -316,25 +316,25 @@ namespace CNBGameGunCarriage
 		/// </summary>
 		/// <param name="target"></param>
 		/// <param name="deltaDistance"></param>
-		/// <param name="oAngel"></param>
-		void TrackRotateL(Transform target, float deltaDistance, float oAngel, bool updown = false)
+		/// <param name="startAngle"></param>
+		void TrackRotateL(Transform target, float deltaDistance, float startAngle, bool updown = false)
 		{
-			float babs;
+			float arcAngle;
 			if (updown == false)
-				babs = (deltaDistance) / 32.5f - oAngel / 360f * Mathf.PI * 2;
+				arcAngle = (deltaDistance) / 32.5f - startAngle / 360f * Mathf.PI * 2;
 			else
-				babs = (deltaDistance) / 32.5f + oAngel / 360f * Mathf.PI * 2;
+				arcAngle = (deltaDistance) / 32.5f + startAngle / 360f * Mathf.PI * 2;
 			// Mirror of TrackRotateR for the left-hand curve, centred at (-42.5, -50).
-			float newX = -(Mathf.Sin(babs)) * 32.5f - 42.5f;
+			float newX = -(Mathf.Sin(arcAngle)) * 32.5f - 42.5f;
 			float newY;
 			if (updown == false)
-				newY = -(Mathf.Cos(babs)) * 32.5f - 50;
+				newY = -(Mathf.Cos(arcAngle)) * 32.5f - 50;
 			else
-				newY = (Mathf.Cos(babs)) * 32.5f - 50;
+				newY = (Mathf.Cos(arcAngle)) * 32.5f - 50;
 			if (updown == false)
-				target.DOLocalRotate(new Vector3(0, 0, -babs * 360 / 6.28318531f), 0);
+				target.DOLocalRotate(new Vector3(0, 0, -arcAngle * 360 / 6.28318531f), 0);
 			else
-				target.DOLocalRotate(new Vector3(0, 0, 180 + babs * 360 / 6.28318531f), 0);
+				target.DOLocalRotate(new Vector3(0, 0, 180 + arcAngle * 360 / 6.28318531f), 0);
 
 			target.DOLocalMove(new Vector3(newX, newY, 0), 0);
 		}
@@ -354,12 +354,12 @@ namespace CNBGameGunCarriage
 			if (_needRotateSmooth)
 			{
 				//当上一次角度和现在的角度不大的时候 向现在角度渐变
-				if (Math.Abs(this._newAngle - this._newAngleList) > 1)
+				if (Math.Abs(this._newAngle - this._targetAngle) > 1)
 				{
 					// SmoothDamp eases toward the target angle over about 0.4 s, and the gap must
 					// be more than 1 degree for the wheels to keep turning.
 					float lastAngle = this._newAngle;
-					this._newAngle = Mathf.SmoothDamp(this._newAngle, this._newAngleList, ref _curVelocity, _smoothTime);
+					this._newAngle = Mathf.SmoothDamp(this._newAngle, this._targetAngle, ref _curVelocity, _smoothTime);
 					for (int i = 0; i < transform.childCount; i++)
 					{
 						Transform wheel = transform.GetChild(i);
@@ -387,8 +387,8 @@ namespace CNBGameGunCarriage
 	                RectTransform trackRectTransform = (RectTransform)track;
 	                // Assigning the Vector3 to the Vector2 position keeps only x and y; z holds
 	                // the stored angle.
-	                trackRectTransform.anchoredPosition = trackOPosition[i];
-	                track.localEulerAngles = new Vector3(0, 0, (float)trackOPosition[i].z);
+	                trackRectTransform.anchoredPosition = trackStartPositions[i];
+	                track.localEulerAngles = new Vector3(0, 0, (float)trackStartPositions[i].z);
 	            }
 	        }
 	    }
