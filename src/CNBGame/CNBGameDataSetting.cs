@@ -199,7 +199,7 @@ namespace CNBGame {
             float score = Random.Range(brickBaseScore * parameter.x, brickBaseScore * parameter.y);
 			// The score never falls below the current level number, e.g. level 12 with a rolled
 			// 7.5 yields 12.
-			return Mathf.Max((float)MonoSingleton<CNBGameData>.Instance.GameLevel, score);
+			return Mathf.Max(MonoSingleton<CNBGameData>.Instance.GameLevel, score);
 		}
 
 
@@ -287,8 +287,8 @@ namespace CNBGame {
             float brickBaseScore = GetSingleBrickBaseScore(BrickType);
             int curStage = GetScoreStageByPercent(percent);
             Vector2 parameter = GetScoreStageParameters(curStage);
-            float min = Mathf.Max((float)MonoSingleton<CNBGameData>.Instance.GameLevel, brickBaseScore * parameter.x);
-            float max = Mathf.Max((float)MonoSingleton<CNBGameData>.Instance.GameLevel, brickBaseScore * parameter.y);
+            float min = Mathf.Max(MonoSingleton<CNBGameData>.Instance.GameLevel, brickBaseScore * parameter.x);
+            float max = Mathf.Max(MonoSingleton<CNBGameData>.Instance.GameLevel, brickBaseScore * parameter.y);
             return new Vector2(min, max);
 		}
 

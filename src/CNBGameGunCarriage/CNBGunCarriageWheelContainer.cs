@@ -388,7 +388,7 @@ namespace CNBGameGunCarriage
 	                // Assigning the Vector3 to the Vector2 position keeps only x and y; z holds
 	                // the stored angle.
 	                trackRectTransform.anchoredPosition = trackStartPositions[i];
-	                track.localEulerAngles = new Vector3(0, 0, (float)trackStartPositions[i].z);
+	                track.localEulerAngles = new Vector3(0, 0, trackStartPositions[i].z);
 	            }
 	        }
 	    }
