@@ -23,48 +23,48 @@ namespace CNBGame
 
         public static void LaunchBrickSplitColorfulEffect(Vector3 position, CNBBrick.CNBBrickSize size)
         {
-            var _atom = TrashMan.spawn(CNBGameViewConst.BrickSplitColorEffect, position);
-            _atom.transform.SetParent(m_EffectLauncher, false);
-            _atom.GetComponent<CNBBrickSplitColorfulEffect>().Launch(size);
+            var effect = TrashMan.spawn(CNBGameViewConst.BrickSplitColorEffect, position);
+            effect.transform.SetParent(m_EffectLauncher, false);
+            effect.GetComponent<CNBBrickSplitColorfulEffect>().Launch(size);
         }
 
         public static void LaunchBrickSplitBlackWhiteEffect(Vector3 position, CNBBrick.CNBBrickSize size)
         {
-            var _atom = TrashMan.spawn(CNBGameViewConst.BrickSplitBlackWhiteEffect, position);
-            _atom.transform.SetParent(m_EffectLauncher, false);
-            _atom.GetComponent<CNBBrickSplitBlackWhiteEffect>().Launch(size);
+            var effect = TrashMan.spawn(CNBGameViewConst.BrickSplitBlackWhiteEffect, position);
+            effect.transform.SetParent(m_EffectLauncher, false);
+            effect.GetComponent<CNBBrickSplitBlackWhiteEffect>().Launch(size);
         }
         public static void LaunchSplitSpatterEffect(Vector3 position, CNBBrick.CNBBrickSize size)
         {
-            var _atom = TrashMan.spawn(CNBGameViewConst.WaterColor, position);
-            _atom.transform.SetParent(m_EffectLauncher, false);
-            _atom.GetComponent<CNBWaterColor>().Launch(size);
+            var effect = TrashMan.spawn(CNBGameViewConst.WaterColor, position);
+            effect.transform.SetParent(m_EffectLauncher, false);
+            effect.GetComponent<CNBWaterColor>().Launch(size);
         }
 
         public static void LaunchBulletHitBrickEffect(Vector3 hitPosition, Vector3 brickPosition, CNBBrick.CNBBrickSize size, Color color)
         {
-            var _atom = TrashMan.spawn(CNBGameViewConst.BulletHitBrickEffect, brickPosition);
-            _atom.transform.SetParent(m_EffectLauncher, false);
+            var effect = TrashMan.spawn(CNBGameViewConst.BulletHitBrickEffect, brickPosition);
+            effect.transform.SetParent(m_EffectLauncher, false);
 
             // Aims from the brick toward a point 420 units below the hit, so the burst is angled
             // downward.
             Vector3 vector = (hitPosition - Vector3.up * 420 - brickPosition).normalized;
             // Atan gives only -90..90 degrees, so a negative x is shifted by 180 to get the left
             // half; the result then turns 10 degrees more clockwise.
-            float radian = Mathf.Atan(vector.y / vector.x) / Mathf.PI * 180;
+            float degrees = Mathf.Atan(vector.y / vector.x) / Mathf.PI * 180;
             if (vector.x < 0)
             {
-                radian -= 180;
+                degrees -= 180;
             }
-            _atom.transform.Rotate(Vector3.forward * (radian - 10));
-            _atom.GetComponent<CNBBulletHitBrickEffect>().Launch(color, size);
+            effect.transform.Rotate(Vector3.forward * (degrees - 10));
+            effect.GetComponent<CNBBulletHitBrickEffect>().Launch(color, size);
         }
 
         public static void LaunchBrickFallToTheGroundEffect(Vector3 position, CNBBrick.CNBBrickSize size)
         {
-            var _atom = TrashMan.spawn(CNBGameViewConst.BrickFallEffect, position);
-            _atom.transform.SetParent(m_EffectLauncher, false);
-            _atom.GetComponent<CNBBrickFallEffect>().Launch(size);
+            var effect = TrashMan.spawn(CNBGameViewConst.BrickFallEffect, position);
+            effect.transform.SetParent(m_EffectLauncher, false);
+            effect.GetComponent<CNBBrickFallEffect>().Launch(size);
         }
     }
 }
