@@ -41,10 +41,10 @@ namespace CNBGame
         /// </summary>
         private void OnCollisionEnter2D(Collision2D other)
         {
-            var other1 = other.gameObject.GetComponent<CNBGameBaseObject>();
-            if (other1 != null)
+            var otherObject = other.gameObject.GetComponent<CNBGameBaseObject>();
+            if (otherObject != null)
             {
-                if (other1.GameObjectType == CNBGameObjectType.Brick || other1.GameObjectType == CNBGameObjectType.Border)
+                if (otherObject.GameObjectType == CNBGameObjectType.Brick || otherObject.GameObjectType == CNBGameObjectType.Border)
                 {
                     TrashMan.despawn(gameObject);   
                 }

@@ -91,11 +91,11 @@ namespace CNBGame
             HideStar();
             
             var coinImage = _allObjects["CoinImage"];
-            var coinValue = _allObjects["CoinValue"];
+            var coinValueObj = _allObjects["CoinValue"];
 
             // Clears the offsets and scales left by the collection tweens.
             ResetObj(coinImage, true);
-            ResetObj(coinValue, false);
+            ResetObj(coinValueObj, false);
 
             switch (_dropType)
             {
@@ -111,14 +111,14 @@ namespace CNBGame
             }
 
             coinImage.GetComponent<Image>().color = ColorUtil.HexToColor(_coinCollectionColorDic[_coinValue]);
-            coinValue.GetComponent<Text>().text = "$" + _coinValue;
+            coinValueObj.GetComponent<Text>().text = "$" + _coinValue;
         }
 
         private void ResetObj(GameObject obj, bool active)
         {
-            var t = obj.transform as RectTransform;
-            t.anchoredPosition = Vector3.zero;
-            t.localScale = Vector3.one;
+            var rectTransform = obj.transform as RectTransform;
+            rectTransform.anchoredPosition = Vector3.zero;
+            rectTransform.localScale = Vector3.one;
             obj.SetActive(active);
         }
 
@@ -175,10 +175,10 @@ namespace CNBGame
 
         private void OnCollisionEnter2D(Collision2D other)
         {
-            var other1 = other.gameObject.GetComponent<CNBGameBaseObject>();
-            if (other1 != null)
+            var otherObject = other.gameObject.GetComponent<CNBGameBaseObject>();
+            if (otherObject != null)
             {
-                if (other1.GameObjectType == CNBGameObjectType.GunCarriage)
+                if (otherObject.GameObjectType == CNBGameObjectType.GunCarriage)
                 {
                     AddCoin();
                 }
@@ -188,10 +188,10 @@ namespace CNBGame
                 // entries.
                 if (_jumpTimes < CNBGameDataSetting.CoinCollectionMaxBouncingTimes)
                 {
-                    if (other1.GameObjectType == CNBGameObjectType.Border)
+                    if (otherObject.GameObjectType == CNBGameObjectType.Border)
                     {
-                        var b = other1 as CNBBorder;
-                        if (b != null && b.BorderType == CNBBorderType.Bottom)
+                        var border = otherObject as CNBBorder;
+                        if (border != null && border.BorderType == CNBBorderType.Bottom)
                         {
                             // The vertical speed comes from the contact's relative velocity,
                             // scaled down for each successive bounce.
