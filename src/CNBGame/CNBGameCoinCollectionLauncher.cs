@@ -74,17 +74,17 @@ namespace CNBGame
         {
             // Splits the total greedily, from the largest coin value down. Example: 18 gives one
             // 10, one 5, one 2 and one 1. A total of 0 spawns no coins.
-            int coinCount = CNBGameDataSetting.GetDropCoinTotalValues();
+            int coinTotal = CNBGameDataSetting.GetDropCoinTotalValues();
 
             for (var i = _coinValueList.Count - 1;i >= 0; i--)
             {
-                var count = coinCount / _coinValueList[i];
+                var count = coinTotal / _coinValueList[i];
                 // The double boost multiplies each count, and the cast truncates: 3 coins at 1.5
                 // become 4.
                 var actualCount = (int) (count * _additionFunctionValue);
                 LaunchSeveralItems(DropType.Coin, actualCount, _coinValueList[i], position);
-                coinCount = coinCount % _coinValueList[i];
-                if (coinCount <= 0)
+                coinTotal = coinTotal % _coinValueList[i];
+                if (coinTotal <= 0)
                 {
                     break;
                 }
@@ -106,14 +106,14 @@ namespace CNBGame
         {
             // The int overload of Range excludes its max, so this is 0 or 1, and the whole batch
             // shares it.
-            var minNextPosition = Random.Range(0, 2);
+            var isLeft = Random.Range(0, 2);
             for (var i = 0; i < count; i++)
             {
-                var gameObject = TrashMan.spawn(CNBGameViewConst.CoinCollection, position);
+                var coin = TrashMan.spawn(CNBGameViewConst.CoinCollection, position);
                 // worldPositionStays is false, so the object keeps its local position values
                 // instead of its world position.
-                gameObject.transform.SetParent(transform, false);
-                gameObject.GetComponent<CNBGameCoinCollection>().Launch(type, coinValue, minNextPosition, _additionFunctionValueHasMagnet);
+                coin.transform.SetParent(transform, false);
+                coin.GetComponent<CNBGameCoinCollection>().Launch(type, coinValue, isLeft, _additionFunctionValueHasMagnet);
             }
         }
 
