@@ -384,11 +384,11 @@ namespace CNBGame
 
         public IEnumerator TargetColorTwinkle(Graphic target, Color changeColor)
         {
-            float durantion = 0.18f;
+            float duration = 0.18f;
             // Five loops of 0.18 s colour plus 0.18 s white, 1.8 s in all. SetUpdate(true) and the
             // realtime wait keep this running while timeScale is 0. Anything left when TwinkleTime
             // ends is cut off.
-            var tweener = DOTween.Sequence().Append(target.DOColor(changeColor, 0)).AppendInterval(durantion).Append(target.DOColor(Color.white, 0)).AppendInterval(durantion).SetLoops(5).SetUpdate(true).SetAutoKill();
+            var tweener = DOTween.Sequence().Append(target.DOColor(changeColor, 0)).AppendInterval(duration).Append(target.DOColor(Color.white, 0)).AppendInterval(duration).SetLoops(5).SetUpdate(true).SetAutoKill();
             
             yield return new WaitForSecondsRealtime(CNBGameDataSetting.AfterBrickHitGunCarriageColorTwinkleTime);
             tweener.Kill();
@@ -427,8 +427,8 @@ namespace CNBGame
                 distanceX -= CNBGameDataSetting.BrickSizeList[brick.LeftSplitCount] / 2;
                 float distanceY = Mathf.Abs(brickPosition.y - gunPosition.y);
                 distanceY -= CNBGameDataSetting.BrickSizeList[brick.LeftSplitCount] / 2;
-                float isFloorBrick = Mathf.Sqrt(Mathf.Pow(distanceX, 2) + Mathf.Pow(distanceY, 2));
-                if (isFloorBrick < CNBGameDataSetting.GuideBrickGunCarriageTriggerDistance && CurGameStatus == CNBGameStatus.Gaming && !brick.HasCheckGuide && brick.IsFallingDown)
+                float distance = Mathf.Sqrt(Mathf.Pow(distanceX, 2) + Mathf.Pow(distanceY, 2));
+                if (distance < CNBGameDataSetting.GuideBrickGunCarriageTriggerDistance && CurGameStatus == CNBGameStatus.Gaming && !brick.HasCheckGuide && brick.IsFallingDown)
                 {
                     CurGameStatus = CNBGameStatus.Guide;
                     Time.timeScale = 0;
