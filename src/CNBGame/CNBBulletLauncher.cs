@@ -65,10 +65,10 @@ namespace CNBGame
         {
             if (type == CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed)
             {
-                var configData = CNBDataHolder.StatData.CurFireSpeed;
-                var t = CNBTimeLimitAdditionFunctionManager.Instance.AdditionFunctionValue(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
-                CurFireSpeed = configData * t;
-                Debug.Log("[BulletLauncher] : CurFireSpeed : " + CurFireSpeed + " = " + configData + " * " + t);
+                var baseFireSpeed = CNBDataHolder.StatData.CurFireSpeed;
+                var boost = CNBTimeLimitAdditionFunctionManager.Instance.AdditionFunctionValue(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
+                CurFireSpeed = baseFireSpeed * boost;
+                Debug.Log("[BulletLauncher] : CurFireSpeed : " + CurFireSpeed + " = " + baseFireSpeed + " * " + boost);
 
                 // Whole multiples of the per-line speed become parallel lines on every base
                 // volley. The remainder sets how often one extra line is added. For example, speed
@@ -149,20 +149,20 @@ namespace CNBGame
                 }
                 
                 CNBGunCarriage.Instance.StartFire(false);
-                var a = ((RectTransform) transform).rect.width;
-                // Lines are spaced by the launcher width a. Odd counts include the center, e.g. 3
-                // gives -a, 0, a. Even counts skip i = 0 and shift by half, e.g. 4 gives ±0.5a and
-                // ±1.5a.
+                var width = ((RectTransform) transform).rect.width;
+                // Lines are spaced by the launcher width. Odd counts include the center, e.g. 3
+                // gives -width, 0, width. Even counts skip i = 0 and shift by half, e.g. 4 gives
+                // ±0.5 and ±1.5 widths.
                 for (var i = -count / 2; i <= count / 2; i++)
                 {
 
                     if (count % 2 == 0 && i != 0)
                     {
-                        GetBullet((Mathf.Abs(i) - 0.500f) * (i < 0 ? -1 : 1) * a);
+                        GetBullet((Mathf.Abs(i) - 0.500f) * (i < 0 ? -1 : 1) * width);
                     } 
                     else if (count % 2 != 0)
                     {
-                        GetBullet(i * a);    
+                        GetBullet(i * width);    
                     }             
                 }
             }
