@@ -101,10 +101,10 @@ namespace CNBGame
             
             // Values 0-3 are split counts. The list holds one entry per brick the level will
             // launch.
-            MakeRandomGrab(smallCount, 0);
-            MakeRandomGrab(middleCount, 1);
-            MakeRandomGrab(largeCount, 2);
-            MakeRandomGrab(veryLargeCount, 3);
+            AddLevelBricks(smallCount, 0);
+            AddLevelBricks(middleCount, 1);
+            AddLevelBricks(largeCount, 2);
+            AddLevelBricks(veryLargeCount, 3);
             
             // set init data
             MaxSmallBrickCount = smallCount +  middleCount * 2  + largeCount * 4 + veryLargeCount * 8;
@@ -134,7 +134,7 @@ namespace CNBGame
         /// Appends count copies of value in order. Randomness comes later, when GrabBricks picks an
         /// entry. A count of zero or less adds nothing.
         /// </summary>
-        private void MakeRandomGrab(int count, int value)
+        private void AddLevelBricks(int count, int value)
         {
             if (count > 0)
             {
