@@ -10,8 +10,8 @@ namespace CNBGame
         /// </summary>
         public void Launch(CNBBrick.CNBBrickSize size)
         {
-            ParticleSystem.LimitVelocityOverLifetimeModule limitMoudle = GetComponent<ParticleSystem>().limitVelocityOverLifetime;
-            ParticleSystem.MinMaxCurve limitY = limitMoudle.limitY;
+            ParticleSystem.LimitVelocityOverLifetimeModule limitModule = GetComponent<ParticleSystem>().limitVelocityOverLifetime;
+            ParticleSystem.MinMaxCurve limitY = limitModule.limitY;
             ParticleSystem.ShapeModule shapeModule = GetComponent<ParticleSystem>().shape;
             ParticleSystem.MinMaxCurve startLifetime = GetComponent<ParticleSystem>().main.startLifetime;
             ParticleSystem.MainModule mainModule = GetComponent<ParticleSystem>().main;
@@ -66,7 +66,7 @@ namespace CNBGame
                     break;
             }
             // The curves are values, so the changed copies are assigned back.
-            limitMoudle.limitY = limitY;
+            limitModule.limitY = limitY;
             mainModule.startLifetime = startLifetime;
             GetComponent<ParticleSystem>().Play();
         }

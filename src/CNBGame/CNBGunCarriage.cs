@@ -138,9 +138,9 @@ namespace CNBGame
         /// <summary>
         /// Unlike the other forwards this has no null check, so it needs the model built by Start.
         /// </summary>
-        public void DragMove(float delataDistance, bool needSmooth)
+        public void DragMove(float deltaDistance, bool needSmooth)
         {
-            _curGunCarriageModel.DragMove(delataDistance, needSmooth);
+            _curGunCarriageModel.DragMove(deltaDistance, needSmooth);
         }
 
         public void OnCannonPropertyUpgrade()

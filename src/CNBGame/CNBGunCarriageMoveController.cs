@@ -37,8 +37,8 @@ namespace CNBGame
             _transform = transform;
             // Screen pixels are scaled to design units by height; on a 1080-high screen with a
             // 1920-high design, factor 0.5625 makes 1920 px wide become about 3413 units.
-            float designDryScaleFactor = Screen.height / WindowManagerV2.GetDesignResolution().y;
-            _width = Screen.width / designDryScaleFactor;
+            float designScaleFactor = Screen.height / WindowManagerV2.GetDesignResolution().y;
+            _width = Screen.width / designScaleFactor;
             // Design units per screen pixel; multiplying a touch x by it converts to design space.
             _adjustParam = _width / Screen.width;
             // The cart may move half the design width either side of centre.

@@ -15,7 +15,7 @@ namespace CNBGame
         private Text timeText;
         private CountDownController countDownController;
         private CNBData.CNBTimeLimitAdditionFunctionManager.DoubleFunctionType curType;
-        private bool hasDestory;
+        private bool hasDestroyed;
         /// <summary>
         /// -1 means no time set yet, which keeps the red warning off in Update.
         /// </summary>
@@ -90,14 +90,14 @@ namespace CNBGame
             if (curType == type)
             {
                 // Guard so the badge removes its type from the list and destroys itself only once.
-                if(!hasDestory)//broadcast会执行去掉list中的 所以这里需要判断list中是否含有此刻的
+                if(!hasDestroyed)//broadcast会执行去掉list中的 所以这里需要判断list中是否含有此刻的
                 {
                     if (MonoSingleton<CNBData.CNBGameData>.Instance.doubleFunctionTypeList.Contains(type))
                     {
                         MonoSingleton<CNBData.CNBGameData>.Instance.doubleFunctionTypeList.Remove(type);
                     }   
                     
-                    hasDestory = true;
+                    hasDestroyed = true;
                     Destroy(gameObject);
                 }
             }
