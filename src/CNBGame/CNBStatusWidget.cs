@@ -19,7 +19,7 @@ namespace CNBGame
         /// <summary>
         /// -1 means no time set yet, which keeps the red warning off in Update.
         /// </summary>
-        private int remindTime = -1;
+        private int remainingTime = -1;
 
 
         public void Init(CNBData.CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type, long time)
@@ -47,8 +47,8 @@ namespace CNBGame
                     break;
             }
 
-            remindTime = (int)time;
-            RefreshTime(remindTime);
+            remainingTime = (int)time;
+            RefreshTime(remainingTime);
         }
 
         void OnDestroy()
@@ -59,10 +59,10 @@ namespace CNBGame
 
         public void RefreshTime(long second)
         {
-            remindTime = (int)second;
+            remainingTime = (int)second;
             // White is restored only above 5 s; from 5 s down, Update turns the text red each
             // frame.
-            if(remindTime > 5)
+            if(remainingTime > 5)
             {
                 timeText.color = Color.white;
             }
@@ -79,7 +79,7 @@ namespace CNBGame
 
         private void Update()
         {
-            if(remindTime <= 5 && remindTime != -1)
+            if(remainingTime <= 5 && remainingTime != -1)
             {
                 timeText.color = ColorUtil.HexToColor(redColor);
             }
