@@ -275,10 +275,10 @@ namespace CNBGame
 
 		private void HitBrickAni()
 		{
-			Sequence partical = DOTween.Sequence();
+			Sequence sequence = DOTween.Sequence();
 			// Shrinks or grows to HitBrickChangeSize, overshoots to 2 minus that value, then
 			// settles back to 1. For example, 0.9 goes to 1.1 and then back to 1.
-			partical.Append(transform.DOScale(Vector3.one * CNBGameDataSetting.HitBrickChangeSize, CNBGameDataSetting.HitBrickChangeSizeTime)).Append(transform.DOScale(Vector3.one * (2 - CNBGameDataSetting.HitBrickChangeSize), CNBGameDataSetting.HitBrickChangeSizeTime * 2)).Append(transform.DOScale(Vector3.one, CNBGameDataSetting.HitBrickChangeSizeTime));
+			sequence.Append(transform.DOScale(Vector3.one * CNBGameDataSetting.HitBrickChangeSize, CNBGameDataSetting.HitBrickChangeSizeTime)).Append(transform.DOScale(Vector3.one * (2 - CNBGameDataSetting.HitBrickChangeSize), CNBGameDataSetting.HitBrickChangeSizeTime * 2)).Append(transform.DOScale(Vector3.one, CNBGameDataSetting.HitBrickChangeSizeTime));
 		}
 
 		private void OnCollisionEnter2D(Collision2D other)

@@ -224,8 +224,8 @@ namespace CNBGame {
         private static Vector2 GetScoreStageParameters(int stage) {
             // Level 1 maps to row 0 and levels past the table reuse the last row, e.g. level 50
             // with 20 rows uses row 19; level 0 or below gives a negative index and throws.
-            int maxLevel = Mathf.Min(MonoSingleton<CNBGameData>.Instance.GameLevel - 1, m_BrickScoreConfigModelList.Count - 1);
-            CNBBrickScoreConfigModel model = m_BrickScoreConfigModelList[maxLevel];
+            int levelIndex = Mathf.Min(MonoSingleton<CNBGameData>.Instance.GameLevel - 1, m_BrickScoreConfigModelList.Count - 1);
+            CNBBrickScoreConfigModel model = m_BrickScoreConfigModelList[levelIndex];
             switch (stage) {
                 case 1:
                     return new Vector2(model.S1_P1, model.S1_P2);
@@ -241,8 +241,8 @@ namespace CNBGame {
         }
 
         private static float GetSingleBrickBaseScore(int BrickType) {
-            int maxLevel = Mathf.Min(MonoSingleton<CNBGameData>.Instance.GameLevel - 1, m_BrickScoreConfigModelList.Count - 1);
-            CNBBrickScoreConfigModel model = m_BrickScoreConfigModelList[maxLevel];
+            int levelIndex = Mathf.Min(MonoSingleton<CNBGameData>.Instance.GameLevel - 1, m_BrickScoreConfigModelList.Count - 1);
+            CNBBrickScoreConfigModel model = m_BrickScoreConfigModelList[levelIndex];
             // Types 3 and up share the XL score and anything below 1 gets the S score.
             if (BrickType >= 3) {
                 return model.ScoreXL;
@@ -339,16 +339,16 @@ namespace CNBGame {
                 }
                 else {
                     Dictionary<string, float> weights = new Dictionary<string, float>();
-                    string tString = string.Empty;
+                    string weightsText = string.Empty;
                     for (int i = 0; i < filterModel.Weight.Count; i++) {
                         float value = filterModel.Weight[i];
                         // Weight indices are keyed as strings so the picked key can be parsed back
                         // into an index into both fail multiple lists, which must be at least as
                         // long as Weight.
                         weights.Add(i.ToString(), value);
-                        tString = tString + value.ToString() + "-";
+                        weightsText = weightsText + value.ToString() + "-";
                     }
-                    Debug.Log("[GameDataSetting] GameResultRewardMultiple : weight -> " + tString);
+                    Debug.Log("[GameDataSetting] GameResultRewardMultiple : weight -> " + weightsText);
                     string ret = CNBHitTarggetByWeightUtil.Grab(weights, "0");
                     Debug.Log("[GameDataSetting] GameResultRewardMultiple : grab -> " + ret.ToString());
                     int index = int.Parse(ret);

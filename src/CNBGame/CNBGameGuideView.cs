@@ -50,10 +50,10 @@ namespace CNBGame
             GameObject brickGO = GameObject.Instantiate(brick, _content.transform, false);
             _guideMessage.GetComponent<Text>().text = "Swipe " + (swipeLeft?"left":"right") + " to survive.";
 
-            GameObject GunCarriage = _allObjects["GunCarriage"];
+            GameObject gunCarriage = _allObjects["GunCarriage"];
             string skinResourceFullPath = string.Format("cnb_tank_chapter_skin{0}", CNBGameTheme.TankSkin.SkinID);
-            GunCarriage.GetComponent<Image>().sprite = Singleton<UGUIAtlasSpriteLoader>.Instance.Load(skinResourceFullPath, "TankSkinTank");
-            ((RectTransform)GunCarriage.transform).anchoredPosition = gunCarriagePosition;
+            gunCarriage.GetComponent<Image>().sprite = Singleton<UGUIAtlasSpriteLoader>.Instance.Load(skinResourceFullPath, "TankSkinTank");
+            ((RectTransform)gunCarriage.transform).anchoredPosition = gunCarriagePosition;
         }
 
 
