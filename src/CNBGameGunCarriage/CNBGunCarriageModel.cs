@@ -102,7 +102,7 @@ namespace CNBGameGunCarriage
 		/// 連射模式
 		/// </summary>
 		/// <param name="bulletSpeed">炮彈速度</param>
-		private void displayTankFire(float bulletSpeed, GameObject fireAboveObj, GameObject fireBelowObj)
+		private void PlayFireFlash(float bulletSpeed, GameObject fireAboveObj, GameObject fireBelowObj)
 		{
 			//火焰播放事件
 			fireAboveObj.GetComponent<UGUISpriteAnimation>().frameAnimationIsPlayingEvent += (isPlaying, crtFrameNumber) =>
@@ -116,7 +116,7 @@ namespace CNBGameGunCarriage
 					{
 						GameObject newFireAboveObj = Instantiate(_fireEffectAboveObj, _fireEffectAboveObj.transform.parent, false);
 						GameObject newFireBelowObj = Instantiate(_fireEffectBelowObj, _fireEffectBelowObj.transform.parent, false);
-						displayTankFire(bulletSpeed, newFireAboveObj, newFireBelowObj);
+						PlayFireFlash(bulletSpeed, newFireAboveObj, newFireBelowObj);
 					}
 				}
 				// Below speed 8 the fire head and body stay shown for the whole flash; at faster
@@ -197,7 +197,7 @@ namespace CNBGameGunCarriage
 				{
 					GameObject fireAboveObj = Instantiate(_fireEffectAboveObj, _fireEffectAboveObj.transform.parent, false);
 					GameObject fireBelowObj = Instantiate(_fireEffectBelowObj, _fireEffectBelowObj.transform.parent, false);
-					displayTankFire(bulletSpeed, fireAboveObj, fireBelowObj);
+					PlayFireFlash(bulletSpeed, fireAboveObj, fireBelowObj);
 				}
 			});
 		}
