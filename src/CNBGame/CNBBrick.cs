@@ -217,14 +217,12 @@ namespace CNBGame
 		private void ShowBrickScore()
 		{
 			// For example, 1530 shows as "1.5k". Values below 1 show as "1".
-			string numberTxt = _curNumber >= 1000 ? (_curNumber / 1000f).ToString("F1") + "k" : Mathf.Max((int)_curNumber, 1) + string.Empty;
-			_numberText.text = numberTxt;
+			_numberText.text = _curNumber >= 1000 ? (_curNumber / 1000f).ToString("F1") + "k" : Mathf.Max((int)_curNumber, 1) + string.Empty;
 		}
 
 		private void ChangeNumber(CNBGameBaseObject cnbGameBaseObject)
 		{
-			float actionChangeNum = CNBData.CNBDataHolder.StatData.CurFirePower;
-			_curNumber -= actionChangeNum;
+			_curNumber -= CNBData.CNBDataHolder.StatData.CurFirePower;
 			ShowBrickScore();
 
 			//UI effect
@@ -283,8 +281,7 @@ namespace CNBGame
 
 		private void OnCollisionEnter2D(Collision2D other)
 		{
-			object obj = new object();
-			lock (obj)
+			lock (new object())
 			{
 				CNBGameBaseObject cnbGameBaseObject = other.gameObject.GetComponent<CNBGameBaseObject>();
 				if(cnbGameBaseObject != null && cnbGameBaseObject.GameObjectType == CNBGameObjectType.Bullet)

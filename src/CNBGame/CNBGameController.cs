@@ -399,8 +399,7 @@ namespace CNBGame
         {
             // Needs coins from this run, plus either enough level progress or a level-up since the
             // last ResetGame.
-            bool canShow = (CurUpgradeProcess >= CNBGameDataSetting.ResultBonusTriggerPercent || _curLevelUpTimes > 0) && CurCoin > 0;
-            return canShow;
+            return (CurUpgradeProcess >= CNBGameDataSetting.ResultBonusTriggerPercent || _curLevelUpTimes > 0) && CurCoin > 0;
         }
 
         private void Update()

@@ -25,14 +25,11 @@ namespace CNBGame
 
         void Awake()
         {
-            DragRecognizer drag = gameObject.AddComponent<DragRecognizer>();
-            drag.EventMessageTarget = gameObject;
+            gameObject.AddComponent<DragRecognizer>().EventMessageTarget = gameObject;
 
-            FingerDownDetector down = gameObject.AddComponent<FingerDownDetector>();
-            down.MessageTarget = gameObject;
+            gameObject.AddComponent<FingerDownDetector>().MessageTarget = gameObject;
 
-            FingerUpDetector up = gameObject.AddComponent<FingerUpDetector>();
-            up.MessageTarget = gameObject;
+            gameObject.AddComponent<FingerUpDetector>().MessageTarget = gameObject;
 
             _transform = transform;
             // Screen pixels are scaled to design units by height; on a 1080-high screen with a
@@ -51,8 +48,7 @@ namespace CNBGame
             // in Gaming.
             if (MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Upgrade || MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Gaming)
             {
-                Vector2 pos = gesture.Position;
-                MoveGunCarriage(pos.x);
+                MoveGunCarriage(gesture.Position.x);
             }
         }
 
@@ -60,8 +56,7 @@ namespace CNBGame
         {
             if (MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Gaming)
             {
-                Vector2 pos = downEvent.Finger.Position;
-                MoveGunCarriage(pos.x, false);
+                MoveGunCarriage(downEvent.Finger.Position.x, false);
             }
         }
 
