@@ -47,7 +47,7 @@ namespace CNBGame
 
             // A copy of the brick is parented under the content so it shows and hides with the
             // rest of the overlay.
-            GameObject brickGO = GameObject.Instantiate(brick, _content.transform, false);
+            GameObject.Instantiate(brick, _content.transform, false);
             _guideMessage.GetComponent<Text>().text = "Swipe " + (swipeLeft?"left":"right") + " to survive.";
 
             GameObject gunCarriage = _allObjects["GunCarriage"];
