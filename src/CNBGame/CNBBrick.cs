@@ -217,14 +217,12 @@ namespace CNBGame
 		private void ShowBrickScore()
 		{
 			// For example, 1530 shows as "1.5k". Values below 1 show as "1".
-			string numberTxt = _curNumber >= 1000 ? (_curNumber / 1000f).ToString("F1") + "k" : Mathf.Max((int)_curNumber, 1) + string.Empty;
-			_numberText.text = numberTxt;
+			_numberText.text = _curNumber >= 1000 ? (_curNumber / 1000f).ToString("F1") + "k" : Mathf.Max((int)_curNumber, 1) + string.Empty;
 		}
 
 		private void ChangeNumber(CNBGameBaseObject cnbGameBaseObject)
 		{
-			float actionChangeNum = CNBData.CNBDataHolder.StatData.CurFirePower;
-			_curNumber -= actionChangeNum;
+			_curNumber -= CNBData.CNBDataHolder.StatData.CurFirePower;
 			ShowBrickScore();
 
 			//UI effect
@@ -275,16 +273,15 @@ namespace CNBGame
 
 		private void HitBrickAni()
 		{
-			Sequence partical = DOTween.Sequence();
+			Sequence sequence = DOTween.Sequence();
 			// Shrinks or grows to HitBrickChangeSize, overshoots to 2 minus that value, then
 			// settles back to 1. For example, 0.9 goes to 1.1 and then back to 1.
-			partical.Append(transform.DOScale(Vector3.one * CNBGameDataSetting.HitBrickChangeSize, CNBGameDataSetting.HitBrickChangeSizeTime)).Append(transform.DOScale(Vector3.one * (2 - CNBGameDataSetting.HitBrickChangeSize), CNBGameDataSetting.HitBrickChangeSizeTime * 2)).Append(transform.DOScale(Vector3.one, CNBGameDataSetting.HitBrickChangeSizeTime));
+			sequence.Append(transform.DOScale(Vector3.one * CNBGameDataSetting.HitBrickChangeSize, CNBGameDataSetting.HitBrickChangeSizeTime)).Append(transform.DOScale(Vector3.one * (2 - CNBGameDataSetting.HitBrickChangeSize), CNBGameDataSetting.HitBrickChangeSizeTime * 2)).Append(transform.DOScale(Vector3.one, CNBGameDataSetting.HitBrickChangeSizeTime));
 		}
 
 		private void OnCollisionEnter2D(Collision2D other)
 		{
-			object obj = new object();
-			lock (obj)
+			lock (new object())
 			{
 				CNBGameBaseObject cnbGameBaseObject = other.gameObject.GetComponent<CNBGameBaseObject>();
 				if(cnbGameBaseObject != null && cnbGameBaseObject.GameObjectType == CNBGameObjectType.Bullet)

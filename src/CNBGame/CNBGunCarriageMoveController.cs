@@ -25,20 +25,17 @@ namespace CNBGame
 
         void Awake()
         {
-            DragRecognizer drag = gameObject.AddComponent<DragRecognizer>();
-            drag.EventMessageTarget = gameObject;
+            gameObject.AddComponent<DragRecognizer>().EventMessageTarget = gameObject;
 
-            FingerDownDetector down = gameObject.AddComponent<FingerDownDetector>();
-            down.MessageTarget = gameObject;
+            gameObject.AddComponent<FingerDownDetector>().MessageTarget = gameObject;
 
-            FingerUpDetector up = gameObject.AddComponent<FingerUpDetector>();
-            up.MessageTarget = gameObject;
+            gameObject.AddComponent<FingerUpDetector>().MessageTarget = gameObject;
 
             _transform = transform;
             // Screen pixels are scaled to design units by height; on a 1080-high screen with a
             // 1920-high design, factor 0.5625 makes 1920 px wide become about 3413 units.
-            float designDryScaleFactor = Screen.height / WindowManagerV2.GetDesignResolution().y;
-            _width = Screen.width / designDryScaleFactor;
+            float designScaleFactor = Screen.height / WindowManagerV2.GetDesignResolution().y;
+            _width = Screen.width / designScaleFactor;
             // Design units per screen pixel; multiplying a touch x by it converts to design space.
             _adjustParam = _width / Screen.width;
             // The cart may move half the design width either side of centre.
@@ -51,8 +48,7 @@ namespace CNBGame
             // in Gaming.
             if (MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Upgrade || MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Gaming)
             {
-                Vector2 pos = gesture.Position;
-                MoveGunCarriage(pos.x);
+                MoveGunCarriage(gesture.Position.x);
             }
         }
 
@@ -60,8 +56,7 @@ namespace CNBGame
         {
             if (MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Gaming)
             {
-                Vector2 pos = downEvent.Finger.Position;
-                MoveGunCarriage(pos.x, false);
+                MoveGunCarriage(downEvent.Finger.Position.x, false);
             }
         }
 

@@ -15,11 +15,11 @@ namespace CNBGame
         private Text timeText;
         private CountDownController countDownController;
         private CNBData.CNBTimeLimitAdditionFunctionManager.DoubleFunctionType curType;
-        private bool hasDestory;
+        private bool hasDestroyed;
         /// <summary>
         /// -1 means no time set yet, which keeps the red warning off in Update.
         /// </summary>
-        private int remindTime = -1;
+        private int remainingTime = -1;
 
 
         public void Init(CNBData.CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type, long time)
@@ -47,8 +47,8 @@ namespace CNBGame
                     break;
             }
 
-            remindTime = (int)time;
-            RefreshTime(remindTime);
+            remainingTime = (int)time;
+            RefreshTime(remainingTime);
         }
 
         void OnDestroy()
@@ -59,10 +59,10 @@ namespace CNBGame
 
         public void RefreshTime(long second)
         {
-            remindTime = (int)second;
+            remainingTime = (int)second;
             // White is restored only above 5 s; from 5 s down, Update turns the text red each
             // frame.
-            if(remindTime > 5)
+            if(remainingTime > 5)
             {
                 timeText.color = Color.white;
             }
@@ -79,7 +79,7 @@ namespace CNBGame
 
         private void Update()
         {
-            if(remindTime <= 5 && remindTime != -1)
+            if(remainingTime <= 5 && remainingTime != -1)
             {
                 timeText.color = ColorUtil.HexToColor(redColor);
             }
@@ -90,14 +90,14 @@ namespace CNBGame
             if (curType == type)
             {
                 // Guard so the badge removes its type from the list and destroys itself only once.
-                if(!hasDestory)//broadcast会执行去掉list中的 所以这里需要判断list中是否含有此刻的
+                if(!hasDestroyed)//broadcast会执行去掉list中的 所以这里需要判断list中是否含有此刻的
                 {
                     if (MonoSingleton<CNBData.CNBGameData>.Instance.doubleFunctionTypeList.Contains(type))
                     {
                         MonoSingleton<CNBData.CNBGameData>.Instance.doubleFunctionTypeList.Remove(type);
                     }   
                     
-                    hasDestory = true;
+                    hasDestroyed = true;
                     Destroy(gameObject);
                 }
             }
