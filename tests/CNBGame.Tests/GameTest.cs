@@ -57,19 +57,24 @@ namespace CNBGame.Tests
         }
 
         /// <summary>
-        /// Keeps the finger, and so the bullets, under the lowest ball; while no ball has come below
-        /// the middle of the screen, under the lowest coin; until done or the time is up. The
+        /// Keeps the finger, and so the bullets, under the lowest ball; while no ball has come well
+        /// below the middle of the screen, under the lowest coin; until done or the time is up. The
         /// launchers sit 357 above the middle, and bullets leave 16 left of the cart's middle.
+        /// A careful chase follows only what is on the screen, waiting in the middle while nothing
+        /// is, and turns to a ball as soon as it comes below the middle: a ball shot while it still
+        /// comes in from the side splits past the wall, and its outer half falls for ever beside
+        /// the screen; and a ball coming down while the cart is under a coin high up may land on
+        /// the cart.
         /// </summary>
-        protected void Chase(Func<bool> done, float seconds)
+        protected void Chase(Func<bool> done, float seconds, bool careful = false)
         {
             float x = Middle;
             for (int frame = 0; frame < seconds * 60 && !done(); frame++)
             {
-                Transform ball = Lowest(CNBBrickLauncher.Instance.transform);
-                Transform coin = Lowest(CNBGameCoinCollectionLauncher.Instance.transform);
-                Transform target = coin == null || (ball != null && ball.localPosition.y < -600f) ? ball : coin;
-                x = target == null ? x : Middle + target.localPosition.x + 16f;
+                Transform ball = Lowest(CNBBrickLauncher.Instance.transform, careful);
+                Transform coin = Lowest(CNBGameCoinCollectionLauncher.Instance.transform, careful);
+                Transform target = coin == null || (ball != null && ball.localPosition.y < (careful ? -357f : -600f)) ? ball : coin;
+                x = target != null ? Middle + target.localPosition.x + 16f : careful ? Middle : x;
                 Player.Drag(x);
             }
         }
@@ -90,13 +95,14 @@ namespace CNBGame.Tests
             }
         }
 
-        protected static Transform Lowest(Transform parent)
+        /// <summary>The lowest child but the coin counter's icon; with onScreen, of those whose middle is between the side walls.</summary>
+        protected static Transform Lowest(Transform parent, bool onScreen = false)
         {
             Transform lowest = null;
             for (int i = 0; i < parent.childCount; i++)
             {
                 Transform t = parent.GetChild(i);
-                if (t.name != "icon" && (lowest == null || t.localPosition.y < lowest.localPosition.y))
+                if (t.name != "icon" && (!onScreen || Mathf.Abs(t.localPosition.x) < Middle) && (lowest == null || t.localPosition.y < lowest.localPosition.y))
                 {
                     lowest = t;
                 }

@@ -138,7 +138,7 @@ namespace CNBGame.Tests
             MonoSingleton<CNBGameData>.Instance.GameLevel = 4;
             CNBDataHolder.StatData.CurPowerLevel = 59;
             StartRound();
-            Chase(() => CNBDataMananger.Instance.Coin > 0, 10f);
+            Chase(() => CNBDataMananger.Instance.Coin > 0, 10f, careful: true);
 
             int coin = CNBDataMananger.Instance.Coin;
             Assert.True(coin > 0);
